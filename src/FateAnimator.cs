@@ -509,7 +509,7 @@ public class FateAnimator : MonoBehaviour
   /// </summary>
   public void Play(string sequenceName)
   {
-    Play(sequenceName, 0);
+    Play(sequenceName, 0f);
   }
 
   /// <summary>

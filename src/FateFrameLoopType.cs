@@ -1,0 +1,5 @@
+public enum FateFrameLoopType {
+	Loop,
+	PlayOnce,
+	SingleFrame
+}

@@ -1,0 +1,6 @@
+public enum FateSpriteColorMode {
+	Normal,
+	OverrideColorAndAlpha,
+	OverrideColor,
+	OverrideAlpha
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public struct FateTriggerData {
+	public string name;
+	public int frameIndex;
+}

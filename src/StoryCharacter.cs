@@ -1,0 +1,7 @@
+public enum StoryCharacter {
+	Noodle,
+	Goobert,
+	Art,
+	Oops,
+	Pet
+}
