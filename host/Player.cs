@@ -39,9 +39,18 @@ public static class Player
 				Log(line);
 			};
 		}
-		if (screen != "HomeScreen")
+		if (screen.StartsWith("StoryScreen:"))
+		{
+			StoryScreen.currentCharacter = (StoryCharacter)Enum.Parse(typeof(StoryCharacter), screen.Substring(12));
+			screen = "StoryScreen";
+		}
+		if (screen == "HomeScreen")
+			Application.LoadLevel(screen);
+		else
+		{
 			Engine.Build(Scenes.Services);
-		Application.LoadLevel(screen);
+			ScreenFader.FadeToScreen(screen, false);
+		}
 		Wait(0.1f);
 	}
 

@@ -9,6 +9,7 @@ public class ResetOffscreen : MonoBehaviour
 		Rigidbody2D body = GetComponent<Rigidbody2D>();
 		if (body != null) {
 			body.gravityScale = 0;
+			body.velocity = Vector2.zero;
 		}
 		FateAnimator anim = GetComponent<FateAnimator>();
 		if (anim != null) {

@@ -23,6 +23,7 @@ public class ScreenFader : MonoBehaviour {
 		Debug.Log("ScreenFader: FadeToScreen " + screen);
 		ScreenFader fader = Get();
 		DOTween.Kill(fader);
+		fader.CancelInvoke("FadeIn");
 		if (!fade) {
 			fader.Load(screen);
 			return;
@@ -34,8 +35,11 @@ public class ScreenFader : MonoBehaviour {
 	}
 
 	void Load(string screen) {
-		loadedScreen = screen;
 		Application.LoadLevel(screen);
+	}
+
+	void OnLevelWasLoaded(int level) {
+		loadedScreen = Application.loadedLevelName;
 	}
 
 	public void FadeIn() {

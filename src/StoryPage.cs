@@ -10,7 +10,7 @@ public class StoryPage : MonoBehaviour
     public int pageIndex;
     
     protected bool initialized = false;
-    private bool isPhysicsDisabled = true;
+    private bool isPhysicsDisabled = false;
     [HideInInspector]
     public tk2dCamera cam;
     // called after they tap the page, so the story screen can handle progressing through the story

@@ -14,8 +14,17 @@ public static partial class Scenes
 		return cam;
 	}
 
+	static readonly string[] sharedSounds = {
+		"SFX/All/intro_eggsplode_01", "SFX/All/sfx_UI_home_button_01", "SFX/All/sfx_UI_game_button_01", "SFX/All/sfx_victory",
+		"VoiceOver/All/Sorry Thats Not the Right Code_1_Crumbsters", "VoiceOver/All/Congratulations You Did a Great Job_1_Crumbsters",
+		"VoiceOver/All/Congratulations You Earned a Trophy_3_Crumbsters", "VoiceOver/All/Look At Your Trophys_3_Crumbsters",
+		"VoiceOver/All/Unlock_Noodle", "VoiceOver/All/Unlock_Goobert", "VoiceOver/All/Unlock_Art", "VoiceOver/All/Unlock_Oops", "VoiceOver/All/Unlock_Pet"
+	};
+
 	public static void Services()
 	{
+		foreach (string sound in sharedSounds)
+			Resources.Add("Sounds/" + sound, new AudioClip(sound.Substring(sound.LastIndexOf('/') + 1), 1f));
 		AssetsManager assets = Obj("AssetsManager").AddComponent<AssetsManager>();
 		assets.baseURL = Player.ContentURL;
 		assets.defaultManifest = new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Content", assets.appVersion, assets.manifestName)));

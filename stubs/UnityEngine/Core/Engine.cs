@@ -200,21 +200,28 @@ namespace UnityEngine
 		{
 			if ((object)obj == null || obj.destroyed)
 				return;
+			if (obj is Transform tr)
+				obj = tr.gameObject;
 			if (obj is GameObject go)
 			{
-				foreach (Transform child in go.transform.children.ToArray())
-					DestroyNow(child.gameObject);
-				foreach (Component c in go.components.ToArray())
+				List<GameObject> tree = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList();
+				foreach (Component c in tree.SelectMany(g => g.components).ToArray())
+					if (c.awoken)
+						EnableChanged(c, false);
+				foreach (Component c in tree.SelectMany(g => g.components).ToArray())
 					DestroyComponent(c);
-				go.destroyed = true;
+				foreach (GameObject g in tree)
+				{
+					g.destroyed = true;
+					objects.Remove(g);
+				}
 				if (go.transform.parent != null)
 					go.transform.parent.children.Remove(go.transform);
-				objects.Remove(go);
 			}
-			else if (obj is Transform tr)
-				DestroyNow(tr.gameObject);
 			else if (obj is Component comp)
 			{
+				if (comp.awoken)
+					EnableChanged(comp, false);
 				DestroyComponent(comp);
 				comp.go.components.Remove(comp);
 			}
@@ -224,11 +231,10 @@ namespace UnityEngine
 
 		static void DestroyComponent(Component c)
 		{
+			if (c.destroyed)
+				return;
 			if (c.awoken)
-			{
-				EnableChanged(c, false);
 				Invoke(c, "OnDestroy", null, false);
-			}
 			c.destroyed = true;
 			all.Remove(c);
 			if (c is MonoBehaviour mb)
@@ -256,6 +262,10 @@ namespace UnityEngine
 			Build(() => built = SceneLoader != null && SceneLoader(name));
 			if (!built)
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+			else if (!additive)
+				foreach (Component c in Snapshot())
+					if (IsEnabled(c))
+						Invoke(c, "OnLevelWasLoaded", 0, false);
 		}
 
 		internal static object Invoke(Component c, string method, object arg, bool wantResult)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle (Unity 4.6 engine); bundle file = JSON {"assets":{"NAME":"TYPE" or {"type":"TYPE","text":"...","length":SECONDS}}}, TYPE a UnityEngine asset class (GameObject, AudioClip, TextAsset, Texture2D, Sprite...), absent = the type asked for, else GameObject.
+// Stand-in for UnityEngine.AssetBundle (Unity 4.6 engine); bundle file = JSON {"assets":{"NAME":"TYPE" or {"type":"TYPE","text":"...","length":SECONDS}}}, TYPE a UnityEngine asset class (GameObject, AudioClip, TextAsset, Texture2D, Sprite...), absent = the type asked for, else GameObject; a GameObject asset named in prefabs is built by the host's builder.
 using System;
 using System.Collections.Generic;
 using SimpleJSON;
@@ -7,6 +7,7 @@ namespace UnityEngine
 {
 	public class AssetBundle : Object
 	{
+		public static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
 		JSONNode assets;
 		Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
@@ -33,7 +34,7 @@ namespace UnityEngine
 				Type kind = t == null ? (type == typeof(Object) ? typeof(GameObject) : type) : typeof(Object).Assembly.GetType("UnityEngine." + t) ?? typeof(Object).Assembly.GetType(t);
 				if (kind == null) { Debug.LogError("AssetBundle " + this.name + ": unknown type " + t); return null; }
 				string shortName = name.Substring(name.LastIndexOf('/') + 1);
-				if (kind == typeof(GameObject)) asset = Engine.Prefab(new GameObject(shortName));
+				if (kind == typeof(GameObject)) { Func<GameObject> make; GameObject go = null; Engine.Build(() => go = Engine.Prefab(prefabs.TryGetValue(shortName, out make) ? make() : new GameObject(shortName))); asset = go; }
 				else if (kind == typeof(TextAsset)) asset = new TextAsset((string)e["text"] ?? "");
 				else if (kind == typeof(AudioClip)) asset = new AudioClip(shortName, e["length"] != null ? e["length"].AsFloat : 1f);
 				else asset = (Object)Activator.CreateInstance(kind, true);
