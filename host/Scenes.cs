@@ -33,6 +33,8 @@ public static partial class Scenes
 			return "text=\"" + text.text.Replace("\n", " ") + "\"";
 		if (c is tk2dSpriteAnimator anim && anim.Playing)
 			return "clip=" + anim.CurrentClip.name;
+		if (c is StatusBar bar)
+			return "percent=" + bar.percent.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 		if (c is FateAnimator fate)
 			return DescribeFate(fate);
 		if (c is ParticleSystem ps && ps.isPlaying)

@@ -401,12 +401,12 @@ public class Pet : MonoBehaviour {
 
             case "DogToyBite":
                 animator.Play("DogToyLoop");
-                animator.currentLoopType = FateLoopType.Loop;
+                animator.currentLoopType = dogToyPlay ? FateLoopType.Loop : FateLoopType.Once;
                 break;
 
             case "DogToyIdle2":
                 animator.Play("DogToyLoop");
-                animator.currentLoopType = FateLoopType.Loop;
+                animator.currentLoopType = dogToyPlay ? FateLoopType.Loop : FateLoopType.Once;
                 break;
 
             case "DogBrushTransition":

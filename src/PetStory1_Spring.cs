@@ -55,7 +55,7 @@ public class PetStory1_Spring : MonoBehaviour
 		if (isDown)
 		{
 			Vector2 currPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			currDistance = Mathf.Abs(currPos.y - StartPos.y);
+			currDistance = StartPos.y - currPos.y;
 
 			if (currPos.y < StartPos.y)
 			{

@@ -84,6 +84,8 @@ public class PetStory7 : StoryPage {
 
 	private void HandleOnDownUIItem(tk2dUIItem obj) {
 		PetItem.rigidbody2D.velocity = Vector2.zero;
+		prevPos = PetItem.rigidbody2D.position;
+		storedVelocity = Vector2.zero;
 		isDown = true;
 		Interaction();
 	}

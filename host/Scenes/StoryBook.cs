@@ -71,20 +71,6 @@ public static partial class Scenes
 	static void ArtStory5() { BlankPage("ArtStory5"); }
 	static void ArtStory6() { BlankPage("ArtStory6"); }
 	static void ArtStory7() { BlankPage("ArtStory7"); }
-	static void PetStory1() { BlankPage("PetStory1"); }
-	static void PetStory2() { BlankPage("PetStory2"); }
-	static void PetStory3() { BlankPage("PetStory3"); }
-	static void PetStory4() { BlankPage("PetStory4"); }
-	static void PetStory5() { BlankPage("PetStory5"); }
-	static void PetStory6() { BlankPage("PetStory6"); }
-	static void PetStory7() { BlankPage("PetStory7"); }
-	static void NoodleStory1() { BlankPage("NoodleStory1"); }
-	static void NoodleStory2() { BlankPage("NoodleStory2"); }
-	static void NoodleStory3() { BlankPage("NoodleStory3"); }
-	static void NoodleStory4() { BlankPage("NoodleStory4"); }
-	static void NoodleStory5() { BlankPage("NoodleStory5"); }
-	static void NoodleStory6() { BlankPage("NoodleStory6"); }
-	static void NoodleStory7() { BlankPage("NoodleStory7"); }
 	static void GoobertStory1() { BlankPage("GoobertStory1"); }
 	static void GoobertStory2() { BlankPage("GoobertStory2"); }
 	static void GoobertStory3() { BlankPage("GoobertStory3"); }
@@ -92,6 +78,13 @@ public static partial class Scenes
 	static void GoobertStory5() { BlankPage("GoobertStory5"); }
 	static void GoobertStory6() { BlankPage("GoobertStory6"); }
 	static void GoobertStory7() { BlankPage("GoobertStory7"); }
+	static void NoodleStory1() { BlankPage("NoodleStory1"); }
+	static void NoodleStory2() { BlankPage("NoodleStory2"); }
+	static void NoodleStory3() { BlankPage("NoodleStory3"); }
+	static void NoodleStory4() { BlankPage("NoodleStory4"); }
+	static void NoodleStory5() { BlankPage("NoodleStory5"); }
+	static void NoodleStory6() { BlankPage("NoodleStory6"); }
+	static void NoodleStory7() { BlankPage("NoodleStory7"); }
 	static void OopsStory1() { BlankPage("OopsStory1"); }
 	static void OopsStory2() { BlankPage("OopsStory2"); }
 	static void OopsStory3() { BlankPage("OopsStory3"); }

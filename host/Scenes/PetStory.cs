@@ -1,0 +1,184 @@
+// Pet's story pages 1-7: each page root with its page script, the pet and props its fields and look-ups name, blank Fate animators with the sequences and triggers the scripts play.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static T PetPage<T>(string name) where T : StoryPage { return Add<T>(Obj(name)); }
+
+	static GameObject PetBox(string name, Transform parent, float x, float y, float w, float h, bool trigger = false)
+	{
+		GameObject go = Obj(name, parent, x, y);
+		BoxCollider2D box = Add<BoxCollider2D>(go);
+		box.size = new Vector2(w, h);
+		box.isTrigger = trigger;
+		return go;
+	}
+
+	static GameObject PetButton(string name, Transform parent, float x, float y, float w, float h)
+	{
+		GameObject go = PetBox(name, parent, x, y, w, h);
+		Add<tk2dUIItem>(go);
+		return go;
+	}
+
+	// The invisible body that follows the finger, its trigger named as PetStory1_Toy looks for it.
+	static Rigidbody2D PetFinger(Transform page)
+	{
+		Rigidbody2D body = Add<Rigidbody2D>(Obj("MouseBody", page, 0f, -2000f));
+		body.isKinematic = true;
+		Add<CircleCollider2D>(Obj("MouseCollider", body.transform)).radius = 60f;
+		body.GetComponentInChildren<Collider2D>().isTrigger = true;
+		return body;
+	}
+
+	static void PetStory1()
+	{
+		PetStory1 page = PetPage<PetStory1>("PetStory1");
+		Transform root = page.transform;
+		page.PetFate = Fate(Obj("PetStory1_Pet", root, 0f, -300f), "SleepLoop:60:loop");
+		page.SleepyZAnchor = Obj("SleepyZAnchor", root, 150f, -100f).transform;
+		tk2dSprite z = Add<tk2dSprite>(Obj("SleepyZ"));
+		z.SetSprite("SleepyZ");
+		page.SleepyZPrefab = Engine.Prefab(z.gameObject);
+		page.MouseBody = PetFinger(root);
+		Add<PetStory1_Toy>(PetButton("PetStory1_Dangleball", root, -500f, 300f, 200f, 200f));
+		GameObject spring = PetBox("Spring", root, 500f, 200f, 200f, 400f);
+		Fate(spring, "DragDown:30", "HoldLoop:30", "Launch:30");
+		Add<PetStory1_Spring>(spring);
+	}
+
+	static void PetStory2()
+	{
+		PetStory2 page = PetPage<PetStory2>("PetStory2");
+		Transform root = page.transform;
+		GameObject bowl = PetButton("Bowl", root, -600f, -350f, 400f, 200f);
+		page.Bowl = bowl.GetComponent<tk2dUIItem>();
+		page.FateBowl = Fate(bowl, "Idle", "FlingL:15", "FlingR:15");
+		GameObject pet = Obj("PetStory2_Pet", root, 500f, -100f);
+		page.FatePet = Fate(pet, "Default", "Idle1:60", "Idle2:60", "MouthOpen:10", "OpenIdle:30", "Catch:10", "Chew:20", "Swallow:10", "MouthClose:10");
+		page.FoodParticlePrefab = Engine.Prefab(Add<ParticleSystem>(Obj("FoodParticles")).gameObject);
+		GameObject food = Obj("Food");
+		Add<tk2dSprite>(food);
+		Add<CircleCollider2D>(food).radius = 40f;
+		Add<Rigidbody2D>(food);
+		Add<PetStory2_Food>(food);
+		page.FoodPrefab = Engine.Prefab(food);
+		page.LeftBound = Obj("LeftBound", root, -1100f).transform;
+		page.RightBound = Obj("RightBound", root, 1100f).transform;
+		PetStory2_Eat mouth = Add<PetStory2_Eat>(PetBox("Mouth", pet.transform, -150f, 50f, 300f, 300f, true));
+		mouth.PetFate = page.FatePet;
+		mouth.FoodParticlePrefab = page.FoodParticlePrefab;
+		page.PetHits = new[] { PetBox("HeadClosed", pet.transform, 0f, 50f, 600f, 400f, true), PetBox("HeadOpen", pet.transform, 150f, 0f, 300f, 500f, true) };
+		foreach (GameObject hit in page.PetHits)
+			Add<PetStory2_Hit>(hit).FoodParticlePrefab = page.FoodParticlePrefab;
+	}
+
+	static void PetStory3()
+	{
+		PetStory3 page = PetPage<PetStory3>("PetStory3");
+		GameObject pet = PetButton("PetStory3_Pet", page.transform, 0f, -200f, 500f, 400f);
+		page.PetItem = pet.GetComponent<tk2dUIItem>();
+		page.PetFate = Fate(pet, "Idle:30:loop", "DigStart:15", "DigLoop:20", "DigStop:15");
+		page.StartPoint = Obj("StartPoint", page.transform, 0f, -300f).transform;
+		GameObject toy = Obj("Toy");
+		Add<tk2dSprite>(toy);
+		Add<Rigidbody2D>(toy);
+		Add<ToyScuttle>(toy);
+		page.Toy = Engine.Prefab(toy);
+	}
+
+	static FateAnimator PetTapFate(string name, Transform parent, float x, float y)
+	{
+		GameObject go = PetButton(name, parent, x, y, 250f, 250f);
+		Fate(go, "Idle:30:loop:play", "Tap:15");
+		Add<PetStory4_FateTap>(go);
+		return go.GetComponent<FateAnimator>();
+	}
+
+	static void PetStory4()
+	{
+		PetStory4 page = PetPage<PetStory4>("PetStory4");
+		Transform root = page.transform;
+		page.MouseBody = PetFinger(root);
+		Add<PetStory4_Mouse>(page.MouseBody.gameObject);
+		page.PetFate = PetTapFate("PetStory4_Pet", root, 0f, -350f);
+		string[] toys = { "PetStory4_ToyPink", "PetStory4_ToyOrange", "PetStory4_ToyTeal" };
+		for (int i = 0; i < toys.Length; i++)
+		{
+			GameObject toy = PetTapFate(toys[i], root, i * 600f - 600f, 300f).gameObject;
+			Rigidbody2D body = Add<Rigidbody2D>(toy);
+			body.gravityScale = 0f;
+			body.drag = 3f;
+			Add<PetStory4_Toy>(toy);
+		}
+	}
+
+	static void PetStory5()
+	{
+		PetStory5 page = PetPage<PetStory5>("PetStory5");
+		GameObject pet = PetButton("PetStory5_Pet", page.transform, 100f, 0f, 400f, 400f);
+		page.PetItem = pet.GetComponent<tk2dUIItem>();
+		Add<Rigidbody2D>(pet).isKinematic = true;
+		page.PetFates = new[] { "FacingLeft", "FacingRight" }.Select(n => Fate(Obj("Fate", Obj(n, pet.transform).transform), "FlyLoop:30:loop@10=Flap", "Hover:30")).ToArray();
+		page.PetMiddle = Obj("PetMiddle", pet.transform);
+		page.DangleLegs = new[] { Fate(Obj("Leg", pet.transform, 0f, -200f), "DangleLeg:30") };
+		page.DangleArms = new[] { Fate(Obj("Arm", pet.transform, 100f, -100f), "DangleArm:30") };
+		page.FrontItems = page.BackItems = new Collider2D[0];
+	}
+
+	static void PetStory6()
+	{
+		PetStory6 page = PetPage<PetStory6>("PetStory6");
+		Transform root = page.transform;
+		GameObject pet = PetButton("PetStory6_Pet", root, 0f, -300f, 400f, 400f);
+		page.dragButton = pet.GetComponent<tk2dUIItem>();
+		page.pet = Fate(pet, "Idle:30:loop", "Fall:30", "Land:15");
+		Add<Rigidbody2D>(pet);
+		page.petPhysics = Add<PetStory6_Pet>(pet);
+		page.petWing = Fate(Obj("Wing", pet.transform, 0f, 100f), "Idle:30", "Flap:10@5=Flap", "Land:10");
+		page.tub = Fate(Obj("Tub", root, 0f, -500f), "Idle:30", "Splash:20");
+		Add<PetStoryFloor>(PetBox("Ground", root, 0f, -550f, 1200f, 100f));
+		page.splashes = new[] { Fate(Obj("Splash1", root, -300f, -350f), "Splash:15"), Fate(Obj("Splash2", root, 300f, -350f), "Splash:15") };
+		page.bubbleHolder = Obj("Bubbles", root, 0f, -400f).transform;
+		GameObject bubble = Obj("Bubble");
+		Add<CircleCollider2D>(bubble).radius = 80f;
+		Add<tk2dUIItem>(bubble);
+		Fate(Obj("BubbleFate", bubble.transform), "Pop:10");
+		page.bubblePrefab = Add<PetStory6_Bubble>(bubble);
+		Engine.Prefab(bubble);
+	}
+
+	static void PetStory7()
+	{
+		PetStory7 page = PetPage<PetStory7>("PetStory7");
+		Transform root = page.transform;
+		GameObject pet = PetButton("PetStory7_Pet", root, 0f, -200f, 300f, 300f);
+		page.PetItem = pet.GetComponent<tk2dUIItem>();
+		Add<Rigidbody2D>(pet).gravityScale = 0f;
+		page.PetFate = Fate(Obj("PetFate", pet.transform), "Loop:30:loop@10=Flap");
+		PetStory7_Wrap wrap = Add<PetStory7_Wrap>(pet);
+		wrap.LeftBound = Obj("LeftBound", root, -1000f, -600f).transform;
+		wrap.RightBound = Obj("RightBound", root, 1000f, 600f).transform;
+		page.FrontItems = page.BackItems = new Collider2D[0];
+		GameObject cloud = Obj("Cloud");
+		Fate(cloud, "Idle:30:loop:play", "Hit:10");
+		Add<PetStory7_Cloud>(cloud);
+		page.CloudPrefabs = new[] { Engine.Prefab(cloud) };
+		page.Anchors = new[] { Obj("AnchorL", root, -900f, -1000f).transform, Obj("AnchorR", root, 900f, -1000f).transform };
+	}
+}
+
+// Stands in for the contact response Unity's 2D physics gives the tub floor (the Physics2D stand-in reports contacts but pushes nothing apart): a body falling onto it rests on its top.
+class PetStoryFloor : MonoBehaviour
+{
+	void OnCollisionStay2D(Collision2D c)
+	{
+		if (c.rigidbody == null || c.rigidbody.velocity.y > 0f)
+			return;
+		c.rigidbody.velocity = Vector2.zero;
+		c.rigidbody.position += new Vector2(0f, GetComponent<Collider2D>().bounds.max.y - c.collider.bounds.min.y);
+	}
+
+	void OnCollisionEnter2D(Collision2D c) { OnCollisionStay2D(c); }
+}
