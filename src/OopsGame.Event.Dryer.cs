@@ -221,7 +221,7 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
             }
         }
 
-        Utilities_ZB.FadeAudio(dripAudio, 0.5f, 1f, true);
+        Utilities_ZB.FadeAudio(dripAudio, 0.5f, 0f, true);
     }
 
     void EventAnimComplete(FateAnimator fateAnim, FateSequenceData fateData) {
