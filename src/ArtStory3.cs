@@ -68,6 +68,7 @@ public class ArtStory3 : StoryPage {
 	public override void PlayIntro ()
 	{
 		base.PlayIntro ();
+		this.currentArt.collider2D.enabled = true;
 		this.ResetTimer();
 		this.StartBrushLoop();
 	}

@@ -216,7 +216,7 @@ public class FateAnimator : MonoBehaviour
       foreach (FateTriggerData trigger in currentSequence.triggers) {
         float triggerTime = trigger.frameIndex / currentSequence.fps;
 
-        if (prevTime <= triggerTime && _currentSequenceTime >= triggerTime) {
+        if (prevTime <= triggerTime && _currentSequenceTime > triggerTime) {
           if (AnimationEventTriggered != null) {
             AnimationEventTriggered(this, currentSequence, trigger);
           }

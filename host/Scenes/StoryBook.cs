@@ -64,13 +64,6 @@ public static partial class Scenes
 
 	public static StoryPage BlankPage(string name) { return Obj(name).AddComponent<StoryPage>(); }
 
-	static void ArtStory1() { BlankPage("ArtStory1"); }
-	static void ArtStory2() { BlankPage("ArtStory2"); }
-	static void ArtStory3() { BlankPage("ArtStory3"); }
-	static void ArtStory4() { BlankPage("ArtStory4"); }
-	static void ArtStory5() { BlankPage("ArtStory5"); }
-	static void ArtStory6() { BlankPage("ArtStory6"); }
-	static void ArtStory7() { BlankPage("ArtStory7"); }
 	static void GoobertStory1() { BlankPage("GoobertStory1"); }
 	static void GoobertStory2() { BlankPage("GoobertStory2"); }
 	static void GoobertStory3() { BlankPage("GoobertStory3"); }
