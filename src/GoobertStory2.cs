@@ -87,7 +87,7 @@ public class GoobertStory2 : StoryPage {
 				}
 			}
 			
-			if (last > 0) {
+			if (Mathf.Abs(last) > 0) {
 				FadeSlimeLoop(1);
 			} else {
 				FadeSlimeLoop(0);

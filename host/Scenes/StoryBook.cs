@@ -64,13 +64,6 @@ public static partial class Scenes
 
 	public static StoryPage BlankPage(string name) { return Obj(name).AddComponent<StoryPage>(); }
 
-	static void GoobertStory1() { BlankPage("GoobertStory1"); }
-	static void GoobertStory2() { BlankPage("GoobertStory2"); }
-	static void GoobertStory3() { BlankPage("GoobertStory3"); }
-	static void GoobertStory4() { BlankPage("GoobertStory4"); }
-	static void GoobertStory5() { BlankPage("GoobertStory5"); }
-	static void GoobertStory6() { BlankPage("GoobertStory6"); }
-	static void GoobertStory7() { BlankPage("GoobertStory7"); }
 	static void NoodleStory1() { BlankPage("NoodleStory1"); }
 	static void NoodleStory2() { BlankPage("NoodleStory2"); }
 	static void NoodleStory3() { BlankPage("NoodleStory3"); }
