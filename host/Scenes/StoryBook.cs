@@ -64,13 +64,6 @@ public static partial class Scenes
 
 	public static StoryPage BlankPage(string name) { return Obj(name).AddComponent<StoryPage>(); }
 
-	static void NoodleStory1() { BlankPage("NoodleStory1"); }
-	static void NoodleStory2() { BlankPage("NoodleStory2"); }
-	static void NoodleStory3() { BlankPage("NoodleStory3"); }
-	static void NoodleStory4() { BlankPage("NoodleStory4"); }
-	static void NoodleStory5() { BlankPage("NoodleStory5"); }
-	static void NoodleStory6() { BlankPage("NoodleStory6"); }
-	static void NoodleStory7() { BlankPage("NoodleStory7"); }
 	static void OopsStory1() { BlankPage("OopsStory1"); }
 	static void OopsStory2() { BlankPage("OopsStory2"); }
 	static void OopsStory3() { BlankPage("OopsStory3"); }

@@ -1,0 +1,190 @@
+// Noodle's story pages NoodleStory1..7 and the Noodle sounds they play: blank placeholders with the objects, bodies, colliders, Fate sequences/triggers and fields the page scripts use.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// The Noodle sounds the app keeps under Resources/Sounds/SFX/Noodle (Noodle has no download); loaded as the select screen's LoadCharacter would, once SoundManager is up.
+	static void NoodleSounds()
+	{
+		if (Resources.Load("Sounds/SFX/Noodle/dough_down") == null)
+			foreach (string s in ("sfx_noodle_1_flour_poof_01|sfx_noodle_1_pan_0#3|sfx_noodle_2_soup_loop_01|sfx_noodle_2_bubble_pop_01|char_noodle_2_Idle|char_noodle_2_Nod|char_noodle_2_Spin"
+				+ "|char_noodle_3_Whee_0#4|sfx_noodle_3_splash_01|salad_#5|sfx_noodle_4_dough_loop_01|char_noodle_5_Spin_0#4|sfx_noodle_5_pizza_twirl_loop_01|dough_hit_face_#3|char_noodle_5_Toss|dough_down"
+				+ "|char_noodle_6_Oven_0#6|sfx_noodle_6_smoke_loop|sfx_noodle_6_smoke|char_noodle_7_Idle1|char_noodle_7_Idle2|char_noodle_7_OpenNod|char_noodle_7_OpenBrows|char_noodle_7_Open_0#6"
+				+ "|char_noodle_7_Burp_0#4|sfx_noodle_7_cookie_toss_01|sfx_noodle_7_munch_01").Split('|')
+				.SelectMany(s => s.Contains('#') ? Enumerable.Range(1, s[s.Length - 1] - '0').Select(i => s.Substring(0, s.Length - 2) + i) : new[] { s }))
+				Resources.Add("Sounds/SFX/Noodle/" + s, new AudioClip(s, 1f));
+		SoundManager sound = Object.FindObjectOfType<SoundManager>();
+		if (sound != null)
+			sound.LoadSFX("Noodle");
+	}
+
+	static T NoodlePage<T>(string name) where T : StoryPage
+	{
+		NoodleSounds();
+		return Add<T>(Obj(name));
+	}
+
+	static GameObject NoodleBox(string name, Transform parent, float x, float y, float w, float h, bool item = false, float z = 0f)
+	{
+		GameObject go = Obj(name, parent, x, y, z);
+		Add<BoxCollider2D>(go).size = new Vector2(w, h);
+		if (item)
+			Add<tk2dUIItem>(go);
+		return go;
+	}
+
+	// Noodle standing on the floor (his page lets him fall once it is played): a body with a box, the floor under him stopping his fall.
+	static GameObject NoodleBody(string name, Transform page, bool item, params string[] fate)
+	{
+		GameObject noodle = NoodleBox(name, page, 0f, -300f, 300f, 300f, item);
+		Add<Rigidbody2D>(noodle).isKinematic = true;
+		Fate(noodle, fate);
+		Add<NoodleStoryRest>(NoodleBox("Ground", page, 0f, -500f, 2048f, 100f));
+		return noodle;
+	}
+
+	static void NoodleStory1()
+	{
+		NoodleStory1 p = NoodlePage<NoodleStory1>("NoodleStory1");
+		p.noodle = Fate(Obj("Noodle1", p.transform, -600f, -300f), "Default", "Idle1:60", "Idle2:60", "Idle3:60", "Dance:60", "Nod:30");
+		p.dragButton = NoodleBox("Stove", p.transform, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
+		GameObject finger = Obj("Finger", p.transform, 0f, -2000f);
+		Add<CircleCollider2D>(finger).radius = 60f;
+		Add<Rigidbody2D>(finger).isKinematic = true;
+		p.finger = finger.transform;
+		p.pans = new NoodleStory1_Pan[3];
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject pan = Obj("Pan" + (i + 1), p.transform, 200f + 250f * i, 0f);
+			Add<CircleCollider2D>(pan).radius = 100f;
+			Add<Rigidbody2D>(pan).gravityScale = 0f;
+			p.pans[i] = Add<NoodleStory1_Pan>(pan);
+			p.pans[i].panNum = i + 1;
+		}
+		GameObject flour = NoodleBox("Flour", p.transform, -200f, -400f, 300f, 200f, true, -1f);
+		Add<ParticleSystem>(flour);
+		Add<NoodleStory1_Flour>(flour);
+	}
+
+	static void NoodleStory2()
+	{
+		NoodleStory2 p = NoodlePage<NoodleStory2>("NoodleStory2");
+		p.noodle = Fate(Obj("Noodle2", p.transform, -500f, 0f), "Idle:60", "Nod:30", "Spin:45");
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject bubble = Obj("Bubble" + (i + 1), p.transform, 100f + 300f * i, -300f);
+			Add<CircleCollider2D>(bubble).radius = 80f;
+			Add<tk2dUIItem>(bubble);
+			Fate(bubble, "Default", "Rise:20", "IdleLoop:30", "Tap:15");
+			Add<NoodleStory2_Bubble>(bubble);
+		}
+	}
+
+	static void NoodleStory3()
+	{
+		NoodleStory3 p = NoodlePage<NoodleStory3>("NoodleStory3");
+		GameObject noodle = NoodleBody("Noodle3", p.transform, true, "Idle:30", "Fall:30", "Land:15");
+		p.dragButton = noodle.GetComponent<tk2dUIItem>();
+		p.noodle = noodle.GetComponent<FateAnimator>();
+		p.noodler = Add<NoodleStory3_Noodle>(noodle);
+		p.salad = Fate(Obj("Salad", p.transform, 0f, -400f, -1f), "Idle:30", "Start:15", "Splash:20");
+		p.splashes = new[] { Fate(Obj("Splash1", p.transform, -300f, -350f), "Start", "Splash:15"), Fate(Obj("Splash2", p.transform, 300f, -350f), "Start", "Splash:15") };
+	}
+
+	static void NoodleStory4()
+	{
+		NoodleStory4 p = NoodlePage<NoodleStory4>("NoodleStory4");
+		GameObject trot = NoodleBox("Trot", p.transform, -400f, -200f, 300f, 400f, true);
+		p.dragButton = trot.GetComponent<tk2dUIItem>();
+		p.trot = Fate(trot, "Trot:20:loop");
+		p.dough = Fate(Obj("DoughSheet", p.transform, 0f, -400f), "Roll:60");
+		p.left = Obj("LeftEnd", p.transform, -800f, -200f).transform;
+		p.right = Obj("RightEnd", p.transform, 800f, -200f).transform;
+	}
+
+	static void NoodleStory5()
+	{
+		NoodleStory5 p = NoodlePage<NoodleStory5>("NoodleStory5");
+		GameObject noodle = NoodleBody("Noodle", p.transform, false, "Wobble:30", "Still:30", "#Bulge");
+		p.noodle = noodle.GetComponent<FateAnimator>();
+		GameObject grab = NoodleBox("Grab", noodle.transform, 0f, 0f, 300f, 300f, true);
+		grab.collider2D.isTrigger = true;
+		p.dragButton = grab.GetComponent<tk2dUIItem>();
+		Add<NoodleStoryRest>(noodle);
+		GameObject dough = Obj("Dough", p.transform, 0f, -100f);
+		Add<Rigidbody2D>(dough);
+		Add<RageSpline>(dough);
+		NoodleStory5_Dough d = p.dough = Add<NoodleStory5_Dough>(dough);
+		d.rageSpline = dough.GetComponent<RageSpline>();
+		d.left = NoodleBox("Left", dough.transform, -270f, 0f, 200f, 60f).GetComponent<BoxCollider2D>();
+		d.middle = NoodleBox("Middle", dough.transform, 0f, 0f, 300f, 100f).GetComponent<BoxCollider2D>();
+		d.right = NoodleBox("Right", dough.transform, 270f, 0f, 200f, 60f).GetComponent<BoxCollider2D>();
+		d.spin = Add<tk2dSprite>(Obj("Spin", noodle.transform, 0f, 200f));
+		d.bulge = noodle.GetComponentInChildren<FateSprite>(true);
+		GameObject spinner = Obj("Spinner", p.transform, 700f, 400f);
+		Add<CircleCollider2D>(spinner).radius = 150f;
+		Add<tk2dUIItem>(spinner);
+		Fate(spinner, "Wobble:30", "Tap:20");
+		Add<NoodleStory5_Spinning>(spinner);
+	}
+
+	static void NoodleStory6()
+	{
+		NoodleStory6 p = NoodlePage<NoodleStory6>("NoodleStory6");
+		p.oven = Fate(Obj("Oven", p.transform, 0f, -300f), "OvenLoop:30");
+		p.smokeHolder = Obj("SmokeHolder", p.transform, 0f, 200f).transform;
+		GameObject smoke = Obj("Smoke");
+		Add<CircleCollider2D>(smoke).radius = 100f;
+		NoodleStory6_Smoke s = p.smokePrefab = Add<NoodleStory6_Smoke>(smoke);
+		s.item = Add<tk2dUIItem>(smoke);
+		s.animator = Fate(smoke, "Spawn:15", "Idle:30", "Tap:15");
+		Engine.Prefab(smoke);
+	}
+
+	static void NoodleStory7()
+	{
+		NoodleStory7 p = NoodlePage<NoodleStory7>("NoodleStory7");
+		GameObject noodle = Obj("Noodle7", p.transform, 500f, 0f);
+		p.noodle = Fate(noodle, "Idle1:60", "Idle2:60", "OpenNod:30", "OpenBrows:30", "Burp:30@15=Burp", "Open:10", "OpenIdle:30", "Close:10", "Bite:15");
+		p.particles = new[] { Add<ParticleSystem>(Obj("BurpParticles", noodle.transform, 0f, 100f)) };
+		p.blast = Add<ParticleSystem>(Obj("Blast", noodle.transform, 0f, 100f));
+		GameObject bite = NoodleBox("BiteArea", noodle.transform, 0f, 100f, 300f, 300f);
+		p.biteArea = bite.GetComponent<Collider2D>();
+		p.biteArea.isTrigger = true;
+		Add<NoodleStory7_BiteArea>(bite).page = p;
+		p.cookiePile = NoodleBox("CookiePile", p.transform, -700f, -500f, 400f, 300f, true).GetComponent<tk2dUIItem>();
+		p.cookieHolder = Obj("Cookies", p.transform).transform;
+		GameObject cookie = Obj("Cookie");
+		Add<CircleCollider2D>(cookie).radius = 60f;
+		cookie.collider2D.enabled = false;
+		Add<Rigidbody2D>(cookie).isKinematic = true;
+		Add<NoodleStory7_Cookie>(cookie);
+		p.cookiePrefab = Engine.Prefab(cookie);
+	}
+}
+
+// Stands in for the contact response of Unity's 2D physics (the Physics2D stand-in reports contacts but pushes nothing apart): a body falling onto this collider rests on its top and is carried up with it.
+class NoodleStoryRest : MonoBehaviour
+{
+	Vector2 last, speed;
+
+	void Awake() { last = transform.position; }
+
+	void FixedUpdate()
+	{
+		speed = ((Vector2)transform.position - last) / Time.fixedDeltaTime;
+		last = transform.position;
+	}
+
+	void OnCollisionStay2D(Collision2D c)
+	{
+		Rigidbody2D b = c.rigidbody;
+		if (b == null || b.isKinematic || b.velocity.y > speed.y)
+			return;
+		b.velocity = new Vector2(b.velocity.x, speed.y);
+		b.position += new Vector2(0f, Mathf.Max(0f, collider2D.bounds.max.y - c.collider.bounds.min.y));
+	}
+
+	void OnCollisionEnter2D(Collision2D c) { OnCollisionStay2D(c); }
+}
