@@ -106,7 +106,7 @@ public class OopsStory2 : StoryPage
 					float delta = prevRockerAngle - rotation;
 					if (Mathf.Sign( delta ) != Mathf.Sign( prevRockerDelta ))
 					{
-						float vol = Mathf.Clamp01( delta * 10.0f );
+						float vol = Mathf.Clamp01( Mathf.Abs( delta ) * 10.0f );
 						SoundManager.instance.PlaySound( "Oops_swing_creak_" + UnityEngine.Random.Range( 1, 3 ), "SFX", "Oops", true, false, 0.0f, 1.0f, vol, true );
 					}
 					prevRockerAngle = rotation;

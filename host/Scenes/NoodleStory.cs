@@ -40,7 +40,7 @@ public static partial class Scenes
 		GameObject noodle = NoodleBox(name, page, 0f, -300f, 300f, 300f, item);
 		Add<Rigidbody2D>(noodle).isKinematic = true;
 		Fate(noodle, fate);
-		Add<NoodleStoryRest>(NoodleBox("Ground", page, 0f, -500f, 2048f, 100f));
+		Add<RestingFloor>(NoodleBox("Ground", page, 0f, -500f, 2048f, 100f));
 		return noodle;
 	}
 
@@ -111,7 +111,7 @@ public static partial class Scenes
 		GameObject grab = NoodleBox("Grab", noodle.transform, 0f, 0f, 300f, 300f, true);
 		grab.collider2D.isTrigger = true;
 		p.dragButton = grab.GetComponent<tk2dUIItem>();
-		Add<NoodleStoryRest>(noodle);
+		Add<RestingFloor>(noodle);
 		GameObject dough = Obj("Dough", p.transform, 0f, -100f);
 		Add<Rigidbody2D>(dough);
 		Add<RageSpline>(dough);
@@ -162,29 +162,4 @@ public static partial class Scenes
 		Add<NoodleStory7_Cookie>(cookie);
 		p.cookiePrefab = Engine.Prefab(cookie);
 	}
-}
-
-// Stands in for the contact response of Unity's 2D physics (the Physics2D stand-in reports contacts but pushes nothing apart): a body falling onto this collider rests on its top and is carried up with it.
-class NoodleStoryRest : MonoBehaviour
-{
-	Vector2 last, speed;
-
-	void Awake() { last = transform.position; }
-
-	void FixedUpdate()
-	{
-		speed = ((Vector2)transform.position - last) / Time.fixedDeltaTime;
-		last = transform.position;
-	}
-
-	void OnCollisionStay2D(Collision2D c)
-	{
-		Rigidbody2D b = c.rigidbody;
-		if (b == null || b.isKinematic || b.velocity.y > speed.y)
-			return;
-		b.velocity = new Vector2(b.velocity.x, speed.y);
-		b.position += new Vector2(0f, Mathf.Max(0f, collider2D.bounds.max.y - c.collider.bounds.min.y));
-	}
-
-	void OnCollisionEnter2D(Collision2D c) { OnCollisionStay2D(c); }
 }

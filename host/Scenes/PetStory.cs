@@ -138,7 +138,7 @@ public static partial class Scenes
 		page.petPhysics = Add<PetStory6_Pet>(pet);
 		page.petWing = Fate(Obj("Wing", pet.transform, 0f, 100f), "Idle:30", "Flap:10@5=Flap", "Land:10");
 		page.tub = Fate(Obj("Tub", root, 0f, -500f), "Idle:30", "Splash:20");
-		Add<PetStoryFloor>(PetBox("Ground", root, 0f, -550f, 1200f, 100f));
+		Add<RestingFloor>(PetBox("Ground", root, 0f, -550f, 1200f, 100f));
 		page.splashes = new[] { Fate(Obj("Splash1", root, -300f, -350f), "Splash:15"), Fate(Obj("Splash2", root, 300f, -350f), "Splash:15") };
 		page.bubbleHolder = Obj("Bubbles", root, 0f, -400f).transform;
 		GameObject bubble = Obj("Bubble");
@@ -167,18 +167,4 @@ public static partial class Scenes
 		page.CloudPrefabs = new[] { Engine.Prefab(cloud) };
 		page.Anchors = new[] { Obj("AnchorL", root, -900f, -1000f).transform, Obj("AnchorR", root, 900f, -1000f).transform };
 	}
-}
-
-// Stands in for the contact response Unity's 2D physics gives the tub floor (the Physics2D stand-in reports contacts but pushes nothing apart): a body falling onto it rests on its top.
-class PetStoryFloor : MonoBehaviour
-{
-	void OnCollisionStay2D(Collision2D c)
-	{
-		if (c.rigidbody == null || c.rigidbody.velocity.y > 0f)
-			return;
-		c.rigidbody.velocity = Vector2.zero;
-		c.rigidbody.position += new Vector2(0f, GetComponent<Collider2D>().bounds.max.y - c.collider.bounds.min.y);
-	}
-
-	void OnCollisionEnter2D(Collision2D c) { OnCollisionStay2D(c); }
 }

@@ -64,11 +64,4 @@ public static partial class Scenes
 
 	public static StoryPage BlankPage(string name) { return Obj(name).AddComponent<StoryPage>(); }
 
-	static void OopsStory1() { BlankPage("OopsStory1"); }
-	static void OopsStory2() { BlankPage("OopsStory2"); }
-	static void OopsStory3() { BlankPage("OopsStory3"); }
-	static void OopsStory4() { BlankPage("OopsStory4"); }
-	static void OopsStory5() { BlankPage("OopsStory5"); }
-	static void OopsStory6() { BlankPage("OopsStory6"); }
-	static void OopsStory7() { BlankPage("OopsStory7"); }
 }

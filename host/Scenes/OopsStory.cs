@@ -1,0 +1,217 @@
+// Oops's story pages OopsStory1..7 and the Oops story sounds: blank placeholders with the objects, colliders, joints, Fate sequences/triggers and fields the page scripts use (pages 6 and 7 have no script).
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	// The Oops story sounds the app keeps under Resources/Sounds/SFX/Oops; loaded here as the select screen's LoadCharacter would, once SoundManager is up.
+	public static void OopsStorySounds()
+	{
+		if (Resources.Load("Sounds/SFX/Oops/squirt_loop") == null)
+			foreach (string s in ("squirt_loop|sfx_oops_1_squirt|sfx_oops_1_empty|sfx_oops_story_toothpaste_throw_01|sfx_oops_story_toothpaste_throw_02|sfx_oops_4_foodfall_01|sfx_oops_4_foodfall_02"
+				+ "|sfx_oops_4_foodfall_03|sfx_oops_4_foodfall_04|Oops_swing_creak_1|Oops_swing_creak_2|char_oops_3_Snoring|Oops_hammock_spin|char_oops_3_SpazzEnd|Oops_alarm_loop|char_oops_3_holler_loop"
+				+ "|sfx_oops_3_hit_01|sfx_oops_3_hit_02|sfx_oops_3_hit_03|sfx_oops_3_hit_04|sfx_oops_3_hit_05|sfx_oops_3_hit_06|char_oops_4_Eat_01|char_oops_4_Eat_02|char_oops_4_OpenIdle_01"
+				+ "|char_oops_4_OpenIdle_02|char_oops_4_PayoffHiccup|char_oops_4_PayoffTummyRub|char_oops_4_PayoffBurp|Oops_rubber_water_bottle|sfx_oops_bottle bounce|char_oops_5_Bounce_01"
+				+ "|char_oops_5_Bounce_02|char_oops_5_Bounce_03|sfx_oops_story_leakywaterbottle_loop").Split('|'))
+				Resources.Add("Sounds/SFX/Oops/" + s, new AudioClip(s, s.Contains("loop") || s.Contains("Snoring") ? 2f : 1f));
+		SoundManager sound = Object.FindObjectOfType<SoundManager>();
+		if (sound != null)
+			sound.LoadSFX("Oops");
+	}
+
+	static T OopsPage<T>(string name) where T : StoryPage
+	{
+		OopsStorySounds();
+		return Add<T>(Obj(name));
+	}
+
+	static GameObject OopsBox(string name, Transform parent, float x, float y, float w, float h, bool item = false, float z = 0f)
+	{
+		GameObject go = Obj(name, parent, x, y, z);
+		Add<BoxCollider2D>(go).size = new Vector2(w, h);
+		if (item)
+			Add<tk2dUIItem>(go);
+		return go;
+	}
+
+	static void OopsStory1()
+	{
+		OopsStory1 page = OopsPage<OopsStory1>("OopsStory1");
+		Transform root = page.transform;
+		GameObject tube = OopsBox("Tube", root, -300f, 150f, 300f, 300f, true);
+		page.squirtButton = tube.GetComponent<tk2dUIItem>();
+		page.tube = Fate(tube, "Tap:10", "SquirtLoop:15", "Unsquish:10");
+		page.pasteHolder = Obj("PasteHolder", root, -300f, 350f).transform;
+		GameObject link = OopsBox("PasteLink", null, 0f, 0f, 80f, 120f, true);
+		Add<Rigidbody2D>(link);
+		page.pastePrefab = Add<OopsStory1_PasteLink>(link);
+		page.pastePrefab.item = link.GetComponent<tk2dUIItem>();
+		Engine.Prefab(link);
+		Add<OopsStoryFloor>(OopsBox("Ground", root, 0f, -850f, 4000f, 400f));
+	}
+
+	static void OopsStory2()
+	{
+		OopsStory2 page = OopsPage<OopsStory2>("OopsStory2");
+		Transform root = page.transform;
+		page.swipeButton = OopsBox("SwipeArea", root, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
+		GameObject hammock = OopsBox("Hammock", root, 0f, -200f, 700f, 300f, true);
+		page.tapButton = hammock.GetComponent<tk2dUIItem>();
+		page.hammock = Fate(hammock, "ContinuousIdle:60:loop", "Swing:60", "FullSwing:20", "FullSwingEndCW:20", "FullSwingEndCCW:20");
+		GameObject rocker = Obj("Rocker", root, 0f, 300f);
+		BoxCollider2D seat = Add<BoxCollider2D>(rocker);
+		seat.size = new Vector2(600f, 400f);
+		seat.center = new Vector2(0f, -500f);
+		Rigidbody2D body = Add<Rigidbody2D>(rocker);
+		body.gravityScale = 0f;
+		body.mass = 2f;
+		Add<OopsStorySwing>(rocker);
+		page.rocker = rocker.transform;
+		page.finger = Obj("Finger", root);
+		Add<Rigidbody2D>(page.finger).isKinematic = true;
+		Add<CircleCollider2D>(page.finger).radius = 50f;
+		page.finger.GetComponent<Collider2D>().isTrigger = true;
+		Add<OopsStory2_Finger>(page.finger).rockerBody = body;
+	}
+
+	static void OopsStory3()
+	{
+		OopsStory3 page = OopsPage<OopsStory3>("OopsStory3");
+		Transform root = page.transform;
+		GameObject hammock = OopsBox("FateHammock", root, 0f, -200f, 800f, 300f, true);
+		page.ItemHammock = hammock.GetComponent<tk2dUIItem>();
+		page.FateHammock = Fate(hammock, "ContinuousIdle:60:loop@20=Snore", "SpazzStart:20", "SpazzLoop:30", "SpazzEnd:20", "TapSnore:45");
+		GameObject clock = OopsBox("FateClock", root, 700f, 400f, 250f, 250f, true);
+		page.ItemClock = clock.GetComponent<tk2dUIItem>();
+		page.FateClock = Fate(clock, "Default", "StartRing:10", "RingLoop:20", "StopRing:10");
+		page.SpazHome = Obj("SpazHome", root, 0f, -150f).transform;
+		GameObject spaz = OopsBox("BodySpaz", root, 0f, -150f, 200f, 200f);
+		page.BodySpaz = Add<Rigidbody2D>(spaz);
+		page.BodySpaz.mass = 7f;
+		page.BodySpaz.gravityScale = 0f;
+		page.Spaz = Add<OopsStory3_Spaz>(spaz);
+		page.FateSpaz = Fate(Obj("FateSpaz", spaz.transform), "SpazzLoop:20");
+		page.SpazTrail = Add<TrailRenderer>(Obj("SpazTrail", root));
+		page.SleepyZAnchor = Obj("SleepyZAnchor", root, 150f, 0f).transform;
+		tk2dSprite z = Add<tk2dSprite>(Obj("SleepyZ"));
+		z.SetSprite("SleepyZ");
+		page.SleepyZPrefab = Engine.Prefab(z.gameObject);
+		foreach (Vector2 n in new[] { Vector2.right, Vector2.left, Vector2.up, Vector2.down })
+			Add<OopsStoryWall>(OopsBox("Wall", root, -1124f * n.x, -868f * n.y, n.x != 0f ? 200f : 2448f, n.y != 0f ? 200f : 1936f)).normal = n;
+	}
+
+	static void OopsStory4()
+	{
+		OopsStory4 page = OopsPage<OopsStory4>("OopsStory4");
+		Transform root = page.transform;
+		page.oops = Fate(Obj("Oops4", root, 400f, -100f), "Default", "Idle1:60", "MouthOpen:10", "OpenIdle:30", "MouthCloseFull:10@5=Chomp", "MouthCloseEmpty:10",
+			"Chew1:15", "Chew2:15", "Swallow:15", "PayoffHiccup:45", "PayoffTummyRub:45", "PayoffBurp:45@10=BurpStart@35=BurpEnd", "#blink R", "#blink L", "#Eye R", "#Eye L");
+		page.mouthPos = Obj("MouthPos", page.oops.transform, 0f, 100f).transform;
+		ParticleSystem[] ps = "BurpParticles|BurpGasParticles|Chomp1|Chomp2".Split('|').Select(n => Add<ParticleSystem>(Obj(n, page.mouthPos))).ToArray();
+		page.burpParticles = ps[0];
+		page.burpGasParticles = ps[1];
+		page.chomp1 = ps[2];
+		page.chomp2 = ps[3];
+		tk2dSpriteCollectionData foods = tk2dSpriteCollectionData.Create("OopsStory4Foods");
+		page.foods = new[] { "Apple", "Cheese", "Cookie" }.Select((n, i) =>
+		{
+			GameObject go = OopsBox(n, root, i * 300f - 900f, -500f, 200f, 200f, true);
+			OopsStory4_Food food = Add<OopsStory4_Food>(go);
+			food.item = go.GetComponent<tk2dUIItem>();
+			food.food = Add<tk2dSprite>(Obj("Food", go.transform));
+			food.food.Collection = foods;
+			food.shadow = Add<tk2dSprite>(Obj("Shadow", go.transform, 0f, -80f, 1f));
+			food.color1 = Color.red;
+			food.color2 = Color.yellow;
+			return food;
+		}).ToArray();
+	}
+
+	static void OopsStory5()
+	{
+		OopsStory5 page = OopsPage<OopsStory5>("OopsStory5");
+		Transform root = page.transform;
+		page.dragButton = OopsBox("DragArea", root, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
+		GameObject oops = OopsBox("Oops5", root, 0f, 0f, 300f, 300f);
+		page.oops = Fate(oops, "Default", "Idle:60", "Fall:30");
+		Add<Rigidbody2D>(oops).isKinematic = true;
+		page.oopsPhysics = Add<OopsStory5_Oops>(oops);
+		GameObject box = OopsBox("BottleBox", root, 0f, -284f, 400f, 200f);
+		Add<Rigidbody2D>(box).isKinematic = true;
+		SpringJoint2D spring = Add<SpringJoint2D>(box);
+		spring.connectedAnchor = new Vector2(0f, -250f);
+		spring.frequency = 1.5f;
+		spring.dampingRatio = 0.2f;
+		Add<OopsStoryFloor>(box);
+		page.bottleBox = box;
+		page.bottle = Fate(Obj("Bottle", root, 0f, -250f), "Default", "Launch:30", "#bottle mask");
+		page.bottleMask = page.bottle.GetComponentInChildren<FateSprite>();
+		page.leaks = new[] { -1f, 1f }.Select(s =>
+		{
+			OopsStory5_Leak leak = Add<OopsStory5_Leak>(Obj("Leak", root));
+			Fate(leak.gameObject, "Default", "Start:10", "Loop:20", "Stop:10");
+			leak.target = Obj("LeakPoint", box.transform, s * 200f, -50f).transform;
+			return leak;
+		}).ToArray();
+		OopsBox("Ground", root, 0f, -600f, 2400f, 200f);
+	}
+
+	static void OopsStory6() { BlankPage("OopsStory6"); }
+	static void OopsStory7() { BlankPage("OopsStory7"); }
+}
+
+// Stands in for the contact response Unity's 2D physics gives a surface (the Physics2D stand-in reports contacts but pushes nothing apart): a falling body that sank into its top is set on it the next fixed step; a held (kinematic) body pushes this one down.
+class OopsStoryFloor : MonoBehaviour
+{
+	readonly System.Collections.Generic.List<Collider2D> sunk = new System.Collections.Generic.List<Collider2D>();
+
+	void OnCollisionStay2D(Collision2D c) { sunk.Add(c.collider); }
+	void OnCollisionEnter2D(Collision2D c) { sunk.Add(c.collider); }
+
+	void FixedUpdate()
+	{
+		Rigidbody2D self = GetComponent<Rigidbody2D>();
+		foreach (Collider2D c in sunk)
+		{
+			Rigidbody2D b = c ? c.attachedRigidbody : null;
+			float depth = b ? GetComponent<Collider2D>().bounds.max.y - c.bounds.min.y : 0f;
+			if (depth <= 0f)
+				continue;
+			if (b.isKinematic && self && !self.isKinematic)
+			{
+				self.position -= new Vector2(0f, depth);
+				self.velocity = new Vector2(0f, Mathf.Min(self.velocity.y, b.velocity.y));
+			}
+			else if (!b.isKinematic)
+			{
+				b.position += new Vector2(0f, depth);
+				b.velocity = new Vector2(0f, Mathf.Max(b.velocity.y, self ? self.velocity.y : 0f));
+			}
+		}
+		sunk.Clear();
+	}
+}
+
+// Stands in for the bouncy wall material of Oops's room on page 3: a body hitting it bounces back.
+class OopsStoryWall : MonoBehaviour
+{
+	public Vector2 normal;
+
+	void OnCollisionEnter2D(Collision2D c)
+	{
+		float d = Vector2.Dot(c.rigidbody.velocity, normal);
+		if (d < 0f)
+			c.rigidbody.velocity -= 2f * d * normal;
+	}
+}
+
+// Stands in for gravity on the hammock hanging below its pivot on page 2 (the Rigidbody2D stand-in has no off-centre mass): it swings back toward hanging straight.
+class OopsStorySwing : MonoBehaviour
+{
+	void FixedUpdate()
+	{
+		Rigidbody2D b = GetComponent<Rigidbody2D>();
+		if (!b.isKinematic)
+			b.angularVelocity -= 600f * Mathf.Sin(b.rotation * Mathf.Deg2Rad) * Time.fixedDeltaTime;
+	}
+}
