@@ -49,6 +49,14 @@ public static class Player
 		else
 		{
 			Engine.Build(Scenes.Services);
+			// a character's story or game opened directly gets its sounds loaded, as GameScrollArea does on the select screen
+			string character = screen == "StoryScreen" ? StoryScreen.currentCharacter.ToString() : screen.EndsWith("Game") ? screen.Substring(0, screen.Length - 4) : null;
+			if (character != null)
+			{
+				SoundManager.instance.LoadSFX(character);
+				SoundManager.instance.LoadVoiceOver(character);
+				SoundManager.instance.LoadMusic(character);
+			}
 			ScreenFader.FadeToScreen(screen, false);
 		}
 		Wait(0.1f);

@@ -1346,7 +1346,7 @@ public class BakeObject : MonoBehaviour {
 
 
 
-    public void PlayVO(float delay) {
+    public void PlayVO(float delay = 0) {
 
         print("Play VO: " + name);
 

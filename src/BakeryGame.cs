@@ -72,6 +72,7 @@ public class BakeryGame : BaseGame
 		cookieTray = GameObject.Find("CookieTray");
 		cookiePlate = GameObject.Find("CookiePlate");
 		cookieCount = 0;
+		nextFood = null;
 		Noodleneck.cookiesLeft = maxCookies;
 
 		standardIngredsMASTER = new List<string>();
@@ -476,7 +477,7 @@ public class BakeryGame : BaseGame
 	public static void PrepareChalkboard(string chalkName) {
 		nextChalkName = chalkName;
 		Tweener fadeTween = DOTween.ToAlpha(() => chalkSprite.color, x => chalkSprite.color = x, 0, chalkTweenSpeed).OnComplete(ChalkboardFadeOutDone);
-		if(chalkSprite.name.Contains("Reward")) {
+		if(chalkSprite.CurrentSprite.name.Contains("Reward")) {
 			fadeTween.SetDelay(3);
 		} 
 	}

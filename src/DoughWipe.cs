@@ -34,6 +34,7 @@ public class DoughWipe : MonoBehaviour
     void Awake()
     {
         instance = this;
+        percentClear = 0f;
     }
 
     void Start()

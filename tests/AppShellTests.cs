@@ -222,6 +222,7 @@ public class AppShellTests : World
 		Player.Tap("Confirm");
 		Player.Wait(1f);
 		Player.Tap("PlayGame");
+		Player.Wait(3f);
 		SoundManager sound = SoundManager.instance;
 		Assert.True(sound.PlaySound("sfx_slime", "SFX", "Goobert").isPlaying);
 		Player.Wait(1.1f);

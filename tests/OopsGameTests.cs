@@ -14,8 +14,6 @@ public class OopsGameTests : World
 
 	static OopsGame Ready(string mishap)
 	{
-		SoundManager.instance.LoadSFX("Oops");
-		SoundManager.instance.LoadVoiceOver("Oops");
 		if (mishap != null)
 			OopsGame.instance.CurrentEvent = mishap;
 		for (int i = 0; i < 600 && !Object.FindObjectsOfType<OopsGame_MenuItem>().All(b => b.item.collider2D.enabled); i++)

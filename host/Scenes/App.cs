@@ -25,6 +25,11 @@ public static partial class Scenes
 	{
 		foreach (string sound in sharedSounds)
 			Resources.Add("Sounds/" + sound, new AudioClip(sound.Substring(sound.LastIndexOf('/') + 1), 1f));
+		ArtSounds();
+		GoobertStorySounds();
+		NoodleSounds();
+		OopsSounds();
+		OopsStorySounds();
 		AssetsManager assets = Obj("AssetsManager").AddComponent<AssetsManager>();
 		assets.baseURL = Player.ContentURL;
 		assets.defaultManifest = new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Content", assets.appVersion, assets.manifestName)));

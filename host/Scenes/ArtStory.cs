@@ -14,9 +14,6 @@ public static partial class Scenes
 				+ "|sfx_art_7_walk_loop_01|sfx_art_7_croc_01|sfx_art_7_croc_02|sfx_art_7_fall_01|sfx_art_7_slug_01|char_art_TailWag|char_art_Look|char_art_IdleNod_01|char_art_IdleNod_02|char_art_IdleNod_03"
 				+ "|char_art_IdleLaugh_01|char_art_IdleLaugh_02|char_art_IdleLaugh_03").Split('|'))
 				Resources.Add("Sounds/SFX/Art/" + s, new AudioClip(s, 1f));
-		SoundManager sound = Object.FindObjectOfType<SoundManager>();
-		if (sound != null)
-			sound.LoadSFX("Art");
 	}
 
 	static GameObject ArtTouch(string name, Transform parent, float x, float y, float w, float h, float z = 0f)
@@ -35,13 +32,11 @@ public static partial class Scenes
 
 	static T ArtPage<T>(string name) where T : StoryPage
 	{
-		ArtSounds();
 		return Add<T>(Obj(name));
 	}
 
 	static void ArtStory1()
 	{
-		ArtSounds();
 		Transform page = BlankPage("ArtStory1").transform;
 		GameObject tube = ArtTouch("PaintTube", page, 0f, 400f, 500f, 300f);
 		ArtStory1_Nozzle n = Add<ArtStory1_Nozzle>(tube);

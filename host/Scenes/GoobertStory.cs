@@ -13,14 +13,10 @@ public static partial class Scenes
 				+ "|char_goobert_5_Catch_03|sfx_goobert_6_walk_loop|sfx_goobert_6_blink_01|char_goobert_IdleBreathe|char_goobert_IdleGlasses_01|char_goobert_IdleGlasses_02|char_goobert_IdleGlasses_03"
 				+ "|char_goobert_Excited|char_goobert_Nod").Split('|'))
 				Resources.Add("Sounds/SFX/Goobert/" + s, new AudioClip(s, s.Contains("loop") ? 2f : 1f));
-		SoundManager sound = Object.FindObjectOfType<SoundManager>();
-		if (sound != null)
-			sound.LoadSFX("Goobert");
 	}
 
 	static T GoobertPage<T>(string name) where T : StoryPage
 	{
-		GoobertStorySounds();
 		return Add<T>(Obj(name));
 	}
 

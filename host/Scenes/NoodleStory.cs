@@ -14,14 +14,10 @@ public static partial class Scenes
 				+ "|char_noodle_7_Burp_0#4|sfx_noodle_7_cookie_toss_01|sfx_noodle_7_munch_01").Split('|')
 				.SelectMany(s => s.Contains('#') ? Enumerable.Range(1, s[s.Length - 1] - '0').Select(i => s.Substring(0, s.Length - 2) + i) : new[] { s }))
 				Resources.Add("Sounds/SFX/Noodle/" + s, new AudioClip(s, 1f));
-		SoundManager sound = Object.FindObjectOfType<SoundManager>();
-		if (sound != null)
-			sound.LoadSFX("Noodle");
 	}
 
 	static T NoodlePage<T>(string name) where T : StoryPage
 	{
-		NoodleSounds();
 		return Add<T>(Obj(name));
 	}
 

@@ -11,7 +11,6 @@ public static partial class Scenes
 	{
 		Camera();
 		RoundOverPrefabs();
-		OopsSounds();
 		OopsBundle();
 		StatusBar bar = Add<StatusBar>(Obj("StatusBar", null, 0f, 650f, -5f));
 		bar.fill = Obj("Fill", bar.transform).transform;

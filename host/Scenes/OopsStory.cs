@@ -14,14 +14,10 @@ public static partial class Scenes
 				+ "|char_oops_4_OpenIdle_02|char_oops_4_PayoffHiccup|char_oops_4_PayoffTummyRub|char_oops_4_PayoffBurp|Oops_rubber_water_bottle|sfx_oops_bottle bounce|char_oops_5_Bounce_01"
 				+ "|char_oops_5_Bounce_02|char_oops_5_Bounce_03|sfx_oops_story_leakywaterbottle_loop").Split('|'))
 				Resources.Add("Sounds/SFX/Oops/" + s, new AudioClip(s, s.Contains("loop") || s.Contains("Snoring") ? 2f : 1f));
-		SoundManager sound = Object.FindObjectOfType<SoundManager>();
-		if (sound != null)
-			sound.LoadSFX("Oops");
 	}
 
 	static T OopsPage<T>(string name) where T : StoryPage
 	{
-		OopsStorySounds();
 		return Add<T>(Obj(name));
 	}
 
