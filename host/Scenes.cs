@@ -25,6 +25,17 @@ public static partial class Scenes
 
 	public static T Add<T>(GameObject go) where T : Component { return go.AddComponent<T>(); }
 
+	public static T Page<T>(string name) where T : StoryPage { return Add<T>(Obj(name)); }
+
+	public static GameObject Box(string name, Transform parent, float x, float y, float w, float h, bool item = false, float z = 0f)
+	{
+		GameObject go = Obj(name, parent, x, y, z);
+		Add<BoxCollider2D>(go).size = new Vector2(w, h);
+		if (item)
+			Add<tk2dUIItem>(go);
+		return go;
+	}
+
 	public static string Describe(Component c)
 	{
 		if (c is tk2dBaseSprite sprite && sprite.CurrentSprite != null)

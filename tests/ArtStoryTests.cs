@@ -6,19 +6,7 @@ using Xunit;
 
 public class ArtStoryTests : World
 {
-	void Open(int page)
-	{
-		StoryScreen.currentCharacter = StoryCharacter.Art;
-		Start("StoryScreen");
-		Player.Wait(2.5f);
-		for (int i = 1; i < page; i++)
-		{
-			Player.Tap("NextButton");
-			Player.Wait(3f);
-		}
-	}
-
-	static FateAnimator Fate(string name) { return Player.Find(name).GetComponent<FateAnimator>(); }
+	void Open(int page) { OpenStory(StoryCharacter.Art, page); }
 
 	[Fact]
 	public void Page1PressingTheTubeSquirtsPaintUntilReleased()

@@ -7,28 +7,13 @@ public class GoobertStoryTests : World
 {
 	T Open<T>(int page) where T : StoryPage
 	{
-		StoryScreen.currentCharacter = StoryCharacter.Goobert;
-		Start("StoryScreen");
-		Player.Wait(2.5f);
-		for (int i = 1; i < page; i++)
-			Next();
+		OpenStory(StoryCharacter.Goobert, page);
 		return UnityEngine.Object.FindObjectsOfType<T>().First(p => p.isActivePage);
 	}
 
 	static void Next() { Player.Tap("NextButton"); Player.Wait(3f); }
-	static FateAnimator Fate(string name) { return Player.Find(name).GetComponent<FateAnimator>(); }
 	static AudioSource Sound(string name) { return GameObject.Find("Sound Manager").transform.Find("SFX/Goobert/" + name).GetComponent<AudioSource>(); }
 	static float Percent(FateAnimator a) { return a.currentSequenceTime / a.currentSequence.duration; }
-
-	static void Move(Vector3 from, Vector3 by, int frames)
-	{
-		Player.Press(from);
-		for (int i = 1; i <= frames; i++)
-		{
-			Player.PointerAt(from + by * ((float)i / frames));
-			Engine.Step(Player.Frame);
-		}
-	}
 
 	static void StepUntil(Func<bool> done)
 	{

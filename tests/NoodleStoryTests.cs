@@ -5,19 +5,8 @@ using Xunit;
 
 public class NoodleStoryTests : World
 {
-	void Open(int page)
-	{
-		StoryScreen.currentCharacter = StoryCharacter.Noodle;
-		Start("StoryScreen");
-		Player.Wait(2.5f);
-		for (int i = 1; i < page; i++)
-		{
-			Player.Tap("NextButton");
-			Player.Wait(3f);
-		}
-	}
+	void Open(int page) { OpenStory(StoryCharacter.Noodle, page); }
 
-	static FateAnimator Fate(string name) { return Player.Find(name).GetComponent<FateAnimator>(); }
 	static bool Played(string sound) { return SoundManager.instance.timePlaying["SFX/Noodle/" + sound] >= 0f; }
 
 	// Runs the frames of `seconds`, noting every "object:sequence" the animators play.

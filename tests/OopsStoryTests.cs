@@ -5,38 +5,10 @@ using Xunit;
 
 public class OopsStoryTests : World
 {
-	void Open(int page)
-	{
-		StoryScreen.currentCharacter = StoryCharacter.Oops;
-		Start("StoryScreen");
-		Player.Wait(2.5f);
-		for (int i = 1; i < page; i++)
-		{
-			Player.Tap("NextButton");
-			Player.Wait(3f);
-		}
-	}
+	void Open(int page) { OpenStory(StoryCharacter.Oops, page); }
 
-	static FateAnimator Fate(string name) { return Player.Find(name).GetComponent<FateAnimator>(); }
 	static AudioSource Sound(string name) { return GameObject.Find("Sound Manager").transform.Find("SFX/Oops/" + name).GetComponent<AudioSource>(); }
 	static int Links() { return Object.FindObjectsOfType<OopsStory1_PasteLink>().Count(l => l.name.StartsWith("Link_")); }
-
-	static List<string> Completed(FateAnimator fate)
-	{
-		List<string> seen = new List<string>();
-		fate.AnimationCompleted += (a, s) => seen.Add(s.name);
-		return seen;
-	}
-
-	static void Move(Vector3 from, Vector3 by, int frames)
-	{
-		Player.Press(from);
-		for (int i = 1; i <= frames; i++)
-		{
-			Player.PointerAt(from + by * ((float)i / frames));
-			Engine.Step(Player.Frame);
-		}
-	}
 
 	[Fact]
 	public void Page1HoldingTheTubeSquirtsPasteThatLandsAndIsFlungAway()

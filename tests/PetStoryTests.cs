@@ -5,37 +5,9 @@ using Xunit;
 
 public class PetStoryTests : World
 {
-	void Open(int page)
-	{
-		StoryScreen.currentCharacter = StoryCharacter.Pet;
-		Start("StoryScreen");
-		Player.Wait(2.5f);
-		for (int i = 1; i < page; i++)
-		{
-			Player.Tap("NextButton");
-			Player.Wait(3f);
-		}
-	}
+	void Open(int page) { OpenStory(StoryCharacter.Pet, page); }
 
-	static FateAnimator Fate(string name) { return Player.Find(name).GetComponent<FateAnimator>(); }
 	static bool Asked(string sound) { return Player.Lines.Contains("[Warning] Cannot find sound: SFX/Pet/" + sound); }
-
-	static List<string> Completed(FateAnimator fate)
-	{
-		List<string> seen = new List<string>();
-		fate.AnimationCompleted += (a, s) => seen.Add(s.name);
-		return seen;
-	}
-
-	static void Move(Vector3 from, Vector3 by, int frames)
-	{
-		Player.Press(from);
-		for (int i = 1; i <= frames; i++)
-		{
-			Player.PointerAt(from + by * ((float)i / frames));
-			Engine.Step(Player.Frame);
-		}
-	}
 
 	[Fact]
 	public void Page1SleepingPetToysAndSpring()

@@ -1,5 +1,6 @@
 // Each test starts from a clean world and a fresh PlayerPrefs folder; the engine is one static world, so tests run one at a time.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -11,6 +12,37 @@ public abstract class World : IDisposable
 	protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "games-test-" + Guid.NewGuid().ToString("N"));
 
 	protected void Start(string screen) { Player.Start(screen, dataFolder); }
+
+	protected void OpenStory(StoryCharacter character, int page)
+	{
+		StoryScreen.currentCharacter = character;
+		Start("StoryScreen");
+		Player.Wait(2.5f);
+		for (int i = 1; i < page; i++)
+		{
+			Player.Tap("NextButton");
+			Player.Wait(3f);
+		}
+	}
+
+	protected static FateAnimator Fate(string name) { return Player.Find(name).GetComponent<FateAnimator>(); }
+
+	protected static List<string> Completed(FateAnimator fate)
+	{
+		List<string> seen = new List<string>();
+		fate.AnimationCompleted += (a, s) => seen.Add(s.name);
+		return seen;
+	}
+
+	protected static void Move(Vector3 from, Vector3 by, int frames)
+	{
+		Player.Press(from);
+		for (int i = 1; i <= frames; i++)
+		{
+			Player.PointerAt(from + by * ((float)i / frames));
+			Engine.Step(Player.Frame);
+		}
+	}
 
 	public virtual void Dispose()
 	{

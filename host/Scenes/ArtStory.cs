@@ -16,29 +16,16 @@ public static partial class Scenes
 				Resources.Add("Sounds/SFX/Art/" + s, new AudioClip(s, 1f));
 	}
 
-	static GameObject ArtTouch(string name, Transform parent, float x, float y, float w, float h, float z = 0f)
-	{
-		GameObject go = Obj(name, parent, x, y, z);
-		Add<BoxCollider2D>(go).size = new Vector2(w, h);
-		Add<tk2dUIItem>(go);
-		return go;
-	}
-
 	static ArtStory_ArtIdler ArtFate(GameObject go, params string[] specs)
 	{
 		Fate(go, new[] { "IdleBreathe:60", "TailWag", "Wave", "Look", "IdleNod", "IdleLaugh", "#EyeR", "#EyeL", "#BlinkR", "#BlinkL", "#TailTip" }.Concat(specs).ToArray());
 		return Add<ArtStory_ArtIdler>(go);
 	}
 
-	static T ArtPage<T>(string name) where T : StoryPage
-	{
-		return Add<T>(Obj(name));
-	}
-
 	static void ArtStory1()
 	{
 		Transform page = BlankPage("ArtStory1").transform;
-		GameObject tube = ArtTouch("PaintTube", page, 0f, 400f, 500f, 300f);
+		GameObject tube = Box("PaintTube", page, 0f, 400f, 500f, 300f, true);
 		ArtStory1_Nozzle n = Add<ArtStory1_Nozzle>(tube);
 		n.button = tube.GetComponent<tk2dUIItem>();
 		n.paintTube = Fate(tube, "Start:15", "SquirtingLoop:20", "End:15");
@@ -51,12 +38,12 @@ public static partial class Scenes
 
 	static void ArtStory2()
 	{
-		ArtStory2 p = ArtPage<ArtStory2>("ArtStory2");
+		ArtStory2 p = Page<ArtStory2>("ArtStory2");
 		GameObject art = Obj("Art2", p.transform, -400f, -200f);
 		p.artIdler = ArtFate(art, "Aim", "Fire:20@8=Fire");
 		p.art = art.GetComponent<FateAnimator>();
 		p.tailTip = art.transform.Find("4-TailTip").GetComponent<FateSprite>();
-		p.tailButton = ArtTouch("Tail", p.transform, 0f, -300f, 200f, 200f).GetComponent<tk2dUIItem>();
+		p.tailButton = Box("Tail", p.transform, 0f, -300f, 200f, 200f, true).GetComponent<tk2dUIItem>();
 		p.splatHolder = Obj("Wall", p.transform, 500f, 200f).transform;
 		GameObject splat = Obj("Splat");
 		p.splatPrefab = Fate(splat, "Splat:15");
@@ -66,19 +53,19 @@ public static partial class Scenes
 
 	static void ArtStory3()
 	{
-		ArtStory3 p = ArtPage<ArtStory3>("ArtStory3");
+		ArtStory3 p = Page<ArtStory3>("ArtStory3");
 		p.burst = Fate(Obj("Burst", p.transform), "Burst:15", "Loop:10");
 		p.brushes = new ArtStory3_Brush[3];
 		p.hiddenArts = new ArtStory3_HiddenArt[3];
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject brush = ArtTouch("Brush" + (i + 1), p.transform, -500f + 500f * i, -600f, 120f, 700f);
+			GameObject brush = Box("Brush" + (i + 1), p.transform, -500f + 500f * i, -600f, 120f, 700f, true);
 			brush.GetComponent<BoxCollider2D>().center = new Vector2(0f, 350f);
 			ArtStory3_Brush b = p.brushes[i] = Add<ArtStory3_Brush>(brush);
 			b.page = p;
 			b.minAngle = -30;
 			b.maxAngle = 30;
-			GameObject art = ArtTouch("HiddenArt" + (i + 1), brush.transform, 170f, 400f, 200f, 250f, -1f);
+			GameObject art = Box("HiddenArt" + (i + 1), brush.transform, 170f, 400f, 200f, 250f, true, -1f);
 			ArtStory3_HiddenArt h = p.hiddenArts[i] = Add<ArtStory3_HiddenArt>(art);
 			h.item = art.GetComponent<tk2dUIItem>();
 			h.art = Fate(art, "BrushPose");
@@ -88,11 +75,11 @@ public static partial class Scenes
 
 	static void ArtStory4()
 	{
-		ArtStory4 p = ArtPage<ArtStory4>("ArtStory4");
+		ArtStory4 p = Page<ArtStory4>("ArtStory4");
 		p.artSpots = new ArtStory4_ArtSpot[3];
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject spot = ArtTouch("Spot" + (i + 1), p.transform, -600f + 600f * i, -300f + 250f * (i % 2), 300f, 300f);
+			GameObject spot = Box("Spot" + (i + 1), p.transform, -600f + 600f * i, -300f + 250f * (i % 2), 300f, 300f, true);
 			ArtStory4_ArtSpot s = p.artSpots[i] = Add<ArtStory4_ArtSpot>(spot);
 			s.item = spot.GetComponent<tk2dUIItem>();
 			s.artHolder = Obj("ArtHolder", spot.transform).transform;
@@ -107,8 +94,8 @@ public static partial class Scenes
 
 	static void ArtStory5()
 	{
-		ArtStory5 p = ArtPage<ArtStory5>("ArtStory5");
-		GameObject art = ArtTouch("ArtBlast", p.transform, -500f, -200f, 400f, 500f);
+		ArtStory5 p = Page<ArtStory5>("ArtStory5");
+		GameObject art = Box("ArtBlast", p.transform, -500f, -200f, 400f, 500f, true);
 		p.artButton = art.GetComponent<tk2dUIItem>();
 		p.artIdler = ArtFate(art, "BlastLoop:20");
 		p.art = art.GetComponent<FateAnimator>();
@@ -131,7 +118,7 @@ public static partial class Scenes
 
 	static void ArtStory6()
 	{
-		ArtStory6 p = ArtPage<ArtStory6>("ArtStory6");
+		ArtStory6 p = Page<ArtStory6>("ArtStory6");
 		GameObject art = Obj("Art6", p.transform);
 		p.art = art.transform;
 		p.artIdler = ArtFate(art, "JumpUpAndDown:45");
@@ -139,7 +126,7 @@ public static partial class Scenes
 		p.puddles = new ArtStory6_Puddle[3];
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject pud = ArtTouch("Puddle" + (i + 1), p.transform, -600f + 600f * i, -400f + 150f * i, 400f, 200f);
+			GameObject pud = Box("Puddle" + (i + 1), p.transform, -600f + 600f * i, -400f + 150f * i, 400f, 200f, true);
 			pud.transform.localScale = Vector3.one * (1f - 0.2f * i);
 			ArtStory6_Puddle pp = p.puddles[i] = Add<ArtStory6_Puddle>(pud);
 			pp.item = pud.GetComponent<tk2dUIItem>();
@@ -155,15 +142,15 @@ public static partial class Scenes
 
 	static void ArtStory7()
 	{
-		ArtStory7 p = ArtPage<ArtStory7>("ArtStory7");
+		ArtStory7 p = Page<ArtStory7>("ArtStory7");
 		Add<ArtGame_AssetBundleManager>(Obj("ArtGame_AssetBundleManager", p.transform));
 		GameObject gallery = Obj("Gallery", p.transform, -1024f);
 		tk2dUIScrollableArea scroll = p.scrollArea = Add<tk2dUIScrollableArea>(gallery);
 		scroll.contentLength = 6144f;
 		scroll.visibleAreaLength = 2048f;
-		scroll.backgroundUIItem = ArtTouch("GalleryWall", gallery.transform, 1024f, 0f, 2048f, 1536f, 50f).GetComponent<tk2dUIItem>();
+		scroll.backgroundUIItem = Box("GalleryWall", gallery.transform, 1024f, 0f, 2048f, 1536f, true, 50f).GetComponent<tk2dUIItem>();
 		Transform content = (scroll.contentContainer = Obj("Content", gallery.transform)).transform;
-		GameObject art = ArtTouch("Art7", Obj("ArtWalker", content, 1024f, -550f).transform, 0f, 0f, 300f, 400f, -5f);
+		GameObject art = Box("Art7", Obj("ArtWalker", content, 1024f, -550f).transform, 0f, 0f, 300f, 400f, true, -5f);
 		p.artButton = art.GetComponent<tk2dUIItem>();
 		p.artIdler = ArtFate(art, "JumpUpAndDown", "Walk:20");
 		p.art = art.GetComponent<FateAnimator>();
@@ -172,13 +159,13 @@ public static partial class Scenes
 		for (int i = 0; i < names.Length; i++)
 		{
 			float x = 500f + 1200f * i;
-			GameObject frame = ArtTouch(names[i], content, x, 450f, 500f, 400f);
+			GameObject frame = Box(names[i], content, x, 450f, 500f, 400f, true);
 			frame.GetComponent<BoxCollider2D>().center = new Vector2(0f, -200f);
 			Add<tk2dSprite>(frame).SetSprite("Frame1");
 			Add<ArtStory7_Frame>(frame);
 			Obj("Photo", frame.transform, 0f, -200f, -1f).AddComponent<tk2dSpriteFromTexture>().gameObject.SetActive(false);
 			frames[i] = frame.transform;
-			GameObject light = ArtTouch("Lamp" + (i + 1), content, x + 400f, 600f, 150f, 120f);
+			GameObject light = Box("Lamp" + (i + 1), content, x + 400f, 600f, 150f, 120f, true);
 			Add<tk2dSprite>(light).SetSprite("LightOn");
 			Add<ArtStory7_Light>(light);
 		}
@@ -186,7 +173,7 @@ public static partial class Scenes
 		string[] monsters = { "MrScarfyNeck", "MrEyeballSlug", "MrDragonBall" };
 		for (int i = 0; i < monsters.Length; i++)
 		{
-			GameObject m = ArtTouch(monsters[i], content, 1700f + 1500f * i, -200f, 300f, 250f);
+			GameObject m = Box(monsters[i], content, 1700f + 1500f * i, -200f, 300f, 250f, true);
 			Add<tk2dSprite>(m);
 			ArtStory7_Monster monster = Add<ArtStory7_Monster>(m);
 			monster.item = m.GetComponent<tk2dUIItem>();

@@ -15,19 +15,6 @@ public static partial class Scenes
 				Resources.Add("Sounds/SFX/Goobert/" + s, new AudioClip(s, s.Contains("loop") ? 2f : 1f));
 	}
 
-	static T GoobertPage<T>(string name) where T : StoryPage
-	{
-		return Add<T>(Obj(name));
-	}
-
-	static GameObject GoobertTouch(string name, Transform parent, float x, float y, float w, float h)
-	{
-		GameObject go = Obj(name, parent, x, y);
-		Add<BoxCollider2D>(go).size = new Vector2(w, h);
-		Add<tk2dUIItem>(go);
-		return go;
-	}
-
 	static GoobertIdler GoobertFate(GameObject go, params string[] specs)
 	{
 		Fate(go, new[] { "IdleBreathe:60", "IdleGlasses:60", "Excited:30", "Nod:30", "#EyeR", "#EyeL", "#BlinkR", "#BlinkL" }.Concat(specs).ToArray());
@@ -41,12 +28,12 @@ public static partial class Scenes
 
 	static void GoobertStory1()
 	{
-		GoobertStory1 page = GoobertPage<GoobertStory1>("GoobertStory1");
+		GoobertStory1 page = Page<GoobertStory1>("GoobertStory1");
 		page.tubeColors = new[] { Color.green, Color.magenta, Color.cyan };
 		page.bubbleColors = new[] { Color.yellow, Color.white, Color.blue };
 		page.tubes = Enumerable.Range(0, 3).Select(i =>
 		{
-			GameObject tube = GoobertTouch("Tube" + (i + 1), page.transform, i * 600f - 600f, 0f, 300f, 700f);
+			GameObject tube = Box("Tube" + (i + 1), page.transform, i * 600f - 600f, 0f, 300f, 700f, true);
 			Fate(tube, "Tap:30", "#Bubble", "#Fill", "#Cap");
 			return Add<GoobertStory1_Tube>(tube);
 		}).ToArray();
@@ -54,10 +41,10 @@ public static partial class Scenes
 
 	static void GoobertStory2()
 	{
-		GoobertStory2 page = GoobertPage<GoobertStory2>("GoobertStory2");
+		GoobertStory2 page = Page<GoobertStory2>("GoobertStory2");
 		Transform root = page.transform;
 		page.stir = Fate(Obj("Pot", root, -200f, -100f), "Stir:60");
-		page.dragButton = GoobertTouch("Handle", root, 0f, -450f, 200f, 200f).GetComponent<tk2dUIItem>();
+		page.dragButton = Box("Handle", root, 0f, -450f, 200f, 200f, true).GetComponent<tk2dUIItem>();
 		page.left = Obj("Left", root, -400f, -450f).transform;
 		page.right = Obj("Right", root, 400f, -450f).transform;
 		page.goobertIdler = GoobertFate(Obj("GoobertFate", root, 700f, -200f));
@@ -73,7 +60,7 @@ public static partial class Scenes
 
 	static void GoobertStory3()
 	{
-		GoobertStory3 page = GoobertPage<GoobertStory3>("GoobertStory3");
+		GoobertStory3 page = Page<GoobertStory3>("GoobertStory3");
 		Transform content = page.content = Obj("Content", page.transform, 0f, 2000f).transform;
 		Rigidbody2D dragger = Add<Rigidbody2D>(Obj("Dragger", content, 0f, -2000f));
 		dragger.isKinematic = true;
@@ -125,7 +112,7 @@ public static partial class Scenes
 
 	static void GoobertStory4()
 	{
-		GoobertStory4 page = GoobertPage<GoobertStory4>("GoobertStory4");
+		GoobertStory4 page = Page<GoobertStory4>("GoobertStory4");
 		Transform root = page.transform;
 		page.goobertHolder = Obj("GoobertHolder", root, 0f, -450f).transform;
 		GameObject goobert = Obj("GoobertStretch");
@@ -174,9 +161,9 @@ public static partial class Scenes
 
 	static void GoobertStory5()
 	{
-		GoobertStory5 page = GoobertPage<GoobertStory5>("GoobertStory5");
+		GoobertStory5 page = Page<GoobertStory5>("GoobertStory5");
 		Transform root = page.transform;
-		GameObject goobert = GoobertTouch("GoobertBody", root, 0f, -300f, 300f, 400f);
+		GameObject goobert = Box("GoobertBody", root, 0f, -300f, 300f, 400f, true);
 		page.goobertIdler = GoobertFate(goobert, "Walk:30", "Catch:30");
 		page.goobert = goobert.GetComponent<FateAnimator>();
 		page.dragButton = goobert.GetComponent<tk2dUIItem>();
@@ -188,10 +175,10 @@ public static partial class Scenes
 
 	static void GoobertStory6()
 	{
-		GoobertStory6 page = GoobertPage<GoobertStory6>("GoobertStory6");
+		GoobertStory6 page = Page<GoobertStory6>("GoobertStory6");
 		tk2dUIScrollableArea scroll = page.scrollArea = Add<tk2dUIScrollableArea>(Obj("ScrollArea", page.transform));
 		Transform shelf = (scroll.contentContainer = Obj("Shelf", scroll.transform)).transform;
-		scroll.backgroundUIItem = GoobertTouch("ShelfBackground", scroll.transform, 0f, -500f, 2048f, 400f).GetComponent<tk2dUIItem>();
+		scroll.backgroundUIItem = Box("ShelfBackground", scroll.transform, 0f, -500f, 2048f, 400f, true).GetComponent<tk2dUIItem>();
 		scroll.contentLength = 3848f;
 		scroll.visibleAreaLength = 2048f;
 		page.bottleButtons = Enumerable.Range(0, 4).Select(i => Add<tk2dUIItem>(Obj("Bottle" + (i + 1), shelf, i * 600f, 150f))).ToArray();
@@ -201,7 +188,7 @@ public static partial class Scenes
 
 	static void GoobertStory7()
 	{
-		GoobertStory7 page = GoobertPage<GoobertStory7>("GoobertStory7");
+		GoobertStory7 page = Page<GoobertStory7>("GoobertStory7");
 		page.goobertIdler = GoobertFate(Obj("GoobertFate", page.transform, 500f, -200f));
 		page.goobert = page.goobertIdler.GetComponent<FateAnimator>();
 		page.webCamPlane = Obj("WebCamPlane", page.transform, -300f, 0f, 10f);

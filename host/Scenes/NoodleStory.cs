@@ -16,35 +16,21 @@ public static partial class Scenes
 				Resources.Add("Sounds/SFX/Noodle/" + s, new AudioClip(s, 1f));
 	}
 
-	static T NoodlePage<T>(string name) where T : StoryPage
-	{
-		return Add<T>(Obj(name));
-	}
-
-	static GameObject NoodleBox(string name, Transform parent, float x, float y, float w, float h, bool item = false, float z = 0f)
-	{
-		GameObject go = Obj(name, parent, x, y, z);
-		Add<BoxCollider2D>(go).size = new Vector2(w, h);
-		if (item)
-			Add<tk2dUIItem>(go);
-		return go;
-	}
-
 	// Noodle standing on the floor (his page lets him fall once it is played): a body with a box, the floor under him stopping his fall.
 	static GameObject NoodleBody(string name, Transform page, bool item, params string[] fate)
 	{
-		GameObject noodle = NoodleBox(name, page, 0f, -300f, 300f, 300f, item);
+		GameObject noodle = Box(name, page, 0f, -300f, 300f, 300f, item);
 		Add<Rigidbody2D>(noodle).isKinematic = true;
 		Fate(noodle, fate);
-		Add<RestingFloor>(NoodleBox("Ground", page, 0f, -500f, 2048f, 100f));
+		Add<RestingFloor>(Box("Ground", page, 0f, -500f, 2048f, 100f));
 		return noodle;
 	}
 
 	static void NoodleStory1()
 	{
-		NoodleStory1 p = NoodlePage<NoodleStory1>("NoodleStory1");
+		NoodleStory1 p = Page<NoodleStory1>("NoodleStory1");
 		p.noodle = Fate(Obj("Noodle1", p.transform, -600f, -300f), "Default", "Idle1:60", "Idle2:60", "Idle3:60", "Dance:60", "Nod:30");
-		p.dragButton = NoodleBox("Stove", p.transform, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
+		p.dragButton = Box("Stove", p.transform, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
 		GameObject finger = Obj("Finger", p.transform, 0f, -2000f);
 		Add<CircleCollider2D>(finger).radius = 60f;
 		Add<Rigidbody2D>(finger).isKinematic = true;
@@ -58,14 +44,14 @@ public static partial class Scenes
 			p.pans[i] = Add<NoodleStory1_Pan>(pan);
 			p.pans[i].panNum = i + 1;
 		}
-		GameObject flour = NoodleBox("Flour", p.transform, -200f, -400f, 300f, 200f, true, -1f);
+		GameObject flour = Box("Flour", p.transform, -200f, -400f, 300f, 200f, true, -1f);
 		Add<ParticleSystem>(flour);
 		Add<NoodleStory1_Flour>(flour);
 	}
 
 	static void NoodleStory2()
 	{
-		NoodleStory2 p = NoodlePage<NoodleStory2>("NoodleStory2");
+		NoodleStory2 p = Page<NoodleStory2>("NoodleStory2");
 		p.noodle = Fate(Obj("Noodle2", p.transform, -500f, 0f), "Idle:60", "Nod:30", "Spin:45");
 		for (int i = 0; i < 3; i++)
 		{
@@ -79,7 +65,7 @@ public static partial class Scenes
 
 	static void NoodleStory3()
 	{
-		NoodleStory3 p = NoodlePage<NoodleStory3>("NoodleStory3");
+		NoodleStory3 p = Page<NoodleStory3>("NoodleStory3");
 		GameObject noodle = NoodleBody("Noodle3", p.transform, true, "Idle:30", "Fall:30", "Land:15");
 		p.dragButton = noodle.GetComponent<tk2dUIItem>();
 		p.noodle = noodle.GetComponent<FateAnimator>();
@@ -90,8 +76,8 @@ public static partial class Scenes
 
 	static void NoodleStory4()
 	{
-		NoodleStory4 p = NoodlePage<NoodleStory4>("NoodleStory4");
-		GameObject trot = NoodleBox("Trot", p.transform, -400f, -200f, 300f, 400f, true);
+		NoodleStory4 p = Page<NoodleStory4>("NoodleStory4");
+		GameObject trot = Box("Trot", p.transform, -400f, -200f, 300f, 400f, true);
 		p.dragButton = trot.GetComponent<tk2dUIItem>();
 		p.trot = Fate(trot, "Trot:20:loop");
 		p.dough = Fate(Obj("DoughSheet", p.transform, 0f, -400f), "Roll:60");
@@ -101,10 +87,10 @@ public static partial class Scenes
 
 	static void NoodleStory5()
 	{
-		NoodleStory5 p = NoodlePage<NoodleStory5>("NoodleStory5");
+		NoodleStory5 p = Page<NoodleStory5>("NoodleStory5");
 		GameObject noodle = NoodleBody("Noodle", p.transform, false, "Wobble:30", "Still:30", "#Bulge");
 		p.noodle = noodle.GetComponent<FateAnimator>();
-		GameObject grab = NoodleBox("Grab", noodle.transform, 0f, 0f, 300f, 300f, true);
+		GameObject grab = Box("Grab", noodle.transform, 0f, 0f, 300f, 300f, true);
 		grab.collider2D.isTrigger = true;
 		p.dragButton = grab.GetComponent<tk2dUIItem>();
 		Add<RestingFloor>(noodle);
@@ -113,9 +99,9 @@ public static partial class Scenes
 		Add<RageSpline>(dough);
 		NoodleStory5_Dough d = p.dough = Add<NoodleStory5_Dough>(dough);
 		d.rageSpline = dough.GetComponent<RageSpline>();
-		d.left = NoodleBox("Left", dough.transform, -270f, 0f, 200f, 60f).GetComponent<BoxCollider2D>();
-		d.middle = NoodleBox("Middle", dough.transform, 0f, 0f, 300f, 100f).GetComponent<BoxCollider2D>();
-		d.right = NoodleBox("Right", dough.transform, 270f, 0f, 200f, 60f).GetComponent<BoxCollider2D>();
+		d.left = Box("Left", dough.transform, -270f, 0f, 200f, 60f).GetComponent<BoxCollider2D>();
+		d.middle = Box("Middle", dough.transform, 0f, 0f, 300f, 100f).GetComponent<BoxCollider2D>();
+		d.right = Box("Right", dough.transform, 270f, 0f, 200f, 60f).GetComponent<BoxCollider2D>();
 		d.spin = Add<tk2dSprite>(Obj("Spin", noodle.transform, 0f, 200f));
 		d.bulge = noodle.GetComponentInChildren<FateSprite>(true);
 		GameObject spinner = Obj("Spinner", p.transform, 700f, 400f);
@@ -127,7 +113,7 @@ public static partial class Scenes
 
 	static void NoodleStory6()
 	{
-		NoodleStory6 p = NoodlePage<NoodleStory6>("NoodleStory6");
+		NoodleStory6 p = Page<NoodleStory6>("NoodleStory6");
 		p.oven = Fate(Obj("Oven", p.transform, 0f, -300f), "OvenLoop:30");
 		p.smokeHolder = Obj("SmokeHolder", p.transform, 0f, 200f).transform;
 		GameObject smoke = Obj("Smoke");
@@ -140,16 +126,16 @@ public static partial class Scenes
 
 	static void NoodleStory7()
 	{
-		NoodleStory7 p = NoodlePage<NoodleStory7>("NoodleStory7");
+		NoodleStory7 p = Page<NoodleStory7>("NoodleStory7");
 		GameObject noodle = Obj("Noodle7", p.transform, 500f, 0f);
 		p.noodle = Fate(noodle, "Idle1:60", "Idle2:60", "OpenNod:30", "OpenBrows:30", "Burp:30@15=Burp", "Open:10", "OpenIdle:30", "Close:10", "Bite:15");
 		p.particles = new[] { Add<ParticleSystem>(Obj("BurpParticles", noodle.transform, 0f, 100f)) };
 		p.blast = Add<ParticleSystem>(Obj("Blast", noodle.transform, 0f, 100f));
-		GameObject bite = NoodleBox("BiteArea", noodle.transform, 0f, 100f, 300f, 300f);
+		GameObject bite = Box("BiteArea", noodle.transform, 0f, 100f, 300f, 300f);
 		p.biteArea = bite.GetComponent<Collider2D>();
 		p.biteArea.isTrigger = true;
 		Add<NoodleStory7_BiteArea>(bite).page = p;
-		p.cookiePile = NoodleBox("CookiePile", p.transform, -700f, -500f, 400f, 300f, true).GetComponent<tk2dUIItem>();
+		p.cookiePile = Box("CookiePile", p.transform, -700f, -500f, 400f, 300f, true).GetComponent<tk2dUIItem>();
 		p.cookieHolder = Obj("Cookies", p.transform).transform;
 		GameObject cookie = Obj("Cookie");
 		Add<CircleCollider2D>(cookie).radius = 60f;

@@ -16,42 +16,28 @@ public static partial class Scenes
 				Resources.Add("Sounds/SFX/Oops/" + s, new AudioClip(s, s.Contains("loop") || s.Contains("Snoring") ? 2f : 1f));
 	}
 
-	static T OopsPage<T>(string name) where T : StoryPage
-	{
-		return Add<T>(Obj(name));
-	}
-
-	static GameObject OopsBox(string name, Transform parent, float x, float y, float w, float h, bool item = false, float z = 0f)
-	{
-		GameObject go = Obj(name, parent, x, y, z);
-		Add<BoxCollider2D>(go).size = new Vector2(w, h);
-		if (item)
-			Add<tk2dUIItem>(go);
-		return go;
-	}
-
 	static void OopsStory1()
 	{
-		OopsStory1 page = OopsPage<OopsStory1>("OopsStory1");
+		OopsStory1 page = Page<OopsStory1>("OopsStory1");
 		Transform root = page.transform;
-		GameObject tube = OopsBox("Tube", root, -300f, 150f, 300f, 300f, true);
+		GameObject tube = Box("Tube", root, -300f, 150f, 300f, 300f, true);
 		page.squirtButton = tube.GetComponent<tk2dUIItem>();
 		page.tube = Fate(tube, "Tap:10", "SquirtLoop:15", "Unsquish:10");
 		page.pasteHolder = Obj("PasteHolder", root, -300f, 350f).transform;
-		GameObject link = OopsBox("PasteLink", null, 0f, 0f, 80f, 120f, true);
+		GameObject link = Box("PasteLink", null, 0f, 0f, 80f, 120f, true);
 		Add<Rigidbody2D>(link);
 		page.pastePrefab = Add<OopsStory1_PasteLink>(link);
 		page.pastePrefab.item = link.GetComponent<tk2dUIItem>();
 		Engine.Prefab(link);
-		Add<OopsStoryFloor>(OopsBox("Ground", root, 0f, -850f, 4000f, 400f));
+		Add<OopsStoryFloor>(Box("Ground", root, 0f, -850f, 4000f, 400f));
 	}
 
 	static void OopsStory2()
 	{
-		OopsStory2 page = OopsPage<OopsStory2>("OopsStory2");
+		OopsStory2 page = Page<OopsStory2>("OopsStory2");
 		Transform root = page.transform;
-		page.swipeButton = OopsBox("SwipeArea", root, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
-		GameObject hammock = OopsBox("Hammock", root, 0f, -200f, 700f, 300f, true);
+		page.swipeButton = Box("SwipeArea", root, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
+		GameObject hammock = Box("Hammock", root, 0f, -200f, 700f, 300f, true);
 		page.tapButton = hammock.GetComponent<tk2dUIItem>();
 		page.hammock = Fate(hammock, "ContinuousIdle:60:loop", "Swing:60", "FullSwing:20", "FullSwingEndCW:20", "FullSwingEndCCW:20");
 		GameObject rocker = Obj("Rocker", root, 0f, 300f);
@@ -72,16 +58,16 @@ public static partial class Scenes
 
 	static void OopsStory3()
 	{
-		OopsStory3 page = OopsPage<OopsStory3>("OopsStory3");
+		OopsStory3 page = Page<OopsStory3>("OopsStory3");
 		Transform root = page.transform;
-		GameObject hammock = OopsBox("FateHammock", root, 0f, -200f, 800f, 300f, true);
+		GameObject hammock = Box("FateHammock", root, 0f, -200f, 800f, 300f, true);
 		page.ItemHammock = hammock.GetComponent<tk2dUIItem>();
 		page.FateHammock = Fate(hammock, "ContinuousIdle:60:loop@20=Snore", "SpazzStart:20", "SpazzLoop:30", "SpazzEnd:20", "TapSnore:45");
-		GameObject clock = OopsBox("FateClock", root, 700f, 400f, 250f, 250f, true);
+		GameObject clock = Box("FateClock", root, 700f, 400f, 250f, 250f, true);
 		page.ItemClock = clock.GetComponent<tk2dUIItem>();
 		page.FateClock = Fate(clock, "Default", "StartRing:10", "RingLoop:20", "StopRing:10");
 		page.SpazHome = Obj("SpazHome", root, 0f, -150f).transform;
-		GameObject spaz = OopsBox("BodySpaz", root, 0f, -150f, 200f, 200f);
+		GameObject spaz = Box("BodySpaz", root, 0f, -150f, 200f, 200f);
 		page.BodySpaz = Add<Rigidbody2D>(spaz);
 		page.BodySpaz.mass = 7f;
 		page.BodySpaz.gravityScale = 0f;
@@ -93,12 +79,12 @@ public static partial class Scenes
 		z.SetSprite("SleepyZ");
 		page.SleepyZPrefab = Engine.Prefab(z.gameObject);
 		foreach (Vector2 n in new[] { Vector2.right, Vector2.left, Vector2.up, Vector2.down })
-			Add<OopsStoryWall>(OopsBox("Wall", root, -1124f * n.x, -868f * n.y, n.x != 0f ? 200f : 2448f, n.y != 0f ? 200f : 1936f)).normal = n;
+			Add<OopsStoryWall>(Box("Wall", root, -1124f * n.x, -868f * n.y, n.x != 0f ? 200f : 2448f, n.y != 0f ? 200f : 1936f)).normal = n;
 	}
 
 	static void OopsStory4()
 	{
-		OopsStory4 page = OopsPage<OopsStory4>("OopsStory4");
+		OopsStory4 page = Page<OopsStory4>("OopsStory4");
 		Transform root = page.transform;
 		page.oops = Fate(Obj("Oops4", root, 400f, -100f), "Default", "Idle1:60", "MouthOpen:10", "OpenIdle:30", "MouthCloseFull:10@5=Chomp", "MouthCloseEmpty:10",
 			"Chew1:15", "Chew2:15", "Swallow:15", "PayoffHiccup:45", "PayoffTummyRub:45", "PayoffBurp:45@10=BurpStart@35=BurpEnd", "#blink R", "#blink L", "#Eye R", "#Eye L");
@@ -111,7 +97,7 @@ public static partial class Scenes
 		tk2dSpriteCollectionData foods = tk2dSpriteCollectionData.Create("OopsStory4Foods");
 		page.foods = new[] { "Apple", "Cheese", "Cookie" }.Select((n, i) =>
 		{
-			GameObject go = OopsBox(n, root, i * 300f - 900f, -500f, 200f, 200f, true);
+			GameObject go = Box(n, root, i * 300f - 900f, -500f, 200f, 200f, true);
 			OopsStory4_Food food = Add<OopsStory4_Food>(go);
 			food.item = go.GetComponent<tk2dUIItem>();
 			food.food = Add<tk2dSprite>(Obj("Food", go.transform));
@@ -125,14 +111,14 @@ public static partial class Scenes
 
 	static void OopsStory5()
 	{
-		OopsStory5 page = OopsPage<OopsStory5>("OopsStory5");
+		OopsStory5 page = Page<OopsStory5>("OopsStory5");
 		Transform root = page.transform;
-		page.dragButton = OopsBox("DragArea", root, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
-		GameObject oops = OopsBox("Oops5", root, 0f, 0f, 300f, 300f);
+		page.dragButton = Box("DragArea", root, 0f, 0f, 2048f, 1536f, true, 10f).GetComponent<tk2dUIItem>();
+		GameObject oops = Box("Oops5", root, 0f, 0f, 300f, 300f);
 		page.oops = Fate(oops, "Default", "Idle:60", "Fall:30");
 		Add<Rigidbody2D>(oops).isKinematic = true;
 		page.oopsPhysics = Add<OopsStory5_Oops>(oops);
-		GameObject box = OopsBox("BottleBox", root, 0f, -284f, 400f, 200f);
+		GameObject box = Box("BottleBox", root, 0f, -284f, 400f, 200f);
 		Add<Rigidbody2D>(box).isKinematic = true;
 		SpringJoint2D spring = Add<SpringJoint2D>(box);
 		spring.connectedAnchor = new Vector2(0f, -250f);
@@ -149,7 +135,7 @@ public static partial class Scenes
 			leak.target = Obj("LeakPoint", box.transform, s * 200f, -50f).transform;
 			return leak;
 		}).ToArray();
-		OopsBox("Ground", root, 0f, -600f, 2400f, 200f);
+		Box("Ground", root, 0f, -600f, 2400f, 200f);
 	}
 
 	static void OopsStory6() { BlankPage("OopsStory6"); }

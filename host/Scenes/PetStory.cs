@@ -4,7 +4,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static T PetPage<T>(string name) where T : StoryPage { return Add<T>(Obj(name)); }
 
 	static GameObject PetBox(string name, Transform parent, float x, float y, float w, float h, bool trigger = false)
 	{
@@ -12,13 +11,6 @@ public static partial class Scenes
 		BoxCollider2D box = Add<BoxCollider2D>(go);
 		box.size = new Vector2(w, h);
 		box.isTrigger = trigger;
-		return go;
-	}
-
-	static GameObject PetButton(string name, Transform parent, float x, float y, float w, float h)
-	{
-		GameObject go = PetBox(name, parent, x, y, w, h);
-		Add<tk2dUIItem>(go);
 		return go;
 	}
 
@@ -34,7 +26,7 @@ public static partial class Scenes
 
 	static void PetStory1()
 	{
-		PetStory1 page = PetPage<PetStory1>("PetStory1");
+		PetStory1 page = Page<PetStory1>("PetStory1");
 		Transform root = page.transform;
 		page.PetFate = Fate(Obj("PetStory1_Pet", root, 0f, -300f), "SleepLoop:60:loop");
 		page.SleepyZAnchor = Obj("SleepyZAnchor", root, 150f, -100f).transform;
@@ -42,7 +34,7 @@ public static partial class Scenes
 		z.SetSprite("SleepyZ");
 		page.SleepyZPrefab = Engine.Prefab(z.gameObject);
 		page.MouseBody = PetFinger(root);
-		Add<PetStory1_Toy>(PetButton("PetStory1_Dangleball", root, -500f, 300f, 200f, 200f));
+		Add<PetStory1_Toy>(Box("PetStory1_Dangleball", root, -500f, 300f, 200f, 200f, true));
 		GameObject spring = PetBox("Spring", root, 500f, 200f, 200f, 400f);
 		Fate(spring, "DragDown:30", "HoldLoop:30", "Launch:30");
 		Add<PetStory1_Spring>(spring);
@@ -50,9 +42,9 @@ public static partial class Scenes
 
 	static void PetStory2()
 	{
-		PetStory2 page = PetPage<PetStory2>("PetStory2");
+		PetStory2 page = Page<PetStory2>("PetStory2");
 		Transform root = page.transform;
-		GameObject bowl = PetButton("Bowl", root, -600f, -350f, 400f, 200f);
+		GameObject bowl = Box("Bowl", root, -600f, -350f, 400f, 200f, true);
 		page.Bowl = bowl.GetComponent<tk2dUIItem>();
 		page.FateBowl = Fate(bowl, "Idle", "FlingL:15", "FlingR:15");
 		GameObject pet = Obj("PetStory2_Pet", root, 500f, -100f);
@@ -76,8 +68,8 @@ public static partial class Scenes
 
 	static void PetStory3()
 	{
-		PetStory3 page = PetPage<PetStory3>("PetStory3");
-		GameObject pet = PetButton("PetStory3_Pet", page.transform, 0f, -200f, 500f, 400f);
+		PetStory3 page = Page<PetStory3>("PetStory3");
+		GameObject pet = Box("PetStory3_Pet", page.transform, 0f, -200f, 500f, 400f, true);
 		page.PetItem = pet.GetComponent<tk2dUIItem>();
 		page.PetFate = Fate(pet, "Idle:30:loop", "DigStart:15", "DigLoop:20", "DigStop:15");
 		page.StartPoint = Obj("StartPoint", page.transform, 0f, -300f).transform;
@@ -90,7 +82,7 @@ public static partial class Scenes
 
 	static FateAnimator PetTapFate(string name, Transform parent, float x, float y)
 	{
-		GameObject go = PetButton(name, parent, x, y, 250f, 250f);
+		GameObject go = Box(name, parent, x, y, 250f, 250f, true);
 		Fate(go, "Idle:30:loop:play", "Tap:15");
 		Add<PetStory4_FateTap>(go);
 		return go.GetComponent<FateAnimator>();
@@ -98,7 +90,7 @@ public static partial class Scenes
 
 	static void PetStory4()
 	{
-		PetStory4 page = PetPage<PetStory4>("PetStory4");
+		PetStory4 page = Page<PetStory4>("PetStory4");
 		Transform root = page.transform;
 		page.MouseBody = PetFinger(root);
 		Add<PetStory4_Mouse>(page.MouseBody.gameObject);
@@ -116,8 +108,8 @@ public static partial class Scenes
 
 	static void PetStory5()
 	{
-		PetStory5 page = PetPage<PetStory5>("PetStory5");
-		GameObject pet = PetButton("PetStory5_Pet", page.transform, 100f, 0f, 400f, 400f);
+		PetStory5 page = Page<PetStory5>("PetStory5");
+		GameObject pet = Box("PetStory5_Pet", page.transform, 100f, 0f, 400f, 400f, true);
 		page.PetItem = pet.GetComponent<tk2dUIItem>();
 		Add<Rigidbody2D>(pet).isKinematic = true;
 		page.PetFates = new[] { "FacingLeft", "FacingRight" }.Select(n => Fate(Obj("Fate", Obj(n, pet.transform).transform), "FlyLoop:30:loop@10=Flap", "Hover:30")).ToArray();
@@ -129,9 +121,9 @@ public static partial class Scenes
 
 	static void PetStory6()
 	{
-		PetStory6 page = PetPage<PetStory6>("PetStory6");
+		PetStory6 page = Page<PetStory6>("PetStory6");
 		Transform root = page.transform;
-		GameObject pet = PetButton("PetStory6_Pet", root, 0f, -300f, 400f, 400f);
+		GameObject pet = Box("PetStory6_Pet", root, 0f, -300f, 400f, 400f, true);
 		page.dragButton = pet.GetComponent<tk2dUIItem>();
 		page.pet = Fate(pet, "Idle:30:loop", "Fall:30", "Land:15");
 		Add<Rigidbody2D>(pet);
@@ -151,9 +143,9 @@ public static partial class Scenes
 
 	static void PetStory7()
 	{
-		PetStory7 page = PetPage<PetStory7>("PetStory7");
+		PetStory7 page = Page<PetStory7>("PetStory7");
 		Transform root = page.transform;
-		GameObject pet = PetButton("PetStory7_Pet", root, 0f, -200f, 300f, 300f);
+		GameObject pet = Box("PetStory7_Pet", root, 0f, -200f, 300f, 300f, true);
 		page.PetItem = pet.GetComponent<tk2dUIItem>();
 		Add<Rigidbody2D>(pet).gravityScale = 0f;
 		page.PetFate = Fate(Obj("PetFate", pet.transform), "Loop:30:loop@10=Flap");
