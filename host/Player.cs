@@ -167,16 +167,20 @@ public static class Player
 	static void Describe(GameObject go, int depth, StringBuilder sb)
 	{
 		Vector3 p = go.transform.position;
-		sb.Append(new string(' ', depth * 2)).Append(go.name).Append(string.Format(CultureInfo.InvariantCulture, " ({0:0}, {1:0}, {2:0})", p.x, p.y, p.z));
+		StringBuilder line = new StringBuilder(new string(' ', depth * 2)).Append(go.name).Append(string.Format(CultureInfo.InvariantCulture, " ({0:0}, {1:0}, {2:0})", p.x, p.y, p.z));
+		bool quiet = true;
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			string state = Scenes.Describe(c);
 			if (!string.IsNullOrEmpty(state))
-				sb.Append(' ').Append(state);
+				line.Append(' ').Append(state);
+			quiet &= c is Transform || c is AudioSource && state == null;
 		}
-		sb.Append('\n');
+		StringBuilder children = new StringBuilder();
 		foreach (Transform child in go.transform)
 			if (child.gameObject.activeSelf)
-				Describe(child.gameObject, depth + 1, sb);
+				Describe(child.gameObject, depth + 1, children);
+		if (!quiet || children.Length > 0 || go.transform.childCount == 0 && go.GetComponent<AudioSource>() == null)
+			sb.Append(line).Append('\n').Append(children);
 	}
 }

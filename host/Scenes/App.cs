@@ -16,6 +16,7 @@ public static partial class Scenes
 
 	static readonly string[] sharedSounds = {
 		"SFX/All/intro_eggsplode_01", "SFX/All/sfx_UI_home_button_01", "SFX/All/sfx_UI_game_button_01", "SFX/All/sfx_victory",
+		"SFX/All/sfx_UI_page_flip_01", "SFX/All/sfx_UI_info_card_slide_in_02", "SFX/All/sfx_UI_info_card_slide_out_01",
 		"VoiceOver/All/Sorry Thats Not the Right Code_1_Crumbsters", "VoiceOver/All/Congratulations You Did a Great Job_1_Crumbsters",
 		"VoiceOver/All/Congratulations You Earned a Trophy_3_Crumbsters", "VoiceOver/All/Look At Your Trophys_3_Crumbsters",
 		"VoiceOver/All/Unlock_Noodle", "VoiceOver/All/Unlock_Goobert", "VoiceOver/All/Unlock_Art", "VoiceOver/All/Unlock_Oops", "VoiceOver/All/Unlock_Pet"
