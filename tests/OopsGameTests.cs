@@ -22,7 +22,7 @@ public class OopsGameTests : World
 	}
 
 	static OopsGame_MenuItem Bubble(string tool) { return Object.FindObjectsOfType<OopsGame_MenuItem>().First(b => b.itemName == tool); }
-	static FateAnimator Fate(string path) { return Player.Find("OopsGame/Event/" + path).GetComponent<FateAnimator>(); }
+	static FateAnimator EventFate(string path) { return Player.Find("OopsGame/Event/" + path).GetComponent<FateAnimator>(); }
 
 	static void Pick(string tool)
 	{
@@ -89,7 +89,7 @@ public class OopsGameTests : World
 		OopsGame game = Open("Roller");
 		Pick("Roller");
 		Stroke("ItemRoller", -700f);
-		FateAnimator oops = Fate("FateOops");
+		FateAnimator oops = EventFate("FateOops");
 		Assert.False(oops.GetLayerVisibility("-LINT leg L"));
 		Assert.True(oops.GetLayerVisibility("-LINT body 1"));
 		Stroke("ItemRoller", -1400f);
@@ -103,7 +103,7 @@ public class OopsGameTests : World
 		OopsGame game = Open("Hairbrush");
 		Pick("Hairbrush");
 		Stroke("ItemBrush", -700f);
-		FateAnimator oops = Fate("FateOops");
+		FateAnimator oops = EventFate("FateOops");
 		Assert.False(oops.GetLayerVisibility("spiky16"));
 		Assert.True(oops.GetLayerVisibility("spiky1"));
 		Stroke("ItemBrush", -1400f);
@@ -122,11 +122,11 @@ public class OopsGameTests : World
 			Player.PointerAt(new Vector3(120f + (i == 0 ? 0f : i % 2 == 0 ? 250f : -250f), -100f, 0f));
 			Player.Wait(0.2f);
 			if (i == 3)
-				Assert.True(Fate("FateFoam").IsPlayingSequence("FoamBrushing"));
+				Assert.True(EventFate("FateFoam").IsPlayingSequence("FoamBrushing"));
 		}
 		Player.Release();
 		Player.Wait(0.6f);
-		Assert.Equal("ToothPayoff", Fate("Oops/FateOops").currentSequence.name);
+		Assert.Equal("ToothPayoff", EventFate("Oops/FateOops").currentSequence.name);
 		Fixed(game);
 	}
 
@@ -136,7 +136,7 @@ public class OopsGameTests : World
 		OopsGame game = Open("Sponge");
 		Pick("Sponge");
 		Stroke("ItemSponge", -700f);
-		FateAnimator oops = Fate("FateOops");
+		FateAnimator oops = EventFate("FateOops");
 		Assert.False(oops.GetLayerVisibility("liquid body 1"));
 		Assert.True(oops.GetLayerVisibility("liquid lip"));
 		Assert.NotEqual("oopsgame_oops_sponge-puddle-0001", Player.Find("OopsGame/Event/FateOops/37-puddle").GetComponent<FateSprite>().overrideSpriteName);
@@ -151,7 +151,7 @@ public class OopsGameTests : World
 		OopsGame game = Open("Razor");
 		Pick("Razor");
 		Stroke("ItemRazor", -1400f, 2f);
-		FateAnimator oops = Fate("FateOops");
+		FateAnimator oops = EventFate("FateOops");
 		Assert.Equal("oopsgame_oops_razor-a-brow-r-1-0002", Player.Find("OopsGame/Event/FateOops/5-Brow_R_1").GetComponent<FateSprite>().GetCurrentSpriteDef().name);
 		for (int i = 0; i < 3 && oops.currentSequence.name != "BeardPayoff"; i++)
 			Stroke("ItemRazor", -1400f, 2f);
@@ -168,7 +168,7 @@ public class OopsGameTests : World
 		Assert.Equal("oopsgame-nailL4-0002", Player.Find("OopsGame/Event/FateOops/7-Fingernail_L4").GetComponent<FateSprite>().GetCurrentSpriteDef().name);
 		Assert.Equal(8, Object.FindObjectsOfType<Transform>().Count(t => t.name == "NailParticle"));
 		Stroke("ItemClipper", -1400f);
-		Assert.Equal("NailsPayoff", Fate("FateOops").currentSequence.name);
+		Assert.Equal("NailsPayoff", EventFate("FateOops").currentSequence.name);
 		Fixed(game);
 	}
 
@@ -183,11 +183,11 @@ public class OopsGameTests : World
 		Player.Wait(3f);
 		Assert.True(Player.Find("OopsGame/Event/ItemDryer").transform.position.y > dryer.y + 300f);
 		Assert.NotEqual(0f, Player.Find("OopsGame/Event/ItemDryer/FateDryer").transform.localEulerAngles.z);
-		Assert.Equal("BlowLoop", Fate("Oops/FateOops").currentSequence.name);
+		Assert.Equal("BlowLoop", EventFate("Oops/FateOops").currentSequence.name);
 		Assert.Equal("oopsgame_oops_dryer-puddle-0006", Player.Find("OopsGame/Event/Oops/FateOops/19-puddle rain").GetComponent<FateSprite>().overrideSpriteName);
 		Player.Wait(3f);
 		Player.Release();
-		Assert.Equal("EndPayoff", Fate("Oops/FateOops").currentSequence.name);
+		Assert.Equal("EndPayoff", EventFate("Oops/FateOops").currentSequence.name);
 		Assert.False(SoundManager.instance.isPlayingSound("SFX/Oops/drip"));
 		Fixed(game);
 	}
@@ -199,9 +199,9 @@ public class OopsGameTests : World
 		Pick("Lotion");
 		Player.Tap("ItemLotion");
 		Player.Wait(0.5f);
-		Assert.True(Fate("FateOverlay").currentSequenceTime > 0f);
+		Assert.True(EventFate("FateOverlay").currentSequenceTime > 0f);
 		Player.Wait(0.8f);
-		Assert.Equal("LotionPayoff", Fate("FateOops").currentSequence.name);
+		Assert.Equal("LotionPayoff", EventFate("FateOops").currentSequence.name);
 		Fixed(game);
 	}
 
@@ -212,9 +212,9 @@ public class OopsGameTests : World
 		Pick("Spray");
 		Player.Hold("ItemSpray", 2f);
 		Assert.StartsWith("oopsgame_oops_spray-fungus-puddle-00", Player.Find("OopsGame/Event/FateOops/25-Fungus Puddle").GetComponent<FateSprite>().overrideSpriteName);
-		Assert.NotEqual("EndPayoff", Fate("FateOops").currentSequence.name);
+		Assert.NotEqual("EndPayoff", EventFate("FateOops").currentSequence.name);
 		Player.Hold("ItemSpray", 3.5f);
-		Assert.Equal("EndPayoff", Fate("FateOops").currentSequence.name);
+		Assert.Equal("EndPayoff", EventFate("FateOops").currentSequence.name);
 		Fixed(game);
 	}
 
