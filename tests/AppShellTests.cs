@@ -56,6 +56,17 @@ public class AppShellTests : World
 		Player.Wait(0.3f);
 	}
 
+	void UnlockGoobertAndPlayGame()
+	{
+		OpenSelect();
+		Next();
+		Player.Tap("Goobert/Egg");
+		Player.Wait(1.5f);
+		Player.Tap("Confirm");
+		Player.Wait(1f);
+		Player.Tap("PlayGame");
+	}
+
 	static string Text(string name) { return Player.Find(name).GetComponent<tk2dTextMesh>().text; }
 
 	static void Type(string code)
@@ -148,13 +159,7 @@ public class AppShellTests : World
 		Assert.Equal("StoryScreen", Application.loadedLevelName);
 		Assert.Equal(StoryCharacter.Noodle, StoryScreen.currentCharacter);
 
-		OpenSelect();
-		Next();
-		Player.Tap("Goobert/Egg");
-		Player.Wait(1.5f);
-		Player.Tap("Confirm");
-		Player.Wait(1f);
-		Player.Tap("PlayGame");
+		UnlockGoobertAndPlayGame();
 		Player.Wait(1f);
 		Assert.NotNull(GameObject.Find("DorbenorPopup(Clone)/Dorbenor"));
 		Assert.Equal("SelectScreen", Application.loadedLevelName);
@@ -215,13 +220,7 @@ public class AppShellTests : World
 		Player.Tap("PlayStory");
 		Assert.True(SoundManager.instance.PlaySound("sfx_pan", "SFX", "Noodle").isPlaying);
 
-		OpenSelect();
-		Next();
-		Player.Tap("Goobert/Egg");
-		Player.Wait(1.5f);
-		Player.Tap("Confirm");
-		Player.Wait(1f);
-		Player.Tap("PlayGame");
+		UnlockGoobertAndPlayGame();
 		Player.Wait(3f);
 		SoundManager sound = SoundManager.instance;
 		Assert.True(sound.PlaySound("sfx_slime", "SFX", "Goobert").isPlaying);
