@@ -23,7 +23,6 @@ public class GoobertGameTests : World
 	{
 		base.Dispose();
 		BlenderGame.goobertDone = BlenderGame.playerDone = BlenderGame.fruitOnBoard = BlenderGame.playerDrink = false;
-		Random.seed = System.Environment.TickCount;
 	}
 
 	static string Thought() { return Player.Find("ThoughtCloud").transform.Cast<Transform>().Select(t => t.name).First(n => !n.Contains("Cloud")); }

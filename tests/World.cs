@@ -1,4 +1,4 @@
-// Each test starts from a clean world and a fresh PlayerPrefs folder; the engine is one static world, so tests run one at a time.
+// Each test starts from a clean world, a fresh PlayerPrefs folder and the same random seed; the engine is one static world, so tests run one at a time.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +10,8 @@ using Xunit;
 public abstract class World : IDisposable
 {
 	protected readonly string dataFolder = Path.Combine(Path.GetTempPath(), "games-test-" + Guid.NewGuid().ToString("N"));
+
+	protected World() { UnityEngine.Random.seed = 1; }
 
 	protected void Start(string screen) { Player.Start(screen, dataFolder); }
 
