@@ -122,11 +122,11 @@ public class NoodleGameTests : World
 		Player.Wait(5f);
 	}
 
-	static void Roll()
+	static void Roll(float step = 60f)
 	{
 		for (int i = 0; i < 20 && Active("RollingPin").transform.position.y < 1000f; i++)
 		{
-			Rub(Active("RollingPin"), new Vector3(0f, -400f, 0f), 4);
+			Rub(Active("RollingPin"), new Vector3(0f, -400f, 0f), 4, step);
 			Player.Wait(0.5f);
 		}
 		Player.Wait(1.5f);
@@ -372,5 +372,39 @@ public class NoodleGameTests : World
 		Assert.Equal(progress + DoughWipe.percentClear * 0.05f, BakeryGame.instance.gameComplete, 4);
 		Assert.Equal(-450f, Active("Spatula").transform.position.y, 1);
 		Assert.Equal(-150f, Active("CookieTray").transform.position.y, 1);
+	}
+
+	[Fact]
+	public void FromTheSelectScreenQuickStrokesRollTheDoughTappedCookiesAreBittenAndReplayRollsAgain()
+	{
+		Start("HomeScreen");
+		Player.Wait(0.4f);
+		Player.Tap("HomeScreen");
+		Player.Wait(0.7f);
+		Player.Tap("PlayGame");
+		Player.Wait(1f);
+		Mix();
+		Roll(40f);
+		Assert.Equal(1300f, Active("RollingPin").transform.position.y, 1);
+		Cut();
+		Scrape();
+		Player.Wait(8f);
+
+		BakeObject first = Cookies()[0];
+		float progress = BakeryGame.instance.gameComplete;
+		TapAt(first.gameObject);
+		Assert.Equal(progress + 0.01f, BakeryGame.instance.gameComplete, 3);
+		while (Cookies().Length > 0)
+		{
+			TapAt(Cookies()[0].gameObject);
+			Player.Wait(0.5f);
+		}
+		Assert.False(first.gameObject.activeSelf);
+		Player.Wait(1.5f);
+		Player.Tap("RoundOver_Trophy(Clone)/Replay");
+		Player.Wait(1f);
+		Mix();
+		Roll(40f);
+		Assert.Equal(1300f, Active("RollingPin").transform.position.y, 1);
 	}
 }

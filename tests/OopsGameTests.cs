@@ -257,7 +257,7 @@ public class OopsGameTests : World
 			Assert.Equal(0.97f, game.gameComplete, 3);
 			Pick("Lotion");
 			Player.Tap("ItemLotion");
-			Player.Wait(2.5f);
+			Player.Wait(3.5f);
 			Assert.NotNull(GameObject.Find("RoundOver_Trophy(Clone)/OopsTrophy(Clone)"));
 			Assert.Equal(1, PlayerPrefs.GetInt("OopsTrophy"));
 			Assert.Equal(round, PlayerPrefs.GetInt("OopsTrophyCount"));

@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dUIItem, tk2dUITouch and tk2dUIManager: items raise their events from the host's pointer (hit test of their collider seen by Camera.main) and from SimulateClick().
+// Stand-in for 2D Toolkit's tk2dUIItem, tk2dUITouch and tk2dUIManager: items raise their events from the host's pointer (hit test of their collider seen by Camera.main) and from SimulateClick(); the manager raises them after every script's Update, on every screen.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -136,7 +136,7 @@ public class tk2dUIManager : MonoBehaviour
 			}
 	}
 
-	void Update()
+	void LateUpdate()
 	{
 		bool down = Input.GetMouseButtonDown(0), up = Input.GetMouseButtonUp(0);
 		if (!down && !up && !Input.GetMouseButton(0))
