@@ -44,13 +44,19 @@ public static class Player
 			StoryScreen.currentCharacter = (StoryCharacter)Enum.Parse(typeof(StoryCharacter), screen.Substring(12));
 			screen = "StoryScreen";
 		}
+		// a character's story or game opens directly only once the select screen has unlocked it (Noodle's egg is open from the start)
+		string character = screen == "StoryScreen" ? StoryScreen.currentCharacter.ToString() : screen.EndsWith("Game") ? screen.Substring(0, screen.Length - 4) : null;
+		if (character != null && character != "Noodle" && PlayerPrefs.GetString("Crumbster locked: " + character) != "False")
+		{
+			Debug.Log(character + " is locked: unlock it on the select screen with its code or 30 trophies");
+			screen = "HomeScreen";
+		}
 		if (screen == "HomeScreen")
 			Application.LoadLevel(screen);
 		else
 		{
 			Engine.Build(Scenes.Services);
 			// a character's story or game opened directly gets its sounds loaded, as GameScrollArea does on the select screen
-			string character = screen == "StoryScreen" ? StoryScreen.currentCharacter.ToString() : screen.EndsWith("Game") ? screen.Substring(0, screen.Length - 4) : null;
 			if (character != null)
 			{
 				SoundManager.instance.LoadSFX(character);

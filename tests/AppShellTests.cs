@@ -115,6 +115,7 @@ public class AppShellTests : World
 	{
 		const string sorry = "Sorry Thats Not the Right Code_1_Crumbsters";
 		Start("HomeScreen");
+		PlayerPrefs.SetInt("GoobertTrophyCount", 30);
 		if (Resources.Load("Sounds/VoiceOver/All/" + sorry) == null)
 			Resources.Add("Sounds/VoiceOver/All/" + sorry, new AudioClip(sorry, 2f));
 		ToSelect();
@@ -136,8 +137,6 @@ public class AppShellTests : World
 		Assert.Equal("CRUMBSTER\nUNLOCKED!", Text("RoundOver_Trophy(Clone)/Text"));
 		Player.Tap("Confirm");
 		Next();
-		for (int i = 0; i < 30; i++)
-			Player.Tap("AddTrophy");
 		Player.Tap("Art/Egg");
 		Player.Wait(0.5f);
 		Assert.NotNull(GameObject.Find("Art/Character"));
@@ -313,8 +312,6 @@ public class AppShellTests : World
 		Player.Tap("Art/Egg");
 		Player.Wait(0.5f);
 		Assert.NotNull(GameObject.Find("Art/Character"));
-		Player.Tap("AddTrophy");
-		Assert.Equal(30, PlayerPrefs.GetInt("GoobertTrophyCount"));
 		BaseGame game = new GameObject("Game").AddComponent<BaseGame>();
 		game.EarnTrophy("Goobert");
 		game.gameComplete = 1f;

@@ -9,6 +9,7 @@ public class ArtGameTests : World
 	// Opens the game the way the select screen does (through the fader), with the saved progress and trophies given.
 	void Open(float progress = 0f, int trophies = 0)
 	{
+		Unlock("Art");
 		Start("ArtGame");
 		PlayerPrefs.SetFloat("ArtGame_Progress", progress);
 		PlayerPrefs.SetInt("ArtTrophyCount", trophies);

@@ -10,6 +10,7 @@ public class GoobertGameTests : World
 	// Opens the game the way the select screen does (through the fader), with the saved progress and trophies given.
 	void Open(float progress = 0f, int trophies = 0, int seed = 0)
 	{
+		Unlock("Goobert");
 		Start("GoobertGame");
 		PlayerPrefs.SetFloat("GoobertGame_Progress", progress);
 		PlayerPrefs.SetInt("GoobertTrophyCount", trophies);

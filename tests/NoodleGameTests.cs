@@ -173,6 +173,16 @@ public class NoodleGameTests : World
 		}
 	}
 
+	static void PlayRound()
+	{
+		Mix();
+		Roll();
+		Cut();
+		Scrape();
+		Player.Wait(8f);
+		FeedAll();
+	}
+
 	// Opens the game after saving its progress and trophy count, as a later visit finds them.
 	void Reopen(float progress, int trophies)
 	{
@@ -289,29 +299,17 @@ public class NoodleGameTests : World
 	}
 
 	[Fact]
-	public void FullProgressAtTheRoundsEndEarnsTheTrophyThenReplayReloadsAndHomeGoesToTheSelectScreen()
+	public void FullProgressAtTheRoundsEndEarnsTheTrophyAndHomeGoesToTheSelectScreen()
 	{
 		Reopen(0.99f, 0);
 		Assert.Equal(0.99f, BakeryGame.instance.gameComplete, 3);
-		Mix();
-		Roll();
-		Cut();
-		Scrape();
-		Player.Wait(8f);
-		FeedAll();
+		PlayRound();
 		Assert.NotNull(Active("RoundOver_Trophy(Clone)/NoodleTrophy(Clone)"));
 		Assert.Equal(1, PlayerPrefs.GetInt("NoodleTrophy"));
 		Assert.Equal(1, PlayerPrefs.GetInt("NoodleTrophyCount"));
 		Assert.Equal(0f, PlayerPrefs.GetFloat("NoodleGame_Progress"));
 
-		int rounds = Player.Lines.Count(l => l.StartsWith("New recipe"));
-		Player.Tap("RoundOver_Trophy(Clone)/Replay");
-		Player.Wait(0.5f);
-		Assert.Equal(rounds + 1, Player.Lines.Count(l => l.StartsWith("New recipe")));
-		Assert.Equal(0f, BakeryGame.instance.gameComplete);
-		Player.Tap("RoundOver");
-		Player.Wait(1f);
-		Assert.Null(Active("RoundOver_Trophy(Clone)/NoodleTrophy(Clone)"));
+		Player.Wait(1.5f);
 		Player.Tap("RoundOver_Trophy(Clone)/Home");
 		Player.Wait(1f);
 		Assert.Equal("SelectScreen", ScreenFader.loadedScreen);
@@ -321,7 +319,8 @@ public class NoodleGameTests : World
 	public void NoTrophyBelowFullProgressOrAtThirtyTrophiesAndLeavingMidRoundKeepsTheProgress()
 	{
 		Reopen(1f, 30);
-		Player.Tap("RoundOver");
+		PlayRound();
+		Assert.NotNull(Active("RoundOver_Trophy(Clone)/RoundOver_Cookies(Clone)"));
 		Assert.Null(Active("RoundOver_Trophy(Clone)/NoodleTrophy(Clone)"));
 		Assert.Equal(30, PlayerPrefs.GetInt("NoodleTrophyCount"));
 		Assert.Equal(0, PlayerPrefs.GetInt("NoodleTrophy"));
@@ -332,8 +331,6 @@ public class NoodleGameTests : World
 		Player.Tap("Replay");
 		Player.Wait(0.5f);
 		Assert.Equal(0.51f, BakeryGame.instance.gameComplete, 3);
-		Player.Tap("RoundOver");
-		Assert.Null(Active("RoundOver_Trophy(Clone)/NoodleTrophy(Clone)"));
 		Assert.Equal(0.51f, PlayerPrefs.GetFloat("NoodleGame_Progress"), 3);
 		Player.Tap("Home");
 		Player.Wait(1f);

@@ -8,6 +8,7 @@ public class OopsGameTests : World
 	// Opens the game with the Oops sounds loaded (as the select screen loads them), the next mishap set, and waits for its tool bubbles.
 	OopsGame Open(string mishap = null)
 	{
+		Unlock("Oops");
 		Start("OopsGame");
 		return Ready(mishap);
 	}
@@ -237,8 +238,7 @@ public class OopsGameTests : World
 	[Fact]
 	public void AFullBarShowsTheTrophyHomeGoesToTheSelectScreenAndReplayReloads()
 	{
-		Application.persistentDataPath = dataFolder;
-		PlayerPrefs.SetString("Crumbster locked: Oops", "False");
+		Unlock("Oops");
 		Start("HomeScreen");
 		Player.Wait(0.4f);
 		Player.Tap("HomeScreen");

@@ -8,6 +8,7 @@ public class PetGameTests : World
 
 	void Open(float progress = 0f, int trophies = 0)
 	{
+		Unlock("Pet");
 		Start("PetGame");
 		PlayerPrefs.SetFloat("PetGame_Progress", progress);
 		PlayerPrefs.SetInt("PetTrophyCount", trophies);

@@ -45,4 +45,18 @@ public class StartTests : World
 		Assert.True(AssetsManager.instance.DidCharacterDownloadComplete("Oops"));
 		Assert.Contains(Player.Lines, l => l.Contains("CharacterDownloadFailed: Pet"));
 	}
+
+	[Fact]
+	public void ALockedCharactersGameOrStoryOpensHomeScreenUntilTheSelectScreenUnlocksIt()
+	{
+		Start("ArtGame");
+		Assert.Equal("HomeScreen", Application.loadedLevelName);
+		Assert.Contains("Art is locked: unlock it on the select screen with its code or 30 trophies", Player.Lines);
+		Start("StoryScreen:Pet");
+		Assert.Equal("HomeScreen", Application.loadedLevelName);
+		Unlock("Art");
+		Start("ArtGame");
+		Player.Wait(1f);
+		Assert.Equal("ArtGame", Application.loadedLevelName);
+	}
 }

@@ -12,6 +12,7 @@ public class StoryBookTests : World
 	// Opens the Oops story with the page scene `page` built by `build` on a blank page.
 	void OpenWith(string page, Action<Transform> build)
 	{
+		Unlock("Oops");
 		StoryScreen.currentCharacter = StoryCharacter.Oops;
 		Start("StoryScreen");
 		Engine.SceneLoader = n =>
@@ -35,6 +36,7 @@ public class StoryBookTests : World
 	[Fact]
 	public void ReadAStory()
 	{
+		Unlock("Art");
 		StoryScreen.currentCharacter = StoryCharacter.Art;
 		Start("StoryScreen");
 		Player.Wait(2.5f);

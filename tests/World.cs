@@ -15,8 +15,16 @@ public abstract class World : IDisposable
 
 	protected void Start(string screen) { Player.Start(screen, dataFolder); }
 
+	// Unlocks a character as the select screen saves it, so that its story or game opens directly.
+	protected void Unlock(string character)
+	{
+		Application.persistentDataPath = dataFolder;
+		PlayerPrefs.SetString("Crumbster locked: " + character, "False");
+	}
+
 	protected void OpenStory(StoryCharacter character, int page)
 	{
+		Unlock(character.ToString());
 		StoryScreen.currentCharacter = character;
 		Start("StoryScreen");
 		Player.Wait(2.5f);

@@ -109,7 +109,7 @@ public static partial class Scenes
 			}
 			Character c = Add<Character>(go);
 			c.locked = i > 0;
-			c.unlockCode = shellCharacters[i] + "42";
+			c.unlockCode = System.Guid.NewGuid().ToString("N").Substring(0, 8);
 			c.crackColor = new Color(1f, 0.8f, 0.3f);
 			menu.characters[i] = c;
 		}
@@ -126,7 +126,6 @@ public static partial class Scenes
 		Add<Button_Home>(ShellItem("HomeButton", null, -900f, 650f, -5f));
 		Add<Button_Trophy>(ShellItem("TrophyButton", null, 900f, 650f, -5f));
 		ShellItem("ClearPrefs", null, -900f, -650f, -5f, 100f, 100f);
-		ShellItem("AddTrophy", null, 900f, -650f, -5f, 100f, 100f);
 	}
 
 	static void TrophyScreen()

@@ -91,7 +91,7 @@ public static partial class Scenes
 		Add<TrailRenderer>(trail);
 		Add<SwipeTrail>(trail);
 
-		string[] buttons = { "Home", "Replay", "MixBowl", "FillStatus", "RoundOver" };
+		string[] buttons = { "Home", "Replay", "MixBowl" };
 		for (int i = 0; i < buttons.Length; i++)
 		{
 			GameObject button = Obj(buttons[i], cam.transform, i < 2 ? -960f + 120f * i : 960f, i < 2 ? 700f : 860f - 80f * i, 980f);
