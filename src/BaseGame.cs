@@ -10,7 +10,6 @@ public class BaseGame : MonoBehaviour {
 	public float gameComplete;
 	public bool roundOver;
 	public StatusBar statusBar;
-	private string sceneKey;
 
 	// Use this for initialization
 	void Start () {
@@ -60,7 +59,7 @@ public class BaseGame : MonoBehaviour {
 		}
 		string character = scene.Replace("Game",string.Empty);
 		
-		sceneKey = scene+"_Progress";
+		string sceneKey = scene+"_Progress";
 		
 		gameComplete = PlayerPrefs.GetFloat(sceneKey);
 		trophyCount = PlayerPrefs.GetInt(character+"TrophyCount");
@@ -83,6 +82,7 @@ public class BaseGame : MonoBehaviour {
 	}
 	
 	public void SaveGameProgress() {
+		string sceneKey = ScreenFader.loadedScreen+"_Progress";
 		PlayerPrefs.SetFloat(sceneKey, gameComplete);
 		PlayerPrefs.Save();
 		print("SAVED: "+ sceneKey);

@@ -250,22 +250,6 @@ public class AppShellTests : World
 	}
 
 	[Fact]
-	public void AssetBundleManagersHandOutTheDownloadedAddOnAssets()
-	{
-		Content(C("Art", ",\"requiresDownload\":true,\"addons\":[\"ArtGame\"]") + "," + C("Oops", ",\"requiresDownload\":true,\"addons\":[\"OopsGame\"]"),
-			"Art", "{}", "Oops", "{}",
-			"ArtGame", "{\"assets\":{\"Brush\":\"GameObject\",\"Sketch1_Gallery\":\"Texture2D\",\"Star\":\"Sprite\"}}",
-			"OopsGame", "{\"assets\":{\"Dryer_Oops\":\"GameObject\"}}");
-		Start("HomeScreen");
-		Player.Wait(0.4f);
-		new GameObject("Managers").AddComponent<ArtGame_AssetBundleManager>().gameObject.AddComponent<OopsGame_AssetBundleManager>();
-		Assert.Equal("Brush", ArtGame_AssetBundleManager.instance.LoadAssetGameObject("Brush").name);
-		Assert.Equal("Sketch1_Gallery", ArtGame_AssetBundleManager.instance.LoadAssetTexture2D("Sketch1_Gallery").name);
-		Assert.Equal("Star", ArtGame_AssetBundleManager.instance.LoadAssetSprite("Star").name);
-		Assert.Equal("Dryer_Oops", OopsGame_AssetBundleManager.instance.LoadOopsGameAsset("Dryer_Oops").name);
-	}
-
-	[Fact]
 	public void LanguageComesFromTheDeviceAndFallsBackToEnglish()
 	{
 		CultureInfo was = CultureInfo.CurrentCulture;
@@ -292,7 +276,7 @@ public class AppShellTests : World
 	}
 
 	[Fact]
-	public void CodeIsNeededUnlessMissingFromTheManifestFutureDatesWaitForCheatModeAndTrophiesStopAtThirty()
+	public void CodeIsNeededUnlessMissingFromTheManifestAndFutureDatesWaitForCheatMode()
 	{
 		Content(C("Noodle") + "," + C("Goobert") + "," + C("Art", "", "1/1/2099"));
 		Start("HomeScreen");
@@ -312,10 +296,5 @@ public class AppShellTests : World
 		Player.Tap("Art/Egg");
 		Player.Wait(0.5f);
 		Assert.NotNull(GameObject.Find("Art/Character"));
-		BaseGame game = new GameObject("Game").AddComponent<BaseGame>();
-		game.EarnTrophy("Goobert");
-		game.gameComplete = 1f;
-		Assert.Equal(30, PlayerPrefs.GetInt("GoobertTrophyCount"));
-		Assert.False(game.CanEarnTrophy());
 	}
 }

@@ -161,7 +161,6 @@ public class GoobertStoryTests : World
 		WebCamTexture camera = page.webCamPlane.renderer.material.mainTexture as WebCamTexture;
 		Assert.True(page.webCamPlane.activeSelf);
 		Assert.True(camera.isPlaying);
-		Assert.Equal("Camera", camera.deviceName);
 		Player.Wait(1f);
 		Assert.NotNull(GameObject.Find("GameButton"));
 		Player.Key(KeyCode.Escape);

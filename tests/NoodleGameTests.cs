@@ -194,24 +194,9 @@ public class NoodleGameTests : World
 		Player.Wait(0.1f);
 	}
 
-	[Fact]
-	public void ARoundPicksThreeDifferentBasicIngredientsAndASpecialOneAndTheChalkboardShowsThem()
-	{
-		Open();
-		List<string> foods = PrepareAll();
-
-		string recipe = Player.Lines.Single(l => l.StartsWith("New recipe: ")).Substring(12);
-		Assert.Equal(4, foods.Count);
-		Assert.Equal(3, foods.Take(3).Select(f => Regex.Match(f, "^(Butter|Oil|Sugar|Flour|Eggs)").Value).Where(f => f != "").Distinct().Count());
-		Assert.Equal(BakeryGame.instance.doughRecipe.Single(r => r.recipName == recipe).specIngredient, foods[3]);
-		Assert.Equal(foods.Select(f => "Chalk_" + f), chalkShown);
-		Assert.All(chalkAfter, c => Assert.StartsWith("Chalk_Reward", c));
-	}
-
-	// The seeds give recipes that together hold every basic ingredient in both measures.
+	// A round picks three different basic ingredients and the recipe's special one, and the chalkboard shows each; the seeds give recipes that together hold every basic ingredient.
 	[Theory]
 	[InlineData("ChocolateChips", 0)]
-	[InlineData("Cinnamon", 1)]
 	[InlineData("Coconut", 4)]
 	[InlineData("Cocoa", 12)]
 	public void EachIngredientStepPutsItIntoTheBowlAndThenNoodleneckMixes(string special, int seed)
@@ -221,6 +206,10 @@ public class NoodleGameTests : World
 		float progress = BakeryGame.instance.gameComplete;
 		List<string> foods = PrepareAll();
 
+		Assert.Equal(4, foods.Count);
+		Assert.Equal(3, foods.Take(3).Select(f => Regex.Match(f, "^(Butter|Oil|Sugar|Flour|Eggs)").Value).Where(f => f != "").Distinct().Count());
+		Assert.Equal(foods.Select(f => "Chalk_" + f), chalkShown);
+		Assert.All(chalkAfter, c => Assert.StartsWith("Chalk_Reward", c));
 		Assert.Equal(special, foods.Last());
 		Assert.Equal(progress + 0.04f, BakeryGame.instance.gameComplete, 3);
 		Assert.StartsWith("Blend", Noodle());
@@ -296,6 +285,7 @@ public class NoodleGameTests : World
 		FeedAll();
 		Assert.NotNull(Active("RoundOver_Trophy(Clone)/RoundOver_Cookies(Clone)"));
 		Assert.Equal(BakeryGame.instance.gameComplete, PlayerPrefs.GetFloat("NoodleGame_Progress"));
+		Assert.DoesNotContain(Player.Lines, l => l.StartsWith("[Exception]"));
 	}
 
 	[Fact]

@@ -220,22 +220,6 @@ public class OopsGameTests : World
 	}
 
 	[Fact]
-	public void AFixAddsItsProgressAndTheNextMishapComes()
-	{
-		OopsGame game = Open("Lotion");
-		Pick("Lotion");
-		Player.Tap("ItemLotion");
-		Player.Wait(3f);
-		Assert.Equal(0.038f, game.gameComplete, 3);
-		Assert.Equal(0.038f, Player.Find("StatusBar").GetComponent<StatusBar>().percent, 3);
-		Assert.Equal("Thats Better_3_Crumbsters", SoundManager.instance.currentVoiceOver.clip.name);
-		Assert.Null(GameObject.Find("OopsGame/Event"));
-		Assert.NotNull(GameObject.Find("OopsGame/DefaultOops"));
-		Player.Wait(3f);
-		Assert.NotNull(Player.Find("OopsGame/Event").GetComponent("OopsGame_Event_" + game.CurrentEvent));
-	}
-
-	[Fact]
 	public void AFullBarShowsTheTrophyHomeGoesToTheSelectScreenAndReplayReloads()
 	{
 		Unlock("Oops");

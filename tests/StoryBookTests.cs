@@ -66,9 +66,8 @@ public class StoryBookTests : World
 		Assert.Equal("Art page 7", Text());
 		Assert.Null(GameObject.Find("NextButton"));
 		Assert.Null(GameObject.Find("GameButton"));
-		StoryPage last = Player.Find("ArtStory7").GetComponent<StoryPage>();
-		last.OnInteraction(last);
-		Player.Wait(0.5f);
+		Player.Drag("GalleryWall", -1000f, 0f);
+		Player.Wait(3f);
 		Player.Tap("GameButton");
 		Player.Wait(1f);
 		Assert.Equal("ArtGame", ScreenFader.loadedScreen);

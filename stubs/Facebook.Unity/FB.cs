@@ -1,11 +1,5 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): src only imports the namespace; Init just marks the SDK initialised.
-using System;
-
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): src only imports the namespace (Character.cs); C# needs one type in it for the using to compile.
 namespace Facebook.Unity
 {
-	public static class FB
-	{
-		public static bool IsInitialized { get; private set; }
-		public static void Init(Action onInitComplete = null) { IsInitialized = true; if (onInitComplete != null) onInitComplete(); }
-	}
+	public static class FB { }
 }
