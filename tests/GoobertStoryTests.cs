@@ -26,7 +26,7 @@ public class GoobertStoryTests : World
 	public void Page1TappingATubeFlowsSlimeInARandomColourPair()
 	{
 		GoobertStory1 page = Open<GoobertStory1>(1);
-		Assert.Contains("[Warning] Cannot find sound: Music/All/GoobertStory", Player.Lines);
+		Assert.True(PlayedSound("Music/All/GoobertStory"));
 		FateAnimator tube = Fate("Tube2");
 		Player.Tap("Tube2");
 		Player.Wait(0.5f);

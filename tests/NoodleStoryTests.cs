@@ -26,7 +26,7 @@ public class NoodleStoryTests : World
 	public void Page1DraggingOverThePansBangsEachAndTappingTheFlourPoofsIt()
 	{
 		Open(1);
-		Assert.Contains("[Warning] Cannot find sound: Music/All/NoodleStory", Player.Lines);
+		Assert.True(PlayedSound("Music/All/NoodleStory"));
 		Player.Drag("Stove", 800f, 0f);
 		Assert.True(Played("sfx_noodle_1_pan_01") && Played("sfx_noodle_1_pan_02") && Played("sfx_noodle_1_pan_03"));
 		Player.Tap("Flour");

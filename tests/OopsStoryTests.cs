@@ -186,7 +186,7 @@ public class OopsStoryTests : World
 		Open(5);
 		Move(Vector3.zero, new Vector3(0f, -80f), 20);
 		Player.Release();
-		Assert.Contains("[Warning] Cannot find sound: SFX/Oops/sfx_petstory_shortspring01", Player.Lines);
+		Assert.True(PlayedSound("SFX/Oops/sfx_petstory_shortspring01"));
 		Player.Wait(1f);
 		Assert.All(Object.FindObjectsOfType<OopsStory5_Leak>(), l => Assert.Equal("Default", l.GetComponent<FateAnimator>().currentSequence.name));
 		Assert.True(Player.Find("Oops5").transform.position.y < 150f);

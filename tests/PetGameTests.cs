@@ -159,7 +159,7 @@ public class PetGameTests : World
 			Move(-200f, i % 2 == 0 ? 300f : 100f, 5);
 		Assert.Equal("CatToyLoop", Anim());
 		Assert.True(Progress() > 0f);
-		Assert.Contains(Player.Lines, l => l.Contains("toy_jingle"));
+		Assert.True(PlayedSound("SFX/Pet/toy_jingle_loop"));
 		Player.Release();
 	}
 

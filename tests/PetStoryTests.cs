@@ -7,7 +7,7 @@ public class PetStoryTests : World
 {
 	void Open(int page) { OpenStory(StoryCharacter.Pet, page); }
 
-	static bool Asked(string sound) { return Player.Lines.Contains("[Warning] Cannot find sound: SFX/Pet/" + sound); }
+	static bool Asked(string sound) { return PlayedSound("SFX/Pet/" + sound); }
 
 	[Fact]
 	public void Page1SleepingPetToysAndSpring()
@@ -166,7 +166,7 @@ public class PetStoryTests : World
 		Player.Drag("PetStory7_Pet", -450f, 100f);
 		Player.Wait(0.5f);
 		Assert.True(cloud == null);
-		Assert.Contains(Player.Lines, l => l.StartsWith("[Warning] Cannot find sound: SFX/Pet/cloud_pop_"));
+		Assert.Contains(Enumerable.Range(1, 4), i => Asked("cloud_pop_" + i));
 	}
 
 	[Fact]

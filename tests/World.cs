@@ -27,6 +27,9 @@ public abstract class World : IDisposable
 		}
 	}
 
+	// The clip under Sound Manager/<holder>/<id>/<name> played since the test began (a one-shot) or is playing (a loop).
+	protected static bool PlayedSound(string path) { return SoundManager.instance.timePlaying[path] >= 0f || SoundManager.instance.soundObject.Find(path).audio.isPlaying; }
+
 	protected static FateAnimator Fate(string name) { return Player.Find(name).GetComponent<FateAnimator>(); }
 
 	protected static List<string> Completed(FateAnimator fate)

@@ -1,5 +1,6 @@
 // The app's first screen and its services (AssetsManager, AnalyticsManager), and what every screen has: a camera.
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -14,23 +15,27 @@ public static partial class Scenes
 		return cam;
 	}
 
-	static readonly string[] sharedSounds = {
-		"SFX/All/intro_eggsplode_01", "SFX/All/sfx_UI_home_button_01", "SFX/All/sfx_UI_game_button_01", "SFX/All/sfx_victory",
-		"SFX/All/sfx_UI_page_flip_01", "SFX/All/sfx_UI_info_card_slide_in_02", "SFX/All/sfx_UI_info_card_slide_out_01",
-		"VoiceOver/All/Sorry Thats Not the Right Code_1_Crumbsters", "VoiceOver/All/Congratulations You Did a Great Job_1_Crumbsters",
-		"VoiceOver/All/Congratulations You Earned a Trophy_3_Crumbsters", "VoiceOver/All/Look At Your Trophys_3_Crumbsters",
-		"VoiceOver/All/Unlock_Noodle", "VoiceOver/All/Unlock_Goobert", "VoiceOver/All/Unlock_Art", "VoiceOver/All/Unlock_Oops", "VoiceOver/All/Unlock_Pet"
-	};
+	// Blank clips handed in under Resources/Sounds/<folder>, each name once: "name_0#3" stands for name_01..name_03; loops and voice-overs last 2 seconds.
+	static void Sounds(string folder, string names)
+	{
+		foreach (string s in names.Split('|').SelectMany(s => s.Contains('#') ? Enumerable.Range(1, s[s.Length - 1] - '0').Select(i => s.Substring(0, s.Length - 2) + i) : new[] { s }))
+			if (Resources.Load("Sounds/" + folder + "/" + s) == null)
+				Resources.Add("Sounds/" + folder + "/" + s, new AudioClip(s, s.Contains("loop") || s.Contains("Snoring") || folder.StartsWith("VoiceOver") ? 2f : 1f));
+	}
 
 	public static void Services()
 	{
-		foreach (string sound in sharedSounds)
-			Resources.Add("Sounds/" + sound, new AudioClip(sound.Substring(sound.LastIndexOf('/') + 1), 1f));
+		Sounds("SFX/All", "intro_eggsplode_01|sfx_UI_home_button_01|sfx_UI_game_button_01|sfx_victory|sfx_UI_page_flip_01|sfx_UI_info_card_slide_in_02|sfx_UI_info_card_slide_out_01"
+			+ "|sfx_slice_01|sfx_chomp|sfx_gulp");
+		Sounds("VoiceOver/All", "Sorry Thats Not the Right Code_1_Crumbsters|Congratulations You Did a Great Job_1_Crumbsters|Congratulations You Earned a Trophy_3_Crumbsters"
+			+ "|Look At Your Trophys_3_Crumbsters|Unlock_Noodle|Unlock_Goobert|Unlock_Art|Unlock_Oops|Unlock_Pet");
+		Sounds("Music/All", "NoodleStory|GoobertStory|OopsStory|PetStory");
 		ArtSounds();
 		GoobertStorySounds();
 		NoodleSounds();
 		OopsSounds();
 		OopsStorySounds();
+		PetSounds();
 		AssetsManager assets = Obj("AssetsManager").AddComponent<AssetsManager>();
 		assets.baseURL = Player.ContentURL;
 		assets.defaultManifest = new TextAsset(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Content", assets.appVersion, assets.manifestName)));

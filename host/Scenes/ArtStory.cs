@@ -4,16 +4,14 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// The Art sounds the app keeps under Resources/Sounds/SFX/Art; loaded here as the select screen's LoadCharacter would, once SoundManager is up.
+	// The Art sounds the app keeps under Resources/Sounds/SFX/Art and VoiceOver/Art; loaded as the select screen's LoadCharacter would, once SoundManager is up.
 	public static void ArtSounds()
 	{
-		if (Resources.Load("Sounds/SFX/Art/char_art_Look") == null)
-			foreach (string s in ("char_art_Fire_01|char_art_Fire_02|char_art_Fire_03|sfx_art_2_splat_01|sfx_art_2_splat_02|char_art_EmergeWave_01|char_art_EmergeWave_02|char_art_EmergeWave_03"
-				+ "|char_art_WaveMix|char_art_BrushPose|sfx_art_3_found|sfx_art_3_brushes_loop|sfx_art_4_popup|sfx_art_4_jump_01|char_art_GlitterJump_01|char_art_GlitterJump_02|char_art_GlitterJump_03"
-				+ "|sfx_art_5_blast_loop_01|sfx_art_5_blast_01|sfx_art_5_up|sfx_art_5_down|sfx_art_6_jump_02|char_art_JumpUp_01|char_art_JumpUp_02|char_art_JumpUp_03|char_art_JumpUp_04|char_art_JumpUp_05"
-				+ "|sfx_art_7_walk_loop_01|sfx_art_7_croc_01|sfx_art_7_croc_02|sfx_art_7_fall_01|sfx_art_7_slug_01|char_art_TailWag|char_art_Look|char_art_IdleNod_01|char_art_IdleNod_02|char_art_IdleNod_03"
-				+ "|char_art_IdleLaugh_01|char_art_IdleLaugh_02|char_art_IdleLaugh_03").Split('|'))
-				Resources.Add("Sounds/SFX/Art/" + s, new AudioClip(s, 1f));
+		Sounds("SFX/Art", "char_art_Fire_0#3|sfx_art_2_splat_0#2|char_art_EmergeWave_0#3|char_art_WaveMix|char_art_BrushPose|sfx_art_3_found|sfx_art_3_brushes_loop|sfx_art_4_popup|sfx_art_4_jump_01"
+			+ "|char_art_GlitterJump_0#3|sfx_art_5_blast_loop_01|sfx_art_5_blast_01|sfx_art_5_up|sfx_art_5_down|sfx_art_6_jump_02|char_art_JumpUp_0#5|sfx_art_7_walk_loop_01|sfx_art_7_croc_0#2|sfx_art_7_fall_01"
+			+ "|sfx_art_7_slug_01|char_art_TailWag|char_art_Look|char_art_IdleNod_0#3|char_art_IdleLaugh_0#3|sfx_eraser_hit|sfx_pick_paint|sfx_pick_marker|sfx_pick_sparkles|char_art_NodMix|sfx_Arty_erase_board_01"
+			+ "|sfx_tool_select_01");
+		Sounds("VoiceOver/Art", "Remmy_page_#7");
 	}
 
 	static ArtStory_ArtIdler ArtFate(GameObject go, params string[] specs)

@@ -4,15 +4,18 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// The Goobert sounds the app keeps under Resources/Sounds/SFX/Goobert; loaded here as the select screen's LoadCharacter would, once SoundManager is up.
+	// The Goobert sounds the app keeps under Resources/Sounds/SFX/Goobert and VoiceOver/Goobert; loaded as the select screen's LoadCharacter would, once SoundManager is up.
 	public static void GoobertStorySounds()
 	{
-		if (Resources.Load("Sounds/SFX/Goobert/sfx_goobert_1_tubes") == null)
-			foreach (string s in ("sfx_goobert_1_tubes|sfx_goobert_2_pot_loop_01|sfx_goobert_2_pop_01|sfx_goobert_3_slime_loop_01|char_goobert_Blink|sfx_goobert_4_wallhit_01|sfx_goobert_4_wallhit_02"
-				+ "|sfx_goobert_4_wallhit_03|sfx_goobert_4_wallhit_04|sfx_goobert_5_nozzle_01|sfx_goobert_5_nozzle_02|sfx_goobert_5_drip_01|sfx_goobert_5_splash_02|char_goobert_5_Catch_01|char_goobert_5_Catch_02"
-				+ "|char_goobert_5_Catch_03|sfx_goobert_6_walk_loop|sfx_goobert_6_blink_01|char_goobert_IdleBreathe|char_goobert_IdleGlasses_01|char_goobert_IdleGlasses_02|char_goobert_IdleGlasses_03"
-				+ "|char_goobert_Excited|char_goobert_Nod").Split('|'))
-				Resources.Add("Sounds/SFX/Goobert/" + s, new AudioClip(s, s.Contains("loop") ? 2f : 1f));
+		Sounds("SFX/Goobert", "sfx_goobert_1_tubes|sfx_goobert_2_pot_loop_01|sfx_goobert_2_pop_01|sfx_goobert_3_slime_loop_01|char_goobert_Blink|sfx_goobert_4_wallhit_0#4|sfx_goobert_5_nozzle_0#2"
+			+ "|sfx_goobert_5_drip_01|sfx_goobert_5_splash_02|char_goobert_5_Catch_0#3|sfx_goobert_6_walk_loop|sfx_goobert_6_blink_01|char_goobert_IdleBreathe|char_goobert_IdleGlasses_0#3|char_goobert_Excited"
+			+ "|char_goobert_Nod|goobert_game_blender_finish|sfx_blender_button_click_01|sfx_blender_spin_01|char_goobert_PointHint|sfx_player_drinks_01|sfx_goobert_drinks_01|sfx_fruit_toss_0#2|Dull thud"
+			+ "|food_in_blender_dropsplat_0#2|sfx_chop_fruit_01|sfx_peel_fruit_01|char_goobert_LookLeft|char_goobert_Scratch|char_goobert_WrongSelect|char_goobert_BlenderJump|char_goobert_GetDrink"
+			+ "|char_goobert_Dizzy|char_goobert_ReturnJump|sfx_glass_clink_01|goobert_straw_extend01|sfx_cup_fill_01|goobert_straw_retract02|sfx_goobert_burp_01|char_goobert_Burp|sfx_lid_pop_01|goobert_foodput_down");
+		Sounds("VoiceOver/Goobert", "Goobert_page_#7|Were Ready To Blend_NEW_3_Goobert|Woah What A Ride_3_Crumbsters|Now Were Ready to Put The Cap_1_Crumbsters|Grab The Apple_2_Crumbsters"
+			+ "|Grab The Avocado_1_Crumbsters|Grab The Banana_2_Crumbsters|Grab The Blueberries_1_Crumbsters|Grab The Carrot_1_Crumbsters|Grab The Grapes_2_Crumbsters|Grab The Kiwi_1_Crumbsters"
+			+ "|Grab The Orange_2_Crumbsters|Grab The Pear_1_Crumbsters|Grab The Strawberries_3_Crumbsters|Now Put It On_2_Crumbsters|Now Slice It Up_2_Crumbsters|Now Peel It_1_Crumbters"
+			+ "|Now Drop It In The_2_Crumbsters|Touch The Glass To_3_Crumbsters");
 	}
 
 	static GoobertIdler GoobertFate(GameObject go, params string[] specs)

@@ -1,19 +1,22 @@
 // Noodle's story pages NoodleStory1..7 and the Noodle sounds they play: blank placeholders with the objects, bodies, colliders, Fate sequences/triggers and fields the page scripts use.
-using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	// The Noodle sounds the app keeps under Resources/Sounds/SFX/Noodle (Noodle has no download); loaded as the select screen's LoadCharacter would, once SoundManager is up.
+	// The Noodle sounds the app keeps under Resources/Sounds/SFX/Noodle and VoiceOver/Noodle (Noodle has no download); loaded as the select screen's LoadCharacter would, once SoundManager is up.
 	static void NoodleSounds()
 	{
-		if (Resources.Load("Sounds/SFX/Noodle/dough_down") == null)
-			foreach (string s in ("sfx_noodle_1_flour_poof_01|sfx_noodle_1_pan_0#3|sfx_noodle_2_soup_loop_01|sfx_noodle_2_bubble_pop_01|char_noodle_2_Idle|char_noodle_2_Nod|char_noodle_2_Spin"
-				+ "|char_noodle_3_Whee_0#4|sfx_noodle_3_splash_01|salad_#5|sfx_noodle_4_dough_loop_01|char_noodle_5_Spin_0#4|sfx_noodle_5_pizza_twirl_loop_01|dough_hit_face_#3|char_noodle_5_Toss|dough_down"
-				+ "|char_noodle_6_Oven_0#6|sfx_noodle_6_smoke_loop|sfx_noodle_6_smoke|char_noodle_7_Idle1|char_noodle_7_Idle2|char_noodle_7_OpenNod|char_noodle_7_OpenBrows|char_noodle_7_Open_0#6"
-				+ "|char_noodle_7_Burp_0#4|sfx_noodle_7_cookie_toss_01|sfx_noodle_7_munch_01").Split('|')
-				.SelectMany(s => s.Contains('#') ? Enumerable.Range(1, s[s.Length - 1] - '0').Select(i => s.Substring(0, s.Length - 2) + i) : new[] { s }))
-				Resources.Add("Sounds/SFX/Noodle/" + s, new AudioClip(s, 1f));
+		Sounds("SFX/Noodle", "sfx_noodle_1_flour_poof_01|sfx_noodle_1_pan_0#3|sfx_noodle_2_soup_loop_01|sfx_noodle_2_bubble_pop_01|char_noodle_2_Idle|char_noodle_2_Nod|char_noodle_2_Spin"
+			+ "|char_noodle_3_Whee_0#4|sfx_noodle_3_splash_01|salad_#5|sfx_noodle_4_dough_loop_01|char_noodle_5_Spin_0#4|sfx_noodle_5_pizza_twirl_loop_01|dough_hit_face_#3|char_noodle_5_Toss|dough_down"
+			+ "|char_noodle_6_Oven_0#6|sfx_noodle_6_smoke_loop|sfx_noodle_6_smoke|char_noodle_7_Idle1|char_noodle_7_Idle2|char_noodle_7_OpenNod|char_noodle_7_OpenBrows|char_noodle_7_Open_0#6"
+			+ "|char_noodle_7_Burp_0#4|sfx_noodle_7_cookie_toss_01|sfx_noodle_7_munch_01|pickup_cookie_#3|sfx_shake_chocolates_01|cinnamon-shaking-02|coconut_0#2|chomp-0#4|sfx_noodle_game_flour_putdown_02"
+			+ "|scrape_pan_loop|sfx_noodle_game_flour_pickup_01|flour scoop drop|sugar bag up|oil pitcher up|sfx_spin_eggs_01|sfx_crack_eggs_01|rolling_pin_loop|sfx_smallcrack_eggs_01|sugar bag down"
+			+ "|oil pitcher down|baking chocolate slide|sfx_sugar_pour_01|sugar bag slide|sfx_oil_pour_01|oil Drop to bowl|oil pitcher slide in|baking chocolate scrape|baking chocolate scoop drop"
+			+ "|sfx_noodleneck_game_cookie_cutter_swish|pan_swipe_transition|sfx_cookie_cutter_01|sfx_oven_bell_01|sfx_plate_knock_01|oven_beep|char_noodle_Game_idle#3|sfx_swallow|sfx_lick_chops|jug_hit"
+			+ "|char_noodle_Game_nod|char_noodle_Game_dance|sfx_mustache_mixer_01|sfx_noodleneck_game_splorty_splort_|screen_splat_#2");
+		Sounds("VoiceOver/Noodle", "Noodleneck_page_#7|Cut The Butter At_3_Crumbsters|Pour The Flour Into_1_Crumbsters|Pour The Oil Into_2_Crumbsters|Shake The Bag of_2_Crumbsters"
+			+ "|Shake The Cinammon_NEW_1_Sir Noodleneck|Tap The Eggs To Crack_2_Crumbsters|Pour The Sugar Into_1_Crumbsters|Shave The Coconut_2_Crumbsters|Place The Cookie Cutters_1_Crumbsters"
+			+ "|Scrape The Extra Dough_1_Crumbsters|Roll The Rolling Pin_2_Crumbsters");
 	}
 
 	// Noodle standing on the floor (his page lets him fall once it is played): a body with a box, the floor under him stopping his fall.

@@ -40,19 +40,14 @@ public static partial class Scenes
 		Engine.Prefab(bubble);
 	}
 
-	// The Oops sounds the app keeps under Resources/Sounds (SoundManager.LoadSFX/LoadVoiceOver("Oops") load them).
+	// The Oops game sounds and the Oops voice-overs the app keeps under Resources/Sounds (SoundManager.LoadSFX/LoadVoiceOver("Oops") load them).
 	public static void OopsSounds()
 	{
-		if (Resources.Load("Sounds/SFX/Oops/drip") != null)
-			return;
-		foreach (string s in ("lintpayoff|sfx_game_squeaker_cat_purr|sfx_game_squeaker_cat_purr_loop|Oops_lint_1|Oops_lint_2|Oops_lint_3|Oops_lint_4|Spider reaction|lightning reaction|balloons|Hair payoff|Oops_brush_1|Oops_brush_2|Oops_brush_3"
-			+ "|Tooth start|Tooth payoff|Oops_toothbrush|splat_uh-oh|white splat|sponge payoff|sponge_loop|Sneeze1|Sneeze2|beardpayoff|sfx_Squeaker_shave01|sfx_Squeaker_shave02|sfx_Squeaker_shave03|Nailstart|Nailpayoff"
-			+ "|Oops_clipper_1|Oops_clipper_2|Oops_clipper_3|Oops_clipper_4|Oops_clipper_5|Oops_clipper_6|Oops_clipper_7|deluge_start|deluge_fish|deluge_fishend|deluge|deluge_end|drip|blow dryer endpayoff|Oops_blow_dryer"
-			+ "|drystart|lotionpayoff|sfx_lotion_cap|fungusgrow|fungus endpayoff|Oops_foot_spray_loop|sfx_game_bubble_pop").Split('|'))
-			Resources.Add("Sounds/SFX/Oops/" + s, new AudioClip(s, 1f));
-		foreach (string s in ("Fuzzy Lets Find_1|Looks Like That Poor_1|Yikes Thats Some_1|Gross Lets Get That_1|Whoa Hes A Hairy_2|My Those Are some_1|That Poor Little Guy_2"
-			+ "|Squeaker Is Looking_3|Whoa There Squeaker Feet_1|Thats Better_3").Split('|'))
-			Resources.Add("Sounds/VoiceOver/Oops/" + s + "_Crumbsters", new AudioClip(s + "_Crumbsters", 2f));
+		Sounds("SFX/Oops", "lintpayoff|sfx_game_squeaker_cat_purr|sfx_game_squeaker_cat_purr_loop|Oops_lint_#4|Spider reaction|lightning reaction|balloons|Hair payoff|Oops_brush_#3|Tooth start|Tooth payoff"
+			+ "|Oops_toothbrush|splat_uh-oh|white splat|sponge payoff|sponge_loop|Sneeze#2|beardpayoff|sfx_Squeaker_shave0#3|Nailstart|Nailpayoff|Oops_clipper_#7|deluge_start|deluge_fish|deluge_fishend|deluge"
+			+ "|deluge_end|drip|blow dryer endpayoff|Oops_blow_dryer|drystart|lotionpayoff|sfx_lotion_cap|fungusgrow|fungus endpayoff|Oops_foot_spray_loop|sfx_game_bubble_pop");
+		Sounds("VoiceOver/Oops", "Squeaker_page_#7|Fuzzy Lets Find_1_Crumbsters|Looks Like That Poor_1_Crumbsters|Yikes Thats Some_1_Crumbsters|Gross Lets Get That_1_Crumbsters|Whoa Hes A Hairy_2_Crumbsters"
+			+ "|My Those Are some_1_Crumbsters|That Poor Little Guy_2_Crumbsters|Squeaker Is Looking_3_Crumbsters|Whoa There Squeaker Feet_1_Crumbsters|Thats Better_3_Crumbsters");
 	}
 
 	// Each prefab of the OopsGame bundle (host/Content/.../OopsGame_1_0_0.unity3d lists their names), built when the bundle loads it.

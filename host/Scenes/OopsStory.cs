@@ -4,16 +4,12 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// The Oops story sounds the app keeps under Resources/Sounds/SFX/Oops; loaded here as the select screen's LoadCharacter would, once SoundManager is up.
+	// The Oops story sounds the app keeps under Resources/Sounds/SFX/Oops; loaded as the select screen's LoadCharacter would, once SoundManager is up.
 	public static void OopsStorySounds()
 	{
-		if (Resources.Load("Sounds/SFX/Oops/squirt_loop") == null)
-			foreach (string s in ("squirt_loop|sfx_oops_1_squirt|sfx_oops_1_empty|sfx_oops_story_toothpaste_throw_01|sfx_oops_story_toothpaste_throw_02|sfx_oops_4_foodfall_01|sfx_oops_4_foodfall_02"
-				+ "|sfx_oops_4_foodfall_03|sfx_oops_4_foodfall_04|Oops_swing_creak_1|Oops_swing_creak_2|char_oops_3_Snoring|Oops_hammock_spin|char_oops_3_SpazzEnd|Oops_alarm_loop|char_oops_3_holler_loop"
-				+ "|sfx_oops_3_hit_01|sfx_oops_3_hit_02|sfx_oops_3_hit_03|sfx_oops_3_hit_04|sfx_oops_3_hit_05|sfx_oops_3_hit_06|char_oops_4_Eat_01|char_oops_4_Eat_02|char_oops_4_OpenIdle_01"
-				+ "|char_oops_4_OpenIdle_02|char_oops_4_PayoffHiccup|char_oops_4_PayoffTummyRub|char_oops_4_PayoffBurp|Oops_rubber_water_bottle|sfx_oops_bottle bounce|char_oops_5_Bounce_01"
-				+ "|char_oops_5_Bounce_02|char_oops_5_Bounce_03|sfx_oops_story_leakywaterbottle_loop").Split('|'))
-				Resources.Add("Sounds/SFX/Oops/" + s, new AudioClip(s, s.Contains("loop") || s.Contains("Snoring") ? 2f : 1f));
+		Sounds("SFX/Oops", "squirt_loop|sfx_oops_1_squirt|sfx_oops_1_empty|sfx_oops_story_toothpaste_throw_0#2|sfx_oops_4_foodfall_0#4|Oops_swing_creak_#2|char_oops_3_Snoring|Oops_hammock_spin"
+			+ "|char_oops_3_SpazzEnd|Oops_alarm_loop|char_oops_3_holler_loop|sfx_oops_3_hit_0#6|char_oops_4_Eat_0#2|char_oops_4_OpenIdle_0#2|char_oops_4_PayoffHiccup|char_oops_4_PayoffTummyRub"
+			+ "|char_oops_4_PayoffBurp|Oops_rubber_water_bottle|sfx_oops_bottle bounce|char_oops_5_Bounce_0#3|sfx_oops_story_leakywaterbottle_loop|sfx_petstory_shortspring01");
 	}
 
 	static void OopsStory1()

@@ -4,6 +4,16 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+	// The Pet sounds of the story and the game the app keeps under Resources/Sounds/SFX/Pet and VoiceOver/Pet; loaded as the select screen's LoadCharacter would, once SoundManager is up.
+	static void PetSounds()
+	{
+		Sounds("SFX/Pet", "sfx_story_snore_loop|sfx_petstory_shortspring01|sfx_petstory_puff ball_thud|sfx_game_food_pickup|sfx_game_toy_menu_in|sfx_game_toy_menu_out|sfx_game_aah_0#3"
+			+ "|sfx_game_ chew_n_swallow|sfx_game_food_throw_0#3|sfx_game_dig_swipe_0#4|sfx_Dig_toysqueak_0#4|sfx_hangtoy_chewie_01|sfx_story_hanging_toy_thump_0#4|flap_#4|sfx_slide whistle_up"
+			+ "|sfx_slide whistle_down|sfx_chewie_splash_0#2|sfx_bathbubble_pop_0#4|cloud_pop_#4|toy_hit_#4|toy_squeak_#2|toy_jingle|toy_jingle_loop|growl_#7|sfx_chewie_beg|sfx_game_sad_chewie|pet_nom_0#3"
+			+ "|sfx_game_dog_pant_loop|stomp_#3|mdenuwheel_tick");
+		Sounds("VoiceOver/Pet", "Chewie_page_#7|Chewie Is A Playful Little_2_Crumbsters|He Loves His Squeaky_1_Crumbsters|Hes Having So Much_3_Crumbsters|I Bet He Would Love_3_Crumbsters"
+			+ "|He Even Likes To Chase_1_Crumbsters");
+	}
 
 	static GameObject PetBox(string name, Transform parent, float x, float y, float w, float h, bool trigger = false)
 	{
