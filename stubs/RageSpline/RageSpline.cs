@@ -23,6 +23,4 @@ public class RageSpline : MonoBehaviour
 	public void SetInControlPositionWorldSpace(int index, Vector3 position) { points[index][1] = transform.InverseTransformPoint(position); }
 	public void SetOutControlPositionWorldSpace(int index, Vector3 position) { points[index][2] = transform.InverseTransformPoint(position); }
 	public Vector3 GetPositionWorldSpace(int index) { return transform.TransformPoint(points[index][0]); }
-	public Vector3 GetInControlPositionWorldSpace(int index) { return transform.TransformPoint(points[index][1]); }
-	public Vector3 GetOutControlPositionWorldSpace(int index) { return transform.TransformPoint(points[index][2]); }
 }

@@ -10,8 +10,6 @@ public class tk2dTextMesh : MonoBehaviour
 	public Vector2 characterSize = new Vector2(20f, 40f);
 
 	public string text { get { return _text; } set { _text = value ?? ""; Commit(); } }
-	public Color color { get { return _color; } set { _color = value; Commit(); } }
-	public Vector3 scale { get { return _scale; } set { _scale = value; Commit(); } }
 
 	void Awake() { Commit(); }
 
@@ -72,11 +70,8 @@ public class tk2dUIMask : MonoBehaviour
 
 public class tk2dUIScrollableArea : MonoBehaviour
 {
-	public enum Axes { XAxis, YAxis }
-
 	public GameObject contentContainer;
 	public tk2dUIItem backgroundUIItem;
-	public Axes scrollAxes = Axes.XAxis;
 	public float contentLength, visibleAreaLength = 1f;
 	float percent, dragStartPercent;
 	Vector3 dragStart;
@@ -95,10 +90,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 		float offset = percent * Mathf.Max(0f, contentLength - visibleAreaLength);
 		Transform t = contentContainer.transform;
 		Vector3 p = t.localPosition;
-		if (scrollAxes == Axes.XAxis)
-			p.x = -offset;
-		else
-			p.y = offset;
+		p.x = -offset;
 		t.localPosition = p;
 	}
 
@@ -140,12 +132,13 @@ public class tk2dUIScrollableArea : MonoBehaviour
 		if (!dragging || range <= 0f)
 			return;
 		Vector3 d = Pointer() - dragStart;
-		float v = dragStartPercent + (scrollAxes == Axes.XAxis ? -d.x : d.y) / range;
+		float v = dragStartPercent + -d.x / range;
 		SetScrollPercentWithoutEvent(v);
 	}
 }
 
+// src only imports this namespace (ArtStory2.cs); C# needs one type in it for the using to compile.
 namespace tk2dRuntime.TileMap
 {
-	public enum TileFlags { None = 0, FlipX = 1, FlipY = 2, Rot90 = 4 }
+	public enum TileFlags { }
 }

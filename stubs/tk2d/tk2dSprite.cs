@@ -8,7 +8,6 @@ public class tk2dSpriteDefinition
 	public string name;
 	public Vector3[] boundsData, untrimmedBoundsData, positions;
 	public Vector2[] uvs;
-	public Vector2 texelSize = Vector2.one;
 
 	tk2dSpriteDefinition() { }
 	public tk2dSpriteDefinition(string name, Vector2 size, Vector2 center)
@@ -53,7 +52,7 @@ public class tk2dSpriteCollectionData : UnityEngine.Object
 
 public class tk2dBaseSprite : MonoBehaviour
 {
-	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+	public enum Anchor { LowerLeft, MiddleCenter, MiddleRight }
 
 	[SerializeField] tk2dSpriteCollectionData collection;
 	[SerializeField] int _spriteId;

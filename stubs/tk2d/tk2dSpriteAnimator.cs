@@ -13,7 +13,7 @@ public class tk2dSpriteAnimationFrame
 [Serializable]
 public class tk2dSpriteAnimationClip
 {
-	public enum WrapMode { Loop, LoopSection, Once, PingPong, RandomFrame, RandomLoop, Single }
+	public enum WrapMode { Loop, LoopSection, Once, PingPong, RandomLoop, Single }
 
 	public string name = "";
 	public float fps = 30f;
@@ -58,7 +58,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	tk2dSpriteAnimationClip DefaultClip { get { return Library != null && DefaultClipId >= 0 && DefaultClipId < Library.clips.Length ? Library.clips[DefaultClipId] : null; } }
 	public bool Playing { get { return playing; } }
 
-	public bool IsPlaying(string name) { return playing && currentClip != null && currentClip.name == name; }
 	public tk2dSpriteAnimationClip GetClipByName(string name) { return Library != null ? Library.GetClipByName(name) : null; }
 
 	void Start()

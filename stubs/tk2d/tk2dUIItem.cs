@@ -6,7 +6,6 @@ using UnityEngine;
 public struct tk2dUITouch
 {
 	public TouchPhase phase;
-	public int fingerId;
 	public Vector2 position, deltaPosition;
 	public float deltaTime;
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild = true;
 		public static void Log(object message) { Application.Log(message, LogType.Log); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Application.Log(message, LogType.Warning); }
@@ -15,9 +14,5 @@ namespace UnityEngine
 		public static void LogError(object message) { Application.Log(message, LogType.Error); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Application.Log(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace, LogType.Exception); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
-		public static void Break() { }
 	}
 }

@@ -394,10 +394,6 @@ namespace UnityEngine
 		{
 			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
 		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
 
 		public static GameObject Prefab(GameObject go)
 		{

@@ -29,7 +29,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && !destroyed && (t.parent == null || t.parent.gameObject.activeInHierarchy); } }
-		public bool CompareTag(string value) { return tag == value; }
 
 		public void SetActive(bool value)
 		{
@@ -109,9 +108,6 @@ namespace UnityEngine
 					return false;
 			return !rooted || p == null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -123,17 +119,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform p = t; p != null; p = p.parent)
-				p.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in t.children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, options);
-		}
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

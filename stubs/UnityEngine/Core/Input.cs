@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input (Unity 4.6 engine): the pointer, buttons, touches and keys are set by the host or a test through SetPointer, SetButton, SetKey and SetTouches.
+// Stand-in for UnityEngine.Input (Unity 4.6 engine): the pointer, buttons and keys are set by the host or a test through SetPointer, SetButton and SetKey; there are no touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,11 +7,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
-		public int tapCount;
-		public float deltaTime;
+		public Vector2 position;
 	}
 
 	public static class Input
@@ -21,25 +17,18 @@ namespace UnityEngine
 		static Touch[] currentTouches = new Touch[0];
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector3 acceleration { get; set; } = new Vector3(0f, -1f, 0f);
-		public static bool multiTouchEnabled = true;
 
 		public static void SetPointer(Vector3 position) { mousePosition = position; }
 		public static void SetButton(int button, bool down) { buttons[button] = down; }
 		public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
-		public static void SetTouches(params Touch[] touches) { currentTouches = touches; }
 
 		public static bool GetMouseButton(int button) { return buttons[button]; }
 		public static bool GetMouseButtonDown(int button) { return buttons[button] && !previousButtons[button]; }
 		public static bool GetMouseButtonUp(int button) { return !buttons[button] && previousButtons[button]; }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !previousKeys.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && previousKeys.Contains(key); }
-		public static bool anyKey { get { return keys.Count > 0 || buttons[0] || buttons[1] || buttons[2]; } }
-		public static bool anyKeyDown { get { return GetMouseButtonDown(0) || keys.Count > previousKeys.Count; } }
 		public static int touchCount { get { return currentTouches.Length; } }
-		public static Touch[] touches { get { return currentTouches; } }
 		public static Touch GetTouch(int index) { return currentTouches[index]; }
-		public static float GetAxis(string axis) { return 0f; }
 
 		internal static void EndFrame()
 		{
@@ -61,10 +50,8 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		Mouse0 = 323, Mouse1, Mouse2
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
 	}
 }

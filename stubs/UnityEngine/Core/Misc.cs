@@ -17,8 +17,6 @@ namespace UnityEngine
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
 		public int value;
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName))
@@ -30,14 +28,6 @@ namespace UnityEngine
 				index = names.Count - 1;
 			}
 			return index;
-		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-				mask |= 1 << NameToLayer(n);
-			return mask;
 		}
 	}
 }

@@ -68,13 +68,7 @@ namespace UnityEngine
 			return (Object[])array;
 		}
 
-		internal Object CloneRaw()
-		{
-			Object copy = (Object)MemberwiseClone();
-			copy.id = nextId++;
-			return copy;
-		}
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, NotEditable = 8, HideAndDontSave = 61 }
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2 }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-		public static void UnloadAsset(Object asset) { }
 		internal static void Reset() { assets.Clear(); }
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 		public static float time, unscaledTime, unscaledDeltaTime, realtimeSinceStartup, timeSinceLevelLoad, fixedTime, timeScale = 1f;
 		public static int frameCount;
 		public static float deltaTime { get { return Engine.inFixedStep ? fixedDelta : frameDelta; } }
-		public static float smoothDeltaTime { get { return frameDelta; } }
 		public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
 
 		internal static void BeginFrame(float dt)

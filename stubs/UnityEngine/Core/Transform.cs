@@ -42,12 +42,7 @@ namespace UnityEngine
 				Engine.ActivationChanged(go, !before);
 		}
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 		public bool IsChildOf(Transform other) { for (Transform p = this; p != null; p = p.parentT) if (p == other) return true; return false; }
-		public int GetSiblingIndex() { return parentT != null ? parentT.children.IndexOf(this) : 0; }
-		public void SetSiblingIndex(int index) { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(Mathf.Clamp(index, 0, parentT.children.Count), this); } }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Transform Find(string path)
 		{
@@ -90,8 +85,6 @@ namespace UnityEngine
 			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
@@ -108,16 +101,8 @@ namespace UnityEngine
 		}
 		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) { Rotate(Quaternion.AngleAxis(angle, axis).eulerAngles, relativeTo); }
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Vector3 target) { Vector3 d = target - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
 		public void LookAt(Transform target) { LookAt(target.position); }
-		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 	}
 
 	public enum Space { World, Self }

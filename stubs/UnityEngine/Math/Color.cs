@@ -16,11 +16,8 @@ namespace UnityEngine
 		public static Color yellow => new Color(1, 0.921568632f, 0.0156862754f, 1);
 		public static Color cyan => new Color(0, 1, 1, 1);
 		public static Color magenta => new Color(1, 0, 1, 1);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color grey => gray;
 		public static Color clear => new Color(0, 0, 0, 0);
 
-		public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -33,7 +30,6 @@ namespace UnityEngine
 		public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
 		public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
 		public static Color operator *(float d, Color a) { return a * d; }
-		public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
 		public static bool operator ==(Color a, Color b) { return (Vector4)a == (Vector4)b; }
 		public static bool operator !=(Color a, Color b) { return !(a == b); }
 

@@ -19,43 +19,12 @@ namespace UnityEngine
 			set { this[row + col * 4] = value; }
 		}
 
-		public static Matrix4x4 zero => new Matrix4x4();
 		public static Matrix4x4 identity { get { var m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; } }
 
 		public Vector4 GetColumn(int c) { return new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]); }
 		public Vector4 GetRow(int r) { return new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]); }
-		public void SetColumn(int c, Vector4 v) { for (int r = 0; r < 4; r++) this[r, c] = v[r]; }
 		public void SetRow(int r, Vector4 v) { for (int c = 0; c < 4; c++) this[r, c] = v[c]; }
 
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				var a = this;
-				var b = identity;
-				for (int c = 0; c < 4; c++)
-				{
-					int p = c;
-					for (int r = c + 1; r < 4; r++) if (Mathf.Abs(a[r, c]) > Mathf.Abs(a[p, c])) p = r;
-					if (a[p, c] == 0f) return zero;
-					for (int k = 0; k < 4; k++)
-					{
-						float t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t;
-						t = b[c, k]; b[c, k] = b[p, k]; b[p, k] = t;
-					}
-					float d = a[c, c];
-					for (int k = 0; k < 4; k++) { a[c, k] /= d; b[c, k] /= d; }
-					for (int r = 0; r < 4; r++)
-					{
-						if (r == c) continue;
-						float f = a[r, c];
-						if (f == 0f) continue;
-						for (int k = 0; k < 4; k++) { a[r, k] -= f * a[c, k]; b[r, k] -= f * b[c, k]; }
-					}
-				}
-				return b;
-			}
-		}
 
 		public static Matrix4x4 Scale(Vector3 s)
 		{
@@ -75,20 +44,9 @@ namespace UnityEngine
 			return m;
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return MultiplyPoint3x4(p) / w;
-		}
 
-		public Vector3 MultiplyPoint3x4(Vector3 p) { return MultiplyVector(p) + new Vector3(m03, m13, m23); }
 
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
-		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{

@@ -19,16 +19,13 @@ namespace UnityEngine
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)System.Math.Sqrt(x * x + y * y + z * z);
 		public Vector3 normalized => Normalize(this);
 
 		public void Normalize() { this = Normalize(this); }
-		public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
 		public static Vector3 Normalize(Vector3 v)
@@ -43,18 +40,9 @@ namespace UnityEngine
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-		public static float Magnitude(Vector3 v) { return v.magnitude; }
-		public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
-		public static float Angle(Vector3 a, Vector3 b) { return Mathf.Acos(Mathf.Clamp(Dot(a.normalized, b.normalized), -1f, 1f)) * Mathf.Rad2Deg; }
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
-		public static Vector3 ClampMagnitude(Vector3 v, float max) { return v.sqrMagnitude > max * max ? v.normalized * max : v; }
 
-		public static Vector3 Project(Vector3 v, Vector3 n)
-		{
-			float d = Dot(n, n);
-			return d < Mathf.Epsilon ? zero : n * Dot(v, n) / d;
-		}
 
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
 		{

@@ -50,8 +50,6 @@ namespace UnityEngine
 		public Collider collider;
 		public Rigidbody rigidbody;
 		public Vector3 relativeVelocity;
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics

@@ -11,9 +11,6 @@ namespace UnityEngine
 		public Vector2 point, normal;
 		public float distance, fraction;
 
-		public Transform transform { get { return collider ? collider.transform : null; } }
-		public Rigidbody2D rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider; }
 	}
 
 	public class Collision2D
@@ -27,7 +24,7 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = -1;
+		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public static Vector2 gravity = new Vector2(0f, -9.81f);
 		internal static readonly HashSet<Rigidbody2D> bodies = new HashSet<Rigidbody2D>(ReferenceEqualityComparer.Instance);
 		internal static readonly HashSet<Collider2D> colliders = new HashSet<Collider2D>(ReferenceEqualityComparer.Instance);

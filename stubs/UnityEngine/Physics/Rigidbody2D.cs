@@ -2,7 +2,7 @@
 namespace UnityEngine
 {
 	public enum ForceMode2D { Force, Impulse }
-	public enum RigidbodySleepMode2D { NeverSleep, StartAwake, StartAsleep }
+	public enum RigidbodySleepMode2D { NeverSleep, StartAwake }
 
 	public class Rigidbody2D : Component
 	{

@@ -5,15 +5,11 @@ namespace UnityEngine
 	{
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 
 	public partial class GameObject
 	{
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 }

@@ -4,11 +4,10 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length = 1f;
-		public int frequency = 44100, channels = 2;
+		public int frequency = 44100;
 
 		public AudioClip() { }
 		public AudioClip(string name, float length = 1f) { this.name = name; this.length = length; }
-		public int samples { get { return (int)(length * frequency); } }
 	}
 
 	public class AudioSource : Behaviour
@@ -18,30 +17,18 @@ namespace UnityEngine
 		public bool loop, mute, playOnAwake = true;
 		public int priority = 128;
 		bool playing;
-		float start, pausedAt = -1f, oneShotEnd = float.NegativeInfinity;
+		float start, oneShotEnd = float.NegativeInfinity;
 
-		float Now { get { return pausedAt >= 0f ? pausedAt : Time.time; } }
 		float Speed { get { return Mathf.Max(Mathf.Abs(pitch), 0.0001f); } }
 		float Duration { get { return clip != null ? clip.length / Speed : 0f; } }
 
-		public bool isPlaying { get { return pausedAt < 0f && (playing && (loop || Time.time < start + Duration) || Time.time < oneShotEnd); } }
-		public float time
-		{
-			get
-			{
-				if (!playing || clip == null)
-					return 0f;
-				float t = Mathf.Max(0f, Now - start) * Speed;
-				return loop && clip.length > 0f ? t % clip.length : Mathf.Min(t, clip.length);
-			}
-			set { start = Now - value / Speed; }
-		}
+		public bool isPlaying { get { return playing && (loop || Time.time < start + Duration) || Time.time < oneShotEnd; } }
+		public float time { set { start = Time.time - value / Speed; } }
 
 		public void Play()
 		{
 			playing = clip != null;
 			start = Time.time;
-			pausedAt = -1f;
 		}
 		public void PlayDelayed(float delay)
 		{
@@ -56,21 +43,7 @@ namespace UnityEngine
 		public void Stop()
 		{
 			playing = false;
-			pausedAt = -1f;
 			oneShotEnd = float.NegativeInfinity;
-		}
-		public void Pause()
-		{
-			if (isPlaying)
-				pausedAt = Time.time;
-		}
-		public void UnPause()
-		{
-			if (pausedAt < 0f)
-				return;
-			start += Time.time - pausedAt;
-			oneShotEnd += Time.time - pausedAt;
-			pausedAt = -1f;
 		}
 
 		void OnEnable()

@@ -8,7 +8,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public float orthographicSize = 5f, fieldOfView = 60f, depth;
 		public int cullingMask = -1;
 		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -27,9 +27,7 @@ namespace UnityEngine
 
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-		public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
 		public float aspect { get { return fixedAspect > 0f ? fixedAspect : (float)pixelWidth / pixelHeight; } set { fixedAspect = value; } }
-		public void ResetAspect() { fixedAspect = 0f; }
 
 		float HalfHeight(float distance) { return orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 
@@ -93,13 +91,6 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 2048;
 		public static int height { get; private set; } = 1536;
-		public static bool fullScreen = true;
-		public static void SetResolution(int width, int height, bool fullscreen = true, int preferredRefreshRate = 0)
-		{
-			Screen.width = width;
-			Screen.height = height;
-			fullScreen = fullscreen;
-		}
 	}
 
 	public static class GL

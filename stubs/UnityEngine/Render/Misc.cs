@@ -29,15 +29,12 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int level;
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = index; }
+		public static int GetQualityLevel() { return 0; }
 	}
 
 	public class TextAsset : Object
 	{
 		public string text { get; private set; }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
 		TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
 	}

@@ -7,7 +7,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool loop = true, enableEmission = true;
-		public float duration = 5f, emissionRate = 10f, startLifetime = 5f, startSpeed = 5f, startSize = 1f;
+		public float duration = 5f, emissionRate = 10f, startLifetime = 5f;
 		public Color startColor = Color.white;
 		public int maxParticles = 1000;
 		float start = float.PositiveInfinity, stopAt = float.PositiveInfinity, clearedAt = float.NegativeInfinity, pausedAt = -1f;
@@ -17,9 +17,6 @@ namespace UnityEngine
 		float End { get { return Mathf.Min(stopAt, loop ? float.PositiveInfinity : start + duration); } }
 
 		public bool isPlaying { get { return pausedAt < 0f && Time.time >= start && Time.time < End; } }
-		public bool isPaused { get { return pausedAt >= 0f; } }
-		public bool isStopped { get { return !isPlaying && !isPaused; } }
-		public float time { get { return Now >= start ? Mathf.Min(Now - start, loop ? float.PositiveInfinity : duration) : 0f; } }
 		public int particleCount
 		{
 			get
@@ -56,12 +53,6 @@ namespace UnityEngine
 				p.pausedAt = -1f;
 			}
 		}
-		public void Pause(bool withChildren = true)
-		{
-			foreach (ParticleSystem p in All(withChildren))
-				if (p.isPlaying)
-					p.pausedAt = Time.time;
-		}
 		public void Clear(bool withChildren = true)
 		{
 			foreach (ParticleSystem p in All(withChildren))
@@ -69,13 +60,6 @@ namespace UnityEngine
 				p.clearedAt = p.Now;
 				p.bursts = new List<float>();
 			}
-		}
-		public void Emit(int count)
-		{
-			List<float> alive = bursts.Where(d => d > Now).ToList();
-			for (int i = 0; i < count; i++)
-				alive.Add(Now + startLifetime);
-			bursts = alive;
 		}
 	}
 }

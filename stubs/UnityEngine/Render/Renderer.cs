@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer, SpriteRenderer, MeshRenderer, TrailRenderer, Material and Shader (Unity 4.6 engine): plain holders of what is drawn.
+// Stand-in for UnityEngine.Renderer, MeshRenderer, TrailRenderer, Material and Shader (Unity 4.6 engine): plain holders of what is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,6 @@ namespace UnityEngine
 		Material mat;
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
 		public Color drawColor = Color.white;
 
@@ -25,9 +24,7 @@ namespace UnityEngine
 			set { mat = value; }
 		}
 		public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { mat = value.Length > 0 ? value[0] : null; } }
-		public Material[] materials { get { return new[] { material }; } set { sharedMaterials = value; } }
 
-		protected virtual Bounds LocalBounds { get { return localBounds; } }
 
 		public Bounds bounds
 		{
@@ -39,7 +36,7 @@ namespace UnityEngine
 				Collider c = GetComponent<Collider>();
 				if (c != null)
 					return c.bounds;
-				Bounds lb = LocalBounds, b = new Bounds(transform.TransformPoint(lb.min), Vector3.zero);
+				Bounds lb = localBounds, b = new Bounds(transform.TransformPoint(lb.min), Vector3.zero);
 				for (int i = 1; i < 8; i++)
 					b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) != 0 ? lb.max.x : lb.min.x, (i & 2) != 0 ? lb.max.y : lb.min.y, (i & 4) != 0 ? lb.max.z : lb.min.z)));
 				return b;
@@ -64,13 +61,6 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite;
-		public Color color { get { return drawColor; } set { drawColor = value; } }
-		protected override Bounds LocalBounds { get { return sprite != null ? sprite.bounds : localBounds; } }
-	}
 
 	public class TrailRenderer : Renderer { }
 
@@ -105,11 +95,8 @@ namespace UnityEngine
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		internal Color mainColor { get { return colors.ContainsKey("_Color") || !colors.ContainsKey("_TintColor") ? color : colors["_TintColor"]; } }
 
-		public bool HasProperty(string name) { return colors.ContainsKey(name) || floats.ContainsKey(name) || textures.ContainsKey(name); }
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { float f; floats.TryGetValue(name, out f); return f; }
 		public void SetTexture(string name, Texture value) { textures[name] = value; }
 		public Texture GetTexture(string name) { Texture t; textures.TryGetValue(name, out t); return t; }
 	}

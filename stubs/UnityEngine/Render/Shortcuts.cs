@@ -6,14 +6,11 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public sealed partial class GameObject
 	{
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 }

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
 	public enum TextureWrapMode { Repeat, Clamp }
 
@@ -63,7 +63,6 @@ namespace UnityEngine
 		public Color GetPixel(int x, int y) { return Sample(x, y); }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) Pixels[y * w + x] = Fix(color); }
 		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-		public void SetPixels(Color[] colors) { for (int i = 0; i < Pixels.Length; i++) px[i] = Fix(colors[i]); }
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 		public bool Resize(int width, int height) { w = width; h = height; px = null; return true; }
 
@@ -200,21 +199,17 @@ namespace UnityEngine
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) { return new RenderTexture(width, height, depthBuffer, format); }
 		public static void ReleaseTemporary(RenderTexture temp) { temp.Release(); }
-		public bool Create() { return Pixels != null; }
-		public bool IsCreated() { return px != null; }
 		public void Release() { px = null; }
-		public void DiscardContents() { }
 	}
 
 	public struct WebCamDevice
 	{
 		public string name { get; internal set; }
-		public bool isFrontFacing { get; internal set; }
 	}
 
 	public class WebCamTexture : Texture
 	{
-		public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera", isFrontFacing = true } }; } }
+		public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera" } }; } }
 		public string deviceName;
 		public int videoRotationAngle;
 		public bool videoVerticallyMirrored;
@@ -223,21 +218,8 @@ namespace UnityEngine
 		WebCamTexture() { }
 		public WebCamTexture(string deviceName) { this.deviceName = deviceName; w = 640; h = 480; }
 		public void Play() { isPlaying = true; }
-		public void Pause() { isPlaying = false; }
 		public void Stop() { isPlaying = false; }
 	}
 
-	public class Sprite : Object
-	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
-		public Bounds bounds { get { return new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
-		}
-	}
+	public class Sprite : Object { }
 }
