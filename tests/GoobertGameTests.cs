@@ -226,8 +226,21 @@ public class GoobertGameTests : World
 		Assert.Null(GameObject.Find("GoobertTrophy(Clone)"));
 		Assert.Equal(30, PlayerPrefs.GetInt("GoobertTrophyCount"));
 		Assert.Equal(1f, PlayerPrefs.GetFloat("GoobertGame_Progress"));
+		Player.Tap("RoundOver_Trophy(Clone)/Home");
+		Player.Wait(1f);
+		Assert.Equal("SelectScreen", ScreenFader.loadedScreen);
+	}
+
+	[Fact]
+	public void HomeMidRoundSavesTheProgressAndGoesToTheSelectScreen()
+	{
+		Open(0.5f);
+		Fruit();
+		float progress = BlenderGame.instance.gameComplete;
+		Assert.True(progress > 0.5f);
 		Player.Tap("Home");
 		Player.Wait(1f);
+		Assert.Equal(progress, PlayerPrefs.GetFloat("GoobertGame_Progress"));
 		Assert.Equal("SelectScreen", ScreenFader.loadedScreen);
 	}
 }

@@ -1,4 +1,4 @@
-// The Goobert blender game (GoobertGame): Goobert, his thought cloud, the table spots, cutting board, swipe area, blender with lid and Mix button, glasses and straw, and the fruit prefabs.
+// The Goobert blender game (GoobertGame): status bar and Home, Goobert, his thought cloud, the table spots, cutting board, swipe area, blender with lid and Mix button, glasses and straw, and the fruit prefabs.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -83,6 +83,7 @@ public static partial class Scenes
 		RoundOverPrefabs();
 		StatusBar bar = Add<StatusBar>(Obj("StatusBar", null, 0f, 680f, -10f));
 		bar.fill = Obj("Fill", bar.transform).transform;
+		Add<Button_Home>(ShellItem("Home", null, -900f, 650f, -10f));
 
 		GameObject goobert = Obj("Goobert", null, -700f, 0f, -1f);
 		Fate(goobert, "Default:30:loop:play", "LookLeft", "Scratch", "Excited", "Nod:20", "WrongSelect:20", "Point Hint", "Blender Jump:45@30=BlenderButton",
