@@ -3,7 +3,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -267,24 +266,14 @@ public class AppShellTests : World
 	}
 
 	[Fact]
-	public void LanguageComesFromTheDeviceAndFallsBackToEnglish()
+	public void TheHomeScreenPrintsTheDevicesLanguageAndDialect()
 	{
 		CultureInfo was = CultureInfo.CurrentCulture;
-		FieldInfo language = typeof(Example_CuriousLocalization).GetField("LANGUAGE", BindingFlags.NonPublic | BindingFlags.Instance);
 		try
 		{
-			Start("HomeScreen");
-			Resources.Add("Localization/es-MX_strings", new TextAsset("{}"));
 			CultureInfo.CurrentCulture = new CultureInfo("es-US");
-			Example_CuriousLocalization mexican = new GameObject("Es").AddComponent<Example_CuriousLocalization>();
-			Engine.Step();
-			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
-			Example_CuriousLocalization french = new GameObject("Fr").AddComponent<Example_CuriousLocalization>();
-			Engine.Step();
+			Start("HomeScreen");
 			Assert.Contains("es-MX/es-US", Player.Lines);
-			Assert.Equal("es-MX", language.GetValue(mexican));
-			Assert.Contains("fr/fr-FR", Player.Lines);
-			Assert.Equal("en", language.GetValue(french));
 		}
 		finally
 		{

@@ -1,4 +1,4 @@
-// The app's first screen and its services (AssetsManager, AnalyticsManager), and what every screen has: a camera.
+// The app's first screen (with the language example and its strings) and its services (AssetsManager, AnalyticsManager), and what every screen has: a camera.
 using System.IO;
 using UnityEngine;
 
@@ -43,5 +43,8 @@ public static partial class Scenes
 		Camera();
 		Services();
 		Obj("HomeScreen").AddComponent<HomeScreen>();
+		foreach (string language in new[] { "en", "es-MX" })
+			Resources.Add("Localization/" + language + "_strings", new TextAsset(""));
+		Obj("CuriousLocalization").AddComponent<Example_CuriousLocalization>();
 	}
 }
