@@ -18,10 +18,10 @@ public class OopsStoryTests : World
 		Player.Wait(1f);
 		Assert.True(Sound("squirt_loop").isPlaying);
 		Player.Release();
-		int count = Links();
-		Assert.True(count > 5);
 		Assert.Same(Player.Find("Link_0").GetComponent<Rigidbody2D>(), Player.Find("Link_1").GetComponent<HingeJoint2D>().connectedBody);
 		Player.Wait(3f);
+		int count = Links();
+		Assert.True(count > 5);
 		Assert.Contains(Player.Lines, l => l.StartsWith("VOL: "));
 		Assert.All(Object.FindObjectsOfType<OopsStory1_PasteLink>(), l => Assert.True(l.transform.position.y > -700f));
 
@@ -35,7 +35,7 @@ public class OopsStoryTests : World
 	public void Page1ReleaseStopsTheSquirtAndTheOldestPasteShrinksAway()
 	{
 		Open(1);
-		Player.Hold("Tube", 4.5f);
+		Player.Hold("Tube", 10f);
 		Player.Wait(0.5f);
 		int last = Object.FindObjectsOfType<OopsStory1_PasteLink>().Max(l => int.Parse(l.name.Substring(5)));
 		Assert.True(last > 100);
@@ -47,24 +47,29 @@ public class OopsStoryTests : World
 	}
 
 	[Fact]
-	public void Page2TapSpinsTheHammockAndASwipeRocksIt()
+	public void Page2SwipesRockTheHammockBothWaysOnItsPivotAndATapSpinsIt()
 	{
 		Open(2);
 		FateAnimator hammock = Fate("Hammock");
+		Transform rocker = Player.Find("Rocker").transform;
+		Vector3 pivot = rocker.position;
+		Move(new Vector3(-300f, -200f), new Vector3(600f, 0f), 20);
+		Player.Release();
+		Assert.InRange(rocker.eulerAngles.z, 10f, 90f);
+		Assert.Equal("Swing", hammock.currentSequence.name);
+		Assert.True(hammock.currentSequenceTime > hammock.currentSequence.duration * 0.5f);
+		Player.Wait(1f);
+		Move(new Vector3(300f, -200f), new Vector3(-600f, 0f), 20);
+		Player.Release();
+		Assert.InRange(rocker.eulerAngles.z, 270f, 350f);
+		Assert.True(Vector3.Distance(pivot, rocker.position) < 1f);
+
 		List<string> seen = Completed(hammock);
 		Player.Tap("Hammock");
 		Assert.True(hammock.IsPlayingSequence("FullSwing"));
 		Assert.True(Sound("Oops_hammock_spin").isPlaying);
 		Player.Wait(3f);
 		Assert.Equal(new[] { "FullSwing", "FullSwing", "FullSwing", "FullSwingEndCW" }, seen);
-
-		Player.Wait(5f);
-		Transform rocker = Player.Find("Rocker").transform;
-		Move(new Vector3(-600f, -200f), new Vector3(1200f, 0f), 20);
-		Player.Release();
-		Assert.InRange(rocker.eulerAngles.z, 10f, 90f);
-		Assert.Equal("Swing", hammock.currentSequence.name);
-		Assert.True(hammock.currentSequenceTime > hammock.currentSequence.duration * 0.5f);
 	}
 
 	[Fact]

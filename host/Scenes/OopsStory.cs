@@ -47,6 +47,7 @@ public static partial class Scenes
 		Rigidbody2D body = Add<Rigidbody2D>(rocker);
 		body.gravityScale = 0f;
 		body.mass = 2f;
+		Add<HingeJoint2D>(rocker).connectedAnchor = rocker.transform.position;
 		Add<OopsStorySwing>(rocker);
 		page.rocker = rocker.transform;
 		page.finger = Obj("Finger", root);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.HingeJoint2D (Unity 4.6 engine): keeps its body's anchor on the connected body's anchor (or on a world point) each fixed step.
+// Stand-in for UnityEngine.HingeJoint2D (Unity 4.6 engine): keeps its body's anchor on the connected body's anchor (or on a world point) each fixed step, moving and turning the bodies as a pull at the anchors would.
 namespace UnityEngine
 {
 	public class HingeJoint2D : Behaviour
@@ -9,15 +9,16 @@ namespace UnityEngine
 		internal void Solve(float dt)
 		{
 			Rigidbody2D a = GetComponent<Rigidbody2D>(), b = connectedBody;
-			if (!enabled || !a || !gameObject.activeInHierarchy)
+			if (!enabled || !a || !gameObject.activeInHierarchy || !a.Dynamic && !(b && b.Dynamic))
 				return;
-			float wa = a.Dynamic ? 1f / a.mass : 0f, wb = b && b.Dynamic ? 1f / b.mass : 0f;
-			if (wa + wb <= 0f)
+			Vector2 pa = transform.TransformPoint(anchor), pb = b ? (Vector2)b.transform.TransformPoint(connectedAnchor) : connectedAnchor, d = pb - pa;
+			if (d.sqrMagnitude < 1e-12f)
 				return;
-			Vector2 d = (b ? (Vector2)b.transform.TransformPoint(connectedAnchor) : connectedAnchor) - (Vector2)transform.TransformPoint(anchor);
-			a.Shift(d * (wa / (wa + wb)), dt);
-			if (wb > 0f)
-				b.Shift(-d * (wb / (wa + wb)), dt);
+			Vector2 n = d.normalized, ra = pa - a.position, rb = b ? pb - b.position : Vector2.zero;
+			float w = a.InverseMass(ra, n) + (b ? b.InverseMass(rb, n) : 0f);
+			a.Push(ra, d / w, dt);
+			if (b)
+				b.Push(rb, -d / w, dt);
 		}
 
 		internal void Awake() { Physics2D.joints.Add(this); }

@@ -53,10 +53,16 @@ namespace UnityEngine
 		float Inertia()
 		{
 			Collider2D c = GetComponent<Collider2D>();
-			Vector2 min, max;
-			if (c == null || !c.Box(out min, out max))
+			Vector2[] pts = c != null ? c.Outline() : new Vector2[0];
+			if (pts.Length == 0)
 				return mass;
-			Vector2 s = max - min;
+			Vector2 min = pts[0], max = pts[0];
+			foreach (Vector2 p in pts)
+			{
+				min = new Vector2(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y));
+				max = new Vector2(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y));
+			}
+			Vector2 s = Vector2.Scale(max - min, transform.lossyScale);
 			return Mathf.Max(mass * s.sqrMagnitude / 12f, 1e-6f);
 		}
 
@@ -73,6 +79,28 @@ namespace UnityEngine
 			position += d;
 			velocity += d / dt;
 		}
+
+		// How far a point at the offset r from the body's centre moves along n for a unit push there (moving and turning), 0 for a body that does not move.
+		internal float InverseMass(Vector2 r, Vector2 n)
+		{
+			if (!Dynamic)
+				return 0f;
+			float t = Cross(r, n);
+			return 1f / mass + (fixedAngle ? 0f : t * t / Inertia());
+		}
+
+		// Moves and turns the body as a position-level impulse at the offset r from its centre would, keeping the move in its velocities.
+		internal void Push(Vector2 r, Vector2 push, float dt)
+		{
+			if (!Dynamic)
+				return;
+			float turn = fixedAngle ? 0f : Cross(r, push) / Inertia() * Mathf.Rad2Deg;
+			Shift(push / mass, dt);
+			Turn(turn);
+			angularVelocity += turn / dt;
+		}
+
+		static float Cross(Vector2 a, Vector2 b) { return a.x * b.y - a.y * b.x; }
 
 		internal void Step(float dt)
 		{
