@@ -99,10 +99,52 @@ public class StoryBookTests : World
 	}
 
 	[Fact]
-	public void StoryProps()
+	public void StoryPropsOnTheirPages()
 	{
-		Rigidbody2D chunk = null, falling = null, weight = null;
-		BendyRope rope = null;
+		// Pet page 1: the ball hangs on a bendy rope; the page's click reaches it and a swipe swings it out and back.
+		OpenStory(StoryCharacter.Pet, 1);
+		Transform ball = Player.Find("PetStory1_Dangleball").transform, rope = Player.Find("BendyRope").transform;
+		int clicks = 0;
+		ball.GetComponent<tk2dUIItem>().OnClick += () => clicks++;
+		Vector3 start = ball.position;
+		Move(start, new Vector3(300f, 0f), 20);
+		Assert.Equal(1, clicks);
+		Player.Release();
+		float left = start.x, right = start.x;
+		for (int i = 0; i < 90; i++)
+		{
+			Engine.Step(Player.Frame);
+			left = Mathf.Min(left, ball.position.x);
+			right = Mathf.Max(right, ball.position.x);
+			Assert.True(Vector3.Distance(ball.position, rope.position) < 510f);
+		}
+		Assert.True(right > start.x + 250f && left < start.x - 200f);
+		Transform end = rope.Find("Segment3/RightEndCap");
+		Assert.True(Vector3.Distance(ball.position, end.position) < 20f);
+		Assert.Equal(end.position, rope.GetComponent<RageSpline>().GetPositionWorldSpace(6));
+
+		// Goobert page 4: a berry flung off the bottom comes back to its spot.
+		OpenStory(StoryCharacter.Goobert, 4);
+		Transform berry = Player.Find("Berry1").transform;
+		Vector3 spot = berry.position;
+		Move(spot, new Vector3(0f, -300f), 10);
+		Player.Release();
+		Player.Wait(0.5f);
+		Assert.True(berry.position.y < -800f);
+		Player.Wait(0.5f);
+		Assert.Equal(spot, berry.position);
+		Assert.Equal(Vector2.zero, berry.rigidbody2D.velocity);
+
+		// Art page 5: holding Art sparkles the pencil.
+		OpenStory(StoryCharacter.Art, 5);
+		Player.Press(Player.PointOf(Player.Find("ArtBlast")));
+		Assert.NotNull(Player.Find("PencilSparkles").transform.Find("Sparkles(Clone)").GetComponent<ParticleSystem>());
+	}
+
+	[Fact]
+	public void TapToPlayAndFreezeOffscreenProps()
+	{
+		Rigidbody2D chunk = null;
 		OpenWith("OopsStory1", page =>
 		{
 			GameObject tube = Scenes.Obj("Tube", page, -600f, 300f);
@@ -112,21 +154,8 @@ public class StoryBookTests : World
 			StoryFateTapToPlay tap = tube.AddComponent<StoryFateTapToPlay>();
 			tap.sfx = "sfx_tube";
 			tap.sfxID = "Oops";
-
-			GameObject ropeGo = Scenes.Obj("Rope", page, 400f, 600f);
-			ropeGo.AddComponent<RageSpline>();
-			ropeGo.AddComponent<Rigidbody2D>().isKinematic = true;
-			rope = ropeGo.AddComponent<BendyRope>();
-			rope.segments = 4;
-			rope.EndPoint = Scenes.Obj("End", ropeGo.transform).transform;
-			rope.AttachedBody = weight = Scenes.Obj("Weight", page, 400f, 200f).AddComponent<Rigidbody2D>();
-
-			Scenes.Obj("Star", page, 0f, 500f).AddComponent<Glitter>();
 			chunk = Body(page, "Chunk", -1000f);
 			chunk.gameObject.AddComponent<FreezeOffscreen>();
-			falling = Body(page, "Falling", -1000f);
-			falling.gameObject.AddComponent<ResetOffscreen>();
-			Scenes.Fate(falling.gameObject, "Idle", "Spin");
 		});
 
 		FateAnimator tube = Player.Find("Tube").GetComponent<FateAnimator>();
@@ -142,28 +171,10 @@ public class StoryBookTests : World
 		Player.Tap("Tube");
 		Assert.True(tube.IsPlaying());
 
-		Assert.Equal(4, rope.transform.Cast<Transform>().Count(c => c.name.StartsWith("Segment")));
-		RageSpline spline = rope.GetComponent<RageSpline>();
-		Assert.Equal(12, spline.GetPointCount());
-		weight.velocity = new Vector2(2000f, 0f);
-		Player.Wait(1f);
-		Transform lastSegment = rope.transform.Find("Segment3");
-		Assert.True(Vector3.Distance(weight.transform.position, lastSegment.Find("RightEndCap").position) < 20f);
-		Assert.True(Vector3.Distance(lastSegment.Find("RightEndCap").position, spline.GetPositionWorldSpace(6)) < 0.01f);
-
-		Assert.NotNull(Player.Find("Star").transform.Find("Sparkles(Clone)").GetComponent<ParticleSystem>());
-
 		Assert.True(chunk.isKinematic);
 		Assert.Equal(Vector2.zero, chunk.velocity);
 		Assert.False(chunk.GetComponent<Collider2D>().enabled);
 		Assert.False(chunk.GetComponent<FreezeOffscreen>().enabled);
 		Assert.True(chunk.transform.position.y < -1200f);
-
-		falling.GetComponent<FateAnimator>().Play("Spin");
-		falling.gravityScale = 1f;
-		Player.Wait(1.5f);
-		Assert.Equal(-1000f, falling.transform.position.y, 0);
-		Assert.Equal(0f, falling.gravityScale);
-		Assert.Equal("Idle", falling.GetComponent<FateAnimator>().currentSequence.name);
 	}
 }

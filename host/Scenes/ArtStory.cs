@@ -114,6 +114,7 @@ public static partial class Scenes
 		Engine.Prefab(shaving);
 		p.rays = Obj("Rays", pen.transform);
 		p.sparkles = Obj("PencilSparkles", pen.transform);
+		Add<Glitter>(p.sparkles);
 	}
 
 	static void ArtStory6()

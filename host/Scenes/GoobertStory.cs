@@ -149,6 +149,7 @@ public static partial class Scenes
 			GoobertStory4_Berry b = Add<GoobertStory4_Berry>(berry);
 			b.page = page;
 			b.item = Add<tk2dUIItem>(berry);
+			Add<ResetOffscreen>(berry);
 		}
 	}
 

@@ -34,7 +34,16 @@ public static partial class Scenes
 		z.SetSprite("SleepyZ");
 		page.SleepyZPrefab = Engine.Prefab(z.gameObject);
 		page.MouseBody = PetFinger(root);
-		Add<PetStory1_Toy>(Box("PetStory1_Dangleball", root, -500f, 300f, 200f, 200f, true));
+		Add<PetStoryFingerPush>(page.MouseBody.gameObject);
+		GameObject ball = Box("PetStory1_Dangleball", root, -500f, 300f, 200f, 200f, true);
+		Add<PetStory1_Toy>(ball);
+		GameObject rope = Obj("BendyRope", root, -500f, 800f);
+		Add<RageSpline>(rope);
+		Add<Rigidbody2D>(rope).isKinematic = true;
+		BendyRope bendy = Add<BendyRope>(rope);
+		bendy.segments = 4;
+		bendy.EndPoint = Obj("EndPoint", rope.transform).transform;
+		bendy.AttachedBody = Add<Rigidbody2D>(ball);
 		GameObject spring = PetBox("Spring", root, 500f, 200f, 200f, 400f);
 		Fate(spring, "DragDown:30", "HoldLoop:30", "Launch:30");
 		Add<PetStory1_Spring>(spring);
@@ -158,5 +167,24 @@ public static partial class Scenes
 		Add<PetStory7_Cloud>(cloud);
 		page.CloudPrefabs = new[] { Engine.Prefab(cloud) };
 		page.Anchors = new[] { Obj("AnchorL", root, -900f, -1000f).transform, Obj("AnchorR", root, 900f, -1000f).transform };
+	}
+}
+
+// Stands in for the contact response of Unity's 2D physics (the Physics2D stand-in reports contacts but pushes nothing apart): while the finger is down, its body on Pet page 1 carries a solid body it runs through at the finger's speed.
+class PetStoryFingerPush : MonoBehaviour
+{
+	Vector2 last, speed;
+
+	void LateUpdate()
+	{
+		speed = Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0) ? ((Vector2)transform.position - last) / Time.deltaTime : Vector2.zero;
+		last = transform.position;
+	}
+
+	void OnTriggerStay2D(Collider2D c)
+	{
+		Rigidbody2D b = c.attachedRigidbody;
+		if (b && !b.isKinematic && !c.isTrigger && speed != Vector2.zero)
+			b.velocity = speed;
 	}
 }
