@@ -100,7 +100,7 @@ public class NoodleStoryTests : World
 		Assert.Contains("Noodle:Still", seen);
 		Assert.True(dough.touching);
 		Assert.True(noodle.IsPlayingSequence("Wobble"));
-		Assert.InRange(dough.transform.position.y, -102f, -100f);
+		Assert.Equal(-100f, dough.transform.position.y, 0);
 		Assert.True(Played("char_noodle_5_Toss") && Played("dough_down"));
 	}
 

@@ -25,7 +25,7 @@ public static partial class Scenes
 		page.pastePrefab = Add<OopsStory1_PasteLink>(link);
 		page.pastePrefab.item = link.GetComponent<tk2dUIItem>();
 		Engine.Prefab(link);
-		Add<OopsStoryFloor>(Box("Ground", root, 0f, -850f, 4000f, 400f));
+		Add<RestingFloor>(Box("Ground", root, 0f, -850f, 4000f, 400f));
 	}
 
 	static void OopsStory2()
@@ -121,7 +121,7 @@ public static partial class Scenes
 		spring.connectedAnchor = new Vector2(0f, -250f);
 		spring.frequency = 1.5f;
 		spring.dampingRatio = 0.2f;
-		Add<OopsStoryFloor>(box);
+		Add<RestingFloor>(box);
 		page.bottleBox = box;
 		page.bottle = Fate(Obj("Bottle", root, 0f, -250f), "Default", "Launch:30", "#bottle mask");
 		page.bottleMask = page.bottle.GetComponentInChildren<FateSprite>();
@@ -137,38 +137,6 @@ public static partial class Scenes
 
 	static void OopsStory6() { BlankPage("OopsStory6"); }
 	static void OopsStory7() { BlankPage("OopsStory7"); }
-}
-
-// Stands in for the contact response Unity's 2D physics gives a surface (the Physics2D stand-in reports contacts but pushes nothing apart): a falling body that sank into its top is set on it the next fixed step; a held (kinematic) body pushes this one down.
-class OopsStoryFloor : MonoBehaviour
-{
-	readonly System.Collections.Generic.List<Collider2D> sunk = new System.Collections.Generic.List<Collider2D>();
-
-	void OnCollisionStay2D(Collision2D c) { sunk.Add(c.collider); }
-	void OnCollisionEnter2D(Collision2D c) { sunk.Add(c.collider); }
-
-	void FixedUpdate()
-	{
-		Rigidbody2D self = GetComponent<Rigidbody2D>();
-		foreach (Collider2D c in sunk)
-		{
-			Rigidbody2D b = c ? c.attachedRigidbody : null;
-			float depth = b ? GetComponent<Collider2D>().bounds.max.y - c.bounds.min.y : 0f;
-			if (depth <= 0f)
-				continue;
-			if (b.isKinematic && self && !self.isKinematic)
-			{
-				self.position -= new Vector2(0f, depth);
-				self.velocity = new Vector2(0f, Mathf.Min(self.velocity.y, b.velocity.y));
-			}
-			else if (!b.isKinematic)
-			{
-				b.position += new Vector2(0f, depth);
-				b.velocity = new Vector2(0f, Mathf.Max(b.velocity.y, self ? self.velocity.y : 0f));
-			}
-		}
-		sunk.Clear();
-	}
 }
 
 // Stands in for the bouncy wall material of Oops's room on page 3: a body hitting it bounces back.

@@ -1,11 +1,18 @@
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
-// Stands in for the contact response of Unity's 2D physics (the Physics2D stand-in reports contacts but pushes nothing apart): a body falling onto this collider rests on its top and is carried up with it.
+// Stands in for the contact response of Unity's 2D physics (the Physics2D stand-in reports contacts but pushes nothing apart): a body falling onto this collider rests on its top and is carried up with it; a floor that is a body itself is pushed down by a kinematic body on it.
+// Contacts are resolved once the fixed step's collision messages are sent, so every script sees the collision as it came.
 class RestingFloor : MonoBehaviour
 {
+	readonly List<Collider2D> touching = new List<Collider2D>();
 	Vector2 last, speed;
 
 	void Awake() { last = transform.position; }
+
+	void OnCollisionEnter2D(Collision2D c) { touching.Add(c.collider); }
+	void OnCollisionStay2D(Collision2D c) { touching.Add(c.collider); }
 
 	void FixedUpdate()
 	{
@@ -13,14 +20,35 @@ class RestingFloor : MonoBehaviour
 		last = transform.position;
 	}
 
-	void OnCollisionStay2D(Collision2D c)
+	IEnumerator Start()
 	{
-		Rigidbody2D b = c.rigidbody;
-		if (b == null || b.isKinematic || b.velocity.y > speed.y)
-			return;
-		b.velocity = new Vector2(b.velocity.x, speed.y);
-		b.position += new Vector2(0f, Mathf.Max(0f, collider2D.bounds.max.y - c.collider.bounds.min.y));
+		while (true)
+		{
+			yield return new WaitForFixedUpdate();
+			Resolve();
+		}
 	}
 
-	void OnCollisionEnter2D(Collision2D c) { OnCollisionStay2D(c); }
+	void Resolve()
+	{
+		Rigidbody2D self = rigidbody2D;
+		foreach (Collider2D c in touching)
+		{
+			Rigidbody2D b = c ? c.attachedRigidbody : null;
+			float depth = b ? collider2D.bounds.max.y - c.bounds.min.y : 0f;
+			if (depth <= 0f)
+				continue;
+			if (b.isKinematic && self && !self.isKinematic)
+			{
+				self.position -= new Vector2(0f, depth);
+				self.velocity = new Vector2(0f, Mathf.Min(self.velocity.y, b.velocity.y));
+			}
+			else if (!b.isKinematic && b.velocity.y <= speed.y)
+			{
+				b.position += new Vector2(0f, depth);
+				b.velocity = new Vector2(b.velocity.x, speed.y);
+			}
+		}
+		touching.Clear();
+	}
 }
