@@ -16,7 +16,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		public int value;
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName))
