@@ -31,7 +31,6 @@ public class tk2dSpriteAnimationClip
 		for (int i = 0; i < frameCount; i++)
 			frames[i] = new tk2dSpriteAnimationFrame();
 	}
-
 }
 
 public class tk2dSpriteAnimation : UnityEngine.Object

@@ -42,7 +42,6 @@ namespace UnityEngine
 
 	public partial class MonoBehaviour : Behaviour
 	{
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{

@@ -67,7 +67,6 @@ namespace UnityEngine
 				array.SetValue(found[i], i);
 			return (Object[])array;
 		}
-
 	}
 
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 
-
 		public bool Intersects(Bounds o)
 		{
 			Vector3 a = min, b = max, c = o.min, d = o.max;

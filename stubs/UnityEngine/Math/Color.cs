@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static Color magenta => new Color(1, 0, 1, 1);
 		public static Color clear => new Color(0, 0, 0, 0);
 
-
 		public static Color Lerp(Color a, Color b, float t)
 		{
 			t = Mathf.Clamp01(t);

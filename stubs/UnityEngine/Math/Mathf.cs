@@ -47,15 +47,11 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
 
-
 		public static float DeltaAngle(float current, float target)
 		{
 			float d = Repeat(target - current, 360f);
 			return d > 180f ? d - 360f : d;
 		}
-
-
-
 
 		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime) { return SmoothDamp(current, target, ref velocity, smoothTime, Infinity, Time.deltaTime); }
 		public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed) { return SmoothDamp(current, target, ref velocity, smoothTime, maxSpeed, Time.deltaTime); }

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public Vector4 GetRow(int r) { return new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]); }
 		public void SetRow(int r, Vector4 v) { for (int c = 0; c < 4; c++) this[r, c] = v[c]; }
 
-
 		public static Matrix4x4 Scale(Vector3 s)
 		{
 			var m = identity;
@@ -43,10 +42,6 @@ namespace UnityEngine
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z; m.m33 = 1f;
 			return m;
 		}
-
-
-
-
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{

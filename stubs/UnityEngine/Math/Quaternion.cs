@@ -61,7 +61,6 @@ namespace UnityEngine
 			return n < Mathf.Epsilon ? identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
-
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -69,8 +68,6 @@ namespace UnityEngine
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return Norm(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
 		}
-
-
 
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{

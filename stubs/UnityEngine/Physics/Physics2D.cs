@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Collider2D collider;
 		public Vector2 point, normal;
 		public float distance, fraction;
-
 	}
 
 	public class Collision2D

@@ -25,7 +25,6 @@ namespace UnityEngine
 		}
 		public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { mat = value.Length > 0 ? value[0] : null; } }
 
-
 		public Bounds bounds
 		{
 			get
