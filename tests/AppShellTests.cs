@@ -36,19 +36,6 @@ public class AppShellTests : World
 			Directory.Delete(content, true);
 	}
 
-	void ToSelect(float wait = 0.4f)
-	{
-		Player.Wait(wait);
-		Player.Tap("HomeScreen");
-		Player.Wait(0.7f);
-	}
-
-	void OpenSelect()
-	{
-		Start("HomeScreen");
-		ToSelect();
-	}
-
 	static void Next()
 	{
 		Player.Drag("GameScrollArea", -2048f, 0f);

@@ -364,10 +364,7 @@ public class NoodleGameTests : World
 	[Fact]
 	public void FromTheSelectScreenQuickStrokesRollTheDoughTappedCookiesAreBittenAndReplayRollsAgain()
 	{
-		Start("HomeScreen");
-		Player.Wait(0.4f);
-		Player.Tap("HomeScreen");
-		Player.Wait(0.7f);
+		OpenSelect();
 		Player.Tap("PlayGame");
 		Player.Wait(1f);
 		Mix();

@@ -223,10 +223,7 @@ public class OopsGameTests : World
 	public void AFullBarShowsTheTrophyHomeGoesToTheSelectScreenAndReplayReloads()
 	{
 		Unlock("Oops");
-		Start("HomeScreen");
-		Player.Wait(0.4f);
-		Player.Tap("HomeScreen");
-		Player.Wait(0.7f);
+		OpenSelect();
 		for (int i = 0; i < 3; i++)
 		{
 			Player.Drag("GameScrollArea", -2048f, 0f);

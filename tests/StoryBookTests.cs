@@ -36,10 +36,7 @@ public class StoryBookTests : World
 	[Fact]
 	public void ReadAStory()
 	{
-		Unlock("Art");
-		StoryScreen.currentCharacter = StoryCharacter.Art;
-		Start("StoryScreen");
-		Player.Wait(2.5f);
+		OpenStory(StoryCharacter.Art, 1);
 		Assert.Equal("Art page 1", Text());
 		Assert.Contains("Remmy_page_1", Player.Lines);
 		Assert.Contains("GA: screen Art_Story_1", Player.Lines);

@@ -22,6 +22,20 @@ public abstract class World : IDisposable
 		PlayerPrefs.SetString("Crumbster locked: " + character, "False");
 	}
 
+	// Taps from HomeScreen through to the select screen, as a child begins.
+	protected static void ToSelect(float wait = 0.4f)
+	{
+		Player.Wait(wait);
+		Player.Tap("HomeScreen");
+		Player.Wait(0.7f);
+	}
+
+	protected void OpenSelect()
+	{
+		Start("HomeScreen");
+		ToSelect();
+	}
+
 	protected void OpenStory(StoryCharacter character, int page)
 	{
 		Unlock(character.ToString());

@@ -4,8 +4,6 @@ using UnityEngine;
 public class tk2dTextMesh : MonoBehaviour
 {
 	[SerializeField] string _text = "";
-	[SerializeField] Color _color = Color.white;
-	[SerializeField] Vector3 _scale = Vector3.one;
 	public tk2dBaseSprite.Anchor anchor = tk2dBaseSprite.Anchor.LowerLeft;
 	public Vector2 characterSize = new Vector2(20f, 40f);
 
@@ -18,7 +16,6 @@ public class tk2dTextMesh : MonoBehaviour
 		MeshRenderer r = GetComponent<MeshRenderer>();
 		if (r == null)
 			r = gameObject.AddComponent<MeshRenderer>();
-		r.drawColor = _color;
 		r.localBounds = GetEstimatedMeshBoundsForString(_text);
 	}
 
@@ -28,7 +25,7 @@ public class tk2dTextMesh : MonoBehaviour
 		string[] lines = str.Split('\n');
 		foreach (string line in lines)
 			columns = Mathf.Max(columns, line.Length);
-		Vector2 size = new Vector2(columns * characterSize.x * Mathf.Abs(_scale.x), lines.Length * characterSize.y * Mathf.Abs(_scale.y));
+		Vector2 size = new Vector2(columns * characterSize.x, lines.Length * characterSize.y);
 		return new Bounds(tk2dBaseSprite.AnchorCenter(anchor, size), size);
 	}
 }
