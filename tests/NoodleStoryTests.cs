@@ -102,6 +102,11 @@ public class NoodleStoryTests : World
 		Assert.True(noodle.IsPlayingSequence("Wobble"));
 		Assert.Equal(-100f, dough.transform.position.y, 0);
 		Assert.True(Played("char_noodle_5_Toss") && Played("dough_down"));
+		string[] landing = { "char_noodle_5_Toss", "dough_hit_face_1", "dough_hit_face_2", "dough_hit_face_3" };
+		float[] heard = landing.Select(s => SoundManager.instance.timePlaying["SFX/Noodle/" + s]).ToArray();
+		Assert.Contains(heard.Skip(1), t => t >= 0f);
+		Assert.Equal(new[] { "Noodle:Wobble" }, Watch(5f, noodle));
+		Assert.Equal(heard, landing.Select(s => SoundManager.instance.timePlaying["SFX/Noodle/" + s]));
 	}
 
 	[Fact]
