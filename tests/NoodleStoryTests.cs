@@ -7,7 +7,10 @@ public class NoodleStoryTests : World
 {
 	void Open(int page) { OpenStory(StoryCharacter.Noodle, page); }
 
-	static bool Played(string sound) { return SoundManager.instance.timePlaying["SFX/Noodle/" + sound] >= 0f; }
+	// When the Noodle sound last began (negative if it has not played since the test began).
+	static float Heard(string sound) { return SoundManager.instance.timePlaying["SFX/Noodle/" + sound]; }
+
+	static bool Played(string sound) { return Heard(sound) >= 0f; }
 
 	// Runs the frames of `seconds`, noting every "object:sequence" the animators play.
 	static HashSet<string> Watch(float seconds, params FateAnimator[] fates)
@@ -103,10 +106,10 @@ public class NoodleStoryTests : World
 		Assert.Equal(-100f, dough.transform.position.y, 0);
 		Assert.True(Played("char_noodle_5_Toss") && Played("dough_down"));
 		string[] landing = { "char_noodle_5_Toss", "dough_hit_face_1", "dough_hit_face_2", "dough_hit_face_3" };
-		float[] heard = landing.Select(s => SoundManager.instance.timePlaying["SFX/Noodle/" + s]).ToArray();
-		Assert.Contains(heard.Skip(1), t => t >= 0f);
+		float[] heard = landing.Select(Heard).ToArray();
+		Assert.Contains(landing.Skip(1), Played);
 		Assert.Equal(new[] { "Noodle:Wobble" }, Watch(5f, noodle));
-		Assert.Equal(heard, landing.Select(s => SoundManager.instance.timePlaying["SFX/Noodle/" + s]));
+		Assert.Equal(heard, landing.Select(Heard));
 	}
 
 	[Fact]
