@@ -82,7 +82,7 @@ public class BaseGame : MonoBehaviour {
 	}
 	
 	public void SaveGameProgress() {
-		string sceneKey = ScreenFader.loadedScreen+"_Progress";
+		string sceneKey = (ScreenFader.instance != null && ScreenFader.loadedScreen != null ? ScreenFader.loadedScreen : Application.loadedLevelName)+"_Progress";
 		PlayerPrefs.SetFloat(sceneKey, gameComplete);
 		PlayerPrefs.Save();
 		print("SAVED: "+ sceneKey);

@@ -192,6 +192,17 @@ public class PetGameTests : World
 		Player.Release();
 		Player.Wait(0.5f);
 		Assert.Equal("SelectScreen", Application.loadedLevelName);
+
+		// Opened as the player's first scene, with no screen fader, the round over saves under the key the game loads.
+		Engine.Reset();
+		PlayerPrefs.SetFloat("PetGame_Progress", 0.995f);
+		Engine.Build(Scenes.Services);
+		Application.LoadLevel("PetGame");
+		Player.Wait(1f);
+		Feed();
+		Player.Wait(2.5f);
+		Assert.Equal(3, PlayerPrefs.GetInt("PetTrophyCount"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("PetGame_Progress"));
 	}
 
 	[Fact]
