@@ -82,15 +82,18 @@ public class RoundOver : MonoBehaviour
 		switch (button.name)
 		{
 		case "Replay":
-			theBaseGame.SaveGameProgress();
+			if (theBaseGame != null)
+				theBaseGame.SaveGameProgress();
 
 			SoundManager.instance.PlaySound("sfx_UI_game_button_01", "SFX", "All", true, true, 0f, 1f, 1f, true);
 
 			Application.LoadLevel(ScreenFader.loadedScreen);
-			theBaseGame.ResetSelf();
+			if (theBaseGame != null)
+				theBaseGame.ResetSelf();
 			break;
 		case "Home":
-			theBaseGame.SaveGameProgress();
+			if (theBaseGame != null)
+				theBaseGame.SaveGameProgress();
 
 			SoundManager.instance.PlaySound("sfx_UI_home_button_01", "SFX", "All", true, true, 0f, 1f, 1f, true);
 
