@@ -355,7 +355,7 @@ public class SoundManager : MonoBehaviour
             if (delay > 0)
             {
                 aSou.PlayDelayed(delay);
-                timePlaying[SEARCH_KEY] = Time.time - delay;
+                timePlaying[SEARCH_KEY] = Time.time + delay;
             }
             else
             {
@@ -411,18 +411,18 @@ public class SoundManager : MonoBehaviour
     public void MuteSFX(bool mute)
     {
         sfxMuted = mute;
-        foreach (string sOUND in sfx)
+        foreach (AudioSource sOUND in sfxholder.GetComponentsInChildren<AudioSource>())
         {
-            soundObject.Find(sOUND).audio.mute = sfxMuted;
+            sOUND.mute = sfxMuted;
         }
     }
 
     public void MuteMusic(bool mute)
     {
         musicMuted = mute;
-        foreach (string sOUND in music)
+        foreach (AudioSource sOUND in musicholder.GetComponentsInChildren<AudioSource>())
         {
-            soundObject.Find(sOUND).audio.mute = musicMuted;
+            sOUND.mute = musicMuted;
         }
     }
 
@@ -468,7 +468,7 @@ public class SoundManager : MonoBehaviour
         currentMusicID = gameID;
         if (!dontFadeIn)
         {
-            PlaySound(currentMusic, ID_MUSIC, currentMusicID, false, true, 0, 1, 1);
+            PlaySound(currentMusic, ID_MUSIC, currentMusicID, false, true, 0, 1, 0);
             while (getVolume(currentMusic, currentMusicID) < fadeVolume)
             {
                 changeVolume(currentMusic, currentMusicID, getVolume(currentMusic, currentMusicID) + fadeSpeed);
@@ -483,12 +483,12 @@ public class SoundManager : MonoBehaviour
     {
         if (currentMusic != string.Empty)
         {
-            while (getVolume(currentMusic) > vol)
+            while (getVolume(currentMusic, currentMusicID) > vol)
             {
-                changeVolume(currentMusic, getVolume(currentMusic) - fadeSpeed);
+                changeVolume(currentMusic, currentMusicID, getVolume(currentMusic, currentMusicID) - fadeSpeed);
                 yield return null;
             }
-            changeVolume(currentMusic, vol);
+            changeVolume(currentMusic, currentMusicID, vol);
         }
     }
 
@@ -496,12 +496,12 @@ public class SoundManager : MonoBehaviour
     {
         if (currentMusic != string.Empty)
         {
-            while (getVolume(currentMusic) < vol)
+            while (getVolume(currentMusic, currentMusicID) < vol)
             {
-                changeVolume(currentMusic, getVolume(currentMusic) + fadeSpeed);
+                changeVolume(currentMusic, currentMusicID, getVolume(currentMusic, currentMusicID) + fadeSpeed);
                 yield return null;
             }
-            changeVolume(currentMusic, vol);
+            changeVolume(currentMusic, currentMusicID, vol);
         }
     }
 
@@ -753,7 +753,7 @@ public class SoundManager : MonoBehaviour
         }
         if (dontOverride == true)
         {
-            if (!isVoiceoverPlaying)
+            if (isChain || !isVoiceoverPlaying)
             {
                 if (currentVoiceOver == null)
                 {

@@ -221,6 +221,11 @@ public class AppShellTests : World
 		Assert.False(finished);
 		Player.Wait(1.5f);
 		Assert.True(finished);
+		// A chain that may not override, its clips delayed, still plays each clip to its end.
+		sound.PlayVoiceOverChain(new[] { "Hello_1", "Hello_2" }, "Goobert", 0.5f, true);
+		Player.Wait(1.2f);
+		Assert.Equal("Hello_1", sound.currentVoiceOver.clip.name);
+		Assert.True(sound.currentVoiceOver.isPlaying);
 		AudioSource a = sound.soundObject.Find("Music/Goobert/SongA").audio, b = sound.soundObject.Find("Music/Goobert/SongB").audio;
 		sound.StartCoroutine(sound.xFadeMusic("SongA", false, -1, "Goobert"));
 		Player.Wait(0.5f);
@@ -230,6 +235,13 @@ public class AppShellTests : World
 		Player.Wait(1f);
 		Assert.False(a.isPlaying);
 		Assert.True(b.isPlaying);
+		sound.StartCoroutine(sound.lowerVolume("SongB", 0.1f));
+		Player.Wait(0.5f);
+		Assert.Equal(0.1f, b.volume, 3);
+		sound.MuteSFX(true);
+		sound.MuteMusic(true);
+		Assert.True(sound.soundObject.Find("SFX/Goobert/sfx_slime").audio.mute);
+		Assert.True(b.mute);
 		sound.StopMusic();
 		Player.Wait(1f);
 		Assert.False(b.isPlaying);
