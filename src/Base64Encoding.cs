@@ -422,7 +422,8 @@ public class AssetsManager : MonoBehaviour {
 			manifestDownload = null;
 		}
 		
-		Log("\n"+ manifestData.ToString() +"\n", string.Empty);
+		if (manifestData != null)
+			Log("\n"+ manifestData.ToString() +"\n", string.Empty);
 		
 		if (manifestData != null && manifestData["characters"] != null) {
 			var charactersArray = manifestData["characters"];
@@ -513,11 +514,14 @@ public class AssetsManager : MonoBehaviour {
 										CharacterDownloadFailed(currentCharacter, "Addon Download Error");
 										Log("Error Downloading Addon Assets", string.Empty);
 										Log(addonDownload.error, string.Empty);
+										addonDownload.Dispose();
+										addonDownload = null;
 										addonFailed = true;
 										break;
 									}
 									else {
 										addonBundles.Add((string)addonArray[k], addonDownload.assetBundle);
+										addonDownload.Dispose();
 									}
 								}
 								else {
@@ -549,6 +553,7 @@ public class AssetsManager : MonoBehaviour {
 							CharacterDownloadFailed(currentCharacter, "Null Character Download  OR  Addon Failed");
 							Log("Error Downloading Character Assets: characterDownload: "+ characterDownload +", addonFailed: "+ addonFailed, string.Empty);
 						}
+						if (characterDownload != null) characterDownload.Dispose();
 						characterDownload = null;
 					}
 				}

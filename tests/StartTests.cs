@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +48,48 @@ public class StartTests : World
 		Assert.True(AssetsManager.instance.DidCharacterDownloadFail("Pet"));
 		Assert.True(AssetsManager.instance.DidCharacterDownloadComplete("Oops"));
 		Assert.Contains(Player.Lines, l => l.Contains("CharacterDownloadFailed: Pet"));
+
+		// Over loopback http, Oops's add-on missing and Pet's bundle never answered: Pet times out on its own download, not on Oops's failed add-on.
+		File.Delete(Path.Combine(content, "1_0_0", "ios", "OopsGame_1_0_0.unity3d"));
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add(url);
+		server.Start();
+		Task.Run(() =>
+		{
+			while (server.IsListening)
+			{
+				HttpListenerContext c = server.GetContext();
+				string file = Path.Combine(content, c.Request.Url.AbsolutePath.TrimStart('/'));
+				if (file.EndsWith("Pet_1_0_0.unity3d"))
+					continue;
+				c.Response.StatusCode = File.Exists(file) ? 200 : 404;
+				if (File.Exists(file))
+					c.Response.OutputStream.Write(File.ReadAllBytes(file));
+				c.Response.Close();
+			}
+		});
+		Environment.SetEnvironmentVariable("GAMES_CONTENT_URL", url);
+		try
+		{
+			Start("HomeScreen");
+			for (int i = 0; i < 5000 && !Player.Lines.Exists(l => l.Contains("Pet_1_0_0")); i++)
+			{
+				Thread.Sleep(1);
+				Engine.Step(Player.Frame);
+			}
+			Player.Wait(11f);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAMES_CONTENT_URL", null);
+			server.Stop();
+		}
+		Assert.Contains("[Warning] AssetsManager: CharacterDownloadFailed: Oops, reason: Addon Download Error", Player.Lines);
+		Assert.Contains("[Warning] AssetsManager: CharacterDownloadFailed: Pet, reason: Character Time Out", Player.Lines);
 	}
 
 	[Fact]
