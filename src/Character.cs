@@ -257,7 +257,8 @@ public class Character : MonoBehaviour {
 		PlayerPrefs.Save();
 		print( key + " = " + locked.ToString());
 
-		BreakEgg();
+		if(brokenEgg != null)
+			BreakEgg();
 		SoundManager.instance.PlayVoiceOver( "Unlock_" + name, "All", 1f, false, false);
 	}
 
