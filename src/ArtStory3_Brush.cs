@@ -19,11 +19,11 @@ public class ArtStory3_Brush : MonoBehaviour {
 	void OnEnable () {
 		if (item == null) {
 			item = GetComponent<tk2dUIItem>();
+			minAngle += 360;
+			maxAngle += 360;
 		}
 		item.OnDown += StartDrag;
 		item.OnRelease += StopDrag;
-		minAngle += 360;
-		maxAngle += 360;
 	}
 
 	void OnDisable () {
