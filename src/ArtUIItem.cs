@@ -36,6 +36,7 @@ public class ArtUIItem : MonoBehaviour
 		int i = 0;
 		foreach (Transform choice in transform)
 		{
+			DOTween.Kill(choice.transform);
 			choice.transform.localPosition = new Vector3(0, 0, 1) + centerOffset;
 			choice.transform.DOMove(new Vector3(choice.transform.position.x - (i/4*4)*100, toolEndLoc - ((i) - (i/4*4)) * toolSpacing, choice.transform.position.z), toolTweenSpeed).SetEase(Ease.OutBack);
 			choice.gameObject.SetActive(true);
