@@ -122,7 +122,7 @@ public class ArtStory7 : StoryPage
 			
 			if (artWalkLoop != null)
 			{
-				artWalkLoop.volume = 1f - Mathf.Clamp01(difference/2000f);
+				artWalkLoop.volume = 1f - Mathf.Clamp01(Mathf.Abs(difference)/2000f);
 			}
 		}
 	}
