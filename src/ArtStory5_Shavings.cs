@@ -47,6 +47,11 @@ public class ArtStory5_Shavings : MonoBehaviour
 		sequence.Pause();
 	}
 	
+	void OnDestroy ()
+	{
+		if (sequence != null) sequence.Kill();
+	}
+	
 	void Shave ()
 	{
 		tk2dSprite shaving = shavingPool[poolIndex];
