@@ -8,10 +8,10 @@ public class PetStory2_Eat : MonoBehaviour
 	void OnTriggerEnter2D(Collider2D collide)
 	{
 		if (collide.name != "Food") return;
-		collide.name = "FoodDead";
 
 		if (PetFate.IsPlayingSequence("MouthOpen") || PetFate.IsPlayingSequence("OpenIdle"))
 		{
+			collide.name = "FoodDead";
 			PetFate.Play("Catch");
 
 			SoundManager.instance.PlaySound("sfx_game_ chew_n_swallow", "SFX", "Pet", true, true, 0f, 1f, 1f, true);
@@ -31,10 +31,10 @@ public class PetStory2_Eat : MonoBehaviour
 	void OnTriggerStay2D(Collider2D collide)
 	{
 		if (collide.name != "Food") return;
-		collide.name = "FoodDead";
 
 		if (PetFate.IsPlayingSequence("MouthOpen") || PetFate.IsPlayingSequence("OpenIdle"))
 		{
+			collide.name = "FoodDead";
 			PetFate.Play("Catch");
 			PetStory2_Food food = collide.GetComponent<PetStory2_Food>();
 			if (food != null)

@@ -53,6 +53,9 @@ public class PetStoryTests : World
 		List<string> seen = Completed(pet);
 		Player.Drag("Bowl", 900f, 450f);
 		Assert.True(Fate("Bowl").IsPlayingSequence("FlingR"));
+		// A second one, flung while it chews, bursts on the closed head.
+		Player.Drag("Bowl", 900f, 450f);
+		Assert.Null(GameObject.Find("FoodDead"));
 		Player.Wait(2f);
 		Assert.Equal(new[] { "Catch", "Chew", "Swallow" }, seen);
 		Assert.Null(GameObject.Find("Food"));
