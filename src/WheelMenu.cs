@@ -166,7 +166,7 @@ public class WheelMenu : MonoBehaviour
 
 	public void Organize()
 	{
-		float parts = 360 - (360 / (buttonsGroup.transform.childCount ));
+		float parts = 360 - (360f / (buttonsGroup.transform.childCount ));
 
 		float offset = 0;
 
@@ -178,7 +178,7 @@ public class WheelMenu : MonoBehaviour
 			
 			t.localEulerAngles = new Vector3(0, 0, offset * parts);
 			
-			t.localPosition += t.up * radius;
+			t.localPosition += t.localRotation * Vector3.up * radius;
 			
 			t.localEulerAngles = Vector3.zero;
 			
