@@ -52,6 +52,7 @@ public class PetStory6_Bubble : StoryItem {
 	}
 
 	private void KillBubble() {
+		DG.Tweening.DOTween.Kill(transform);
 		DG.Tweening.DOTween.Kill(bubble.transform);
 		Destroy(gameObject);
 	}
