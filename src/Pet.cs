@@ -284,7 +284,7 @@ public class Pet : MonoBehaviour {
         DG.Tweening.DOTween.Kill(instance.transform);
         instance.transform.DOMove(new Vector3(instance.transform.position.x, floorLimit, instance.transform.position.z), 0.5f).SetEase(Ease.InOutSine).OnComplete(Land);
         DG.Tweening.DOTween.Kill("followSpeed");
-        DG.Tweening.DOTween.To(() => followSpeed, x => followSpeed = x, 0, 1);
+        DG.Tweening.DOTween.To(() => followSpeed, x => followSpeed = x, 0, 1).SetId("followSpeed");
     }
 
     private void HandleCarrotStick() {
