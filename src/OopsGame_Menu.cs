@@ -144,8 +144,8 @@ public class OopsGame_Menu : MonoBehaviour
 			return;
 		}
 		velocity = Vector2.zero;
-		prevPos = Vector2.zero;
 		startPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		prevPos = startPos;
 		startPosition = Container.localPosition;
 		didScroll = false;
 		isDown = true;

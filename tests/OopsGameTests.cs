@@ -73,6 +73,16 @@ public class OopsGameTests : World
 		Player.Wait(1.5f);
 		Assert.True(Bubble("Clipper").transform.position.x > 800f);
 		Assert.True(Bubble("Dryer").transform.position.x < Bubble("Toothbrush").transform.position.x);
+		// a short quick drag to the left on a bubble right of the middle: the menu glides on to the left
+		Transform toothbrush = Bubble("Toothbrush").transform;
+		Move(toothbrush.position, new Vector3(-40f, 0f), 2);
+		Player.Release();
+		for (int i = 0; i < 10; i++)
+		{
+			float x = toothbrush.position.x;
+			Engine.Step(Player.Frame);
+			Assert.True(toothbrush.position.x < x);
+		}
 
 		string wrong = mishap == "Spray" ? "Sponge" : "Spray";
 		Pick(wrong);
