@@ -28,6 +28,7 @@ public class OopsStory2 : StoryPage
 		hammock.AnimationCompleted += HandleAnimation;
 		tapButton.OnDown += HandleTapDown;
 		tapButton.OnUp += HandleTapUp;
+		tapButton.OnRelease += HandleSwipeRelease;
 		swipeButton.OnDown += HandleSwipeDown;
 		swipeButton.OnRelease += HandleSwipeRelease;
 	}
@@ -39,6 +40,7 @@ public class OopsStory2 : StoryPage
 		hammock.AnimationCompleted -= HandleAnimation;
 		tapButton.OnDown -= HandleTapDown;
 		tapButton.OnUp -= HandleTapUp;
+		tapButton.OnRelease -= HandleSwipeRelease;
 		swipeButton.OnDown -= HandleSwipeDown;
 		swipeButton.OnRelease -= HandleSwipeRelease;
 	}
@@ -259,6 +261,7 @@ public class OopsStory2 : StoryPage
 		{
 			Spin(1);
 		}
+		possibleTap = false;
 	}
 
 	void HandleSwipeDown()

@@ -55,6 +55,7 @@ public class OopsStoryTests : World
 		Vector3 pivot = rocker.position;
 		Move(new Vector3(-300f, -200f), new Vector3(600f, 0f), 20);
 		Player.Release();
+		Assert.Null(GameObject.Find("Finger"));
 		Assert.InRange(rocker.eulerAngles.z, 10f, 90f);
 		Assert.Equal("Swing", hammock.currentSequence.name);
 		Assert.True(hammock.currentSequenceTime > hammock.currentSequence.duration * 0.5f);
