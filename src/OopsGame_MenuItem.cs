@@ -21,7 +21,7 @@ public class OopsGame_MenuItem : MonoBehaviour
 	public void OnDisable()
 	{
 		transform.DOKill();
-		DOTween.Kill(percentVisible);
+		DOTween.Kill(this);
 		bubble.transform.DOKill();
 		icon.transform.DOKill();
 		bubble.AnimationCompleted -= HandleAnimation;
@@ -73,7 +73,7 @@ public class OopsGame_MenuItem : MonoBehaviour
 		else
 		{
 			transform.DOLocalMoveY(hiddenY, 0.5f).SetEase(Ease.InOutQuad);
-			DOTween.To(()=>{return percentVisible;}, (float x)=>{percentVisible = x;}, 0f, 0.5f).SetEase(Ease.InOutQuad);
+			DOTween.To(()=>{return percentVisible;}, (float x)=>{percentVisible = x;}, 0f, 0.5f).SetEase(Ease.InOutQuad).SetTarget(this);
 		}
 	}
 
