@@ -250,6 +250,7 @@ public class OopsStory5 : StoryPage
 		// tap anywhere to set vertical direction
 		var p = cam.camera.ScreenToWorldPoint(dragButton.Touch.position);
 		dragOffsetY = p.y - oops.rigidbody2D.position.y;
+		previousPos = oops.rigidbody2D.position;
 	}
 
 	void HandleOnRelease()
