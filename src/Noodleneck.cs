@@ -123,7 +123,10 @@ public class Noodleneck : MonoBehaviour
             {
                 if (cookieDistance < -0.3f)
                 {
-                    tweener.Kill(false);
+                    if (tweener != null)
+                    {
+                        tweener.Kill(false);
+                    }
 
                     animator.Play("Eat" + cookieToEat.name.Replace("Cookie_", string.Empty));
                     cookieToEat.inHand = false;
@@ -157,13 +160,19 @@ public class Noodleneck : MonoBehaviour
 
                     if (teaseDelay >= 1f && teaseDelay < 2f && animator.currentSequence.name != "Tease")
                     {
-                        tweener.Kill(false);
+                        if (tweener != null)
+                        {
+                            tweener.Kill(false);
+                        }
                         animator.Play("Tease");
                     }
 
                     if (teaseDelay >= 2f && animator.currentSequence.name != "DroolLoop")
                     {
-                        tweener.Kill(false);
+                        if (tweener != null)
+                        {
+                            tweener.Kill(false);
+                        }
                         animator.Play("DroolLoop");
                     }
                 }
