@@ -44,6 +44,13 @@ public class BlendButton : MonoBehaviour
 	void OnEnable() 
 	{
 		AddListeners();
+
+		//Start subscribes on the first enable; subscribe again on every later enable
+		if(animator == GetComponent<FateAnimator>())
+		{
+			animator.AnimationCompleted += AnimationComplete;
+			blenderAnim.AnimationCompleted += AnimationComplete;
+		}
 	}
 	void OnDisable() 
 	{
