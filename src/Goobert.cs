@@ -267,11 +267,12 @@ public class Goobert : MonoBehaviour
 			return;
 		}
 		
-		GameObject nextFood = Instantiate(BlenderGame.instance.prefabs.Find(inCloud.name + "_Prepared")) as GameObject;
+		GameObject nextFood = BlenderGame.instance.prefabs.Find(inCloud.name + "_Prepared");
 		if (nextFood == null) {
 			print ("no prepared food version!");
 			return;
 		}
+		nextFood = Instantiate(nextFood) as GameObject;
 		foreach (FruitObject fruit in nextFood.GetComponentsInChildren<FruitObject>(true)) {
 			Destroy(fruit);
 		}
@@ -287,6 +288,7 @@ public class Goobert : MonoBehaviour
 		
 		ThoughtCloudShow();
 		
+		string foodName = inCloud.name;
 		inCloud = nextFood;
 		inCloud.transform.SetParent(thoughtCloud.transform);
 		ThoughtObject nextFoodObj = inCloud.GetComponent<ThoughtObject>();
@@ -294,7 +296,7 @@ public class Goobert : MonoBehaviour
 		
 		inCloud.transform.localScale = Vector3.zero;
 		inCloud.transform.DOScale(new Vector3(nextFoodObj.cloudScale, nextFoodObj.cloudScale, 1f), thoughtCloudSpeed).SetEase(Ease.OutBack).SetDelay(thoughtCloudDelay * 3);
-		inCloud.name = nextFood.name;
+		inCloud.name = foodName;
 		
 		PolygonCollider2D collider = inCloud.GetComponent<PolygonCollider2D>();
 		if (collider != null) collider.enabled = false;

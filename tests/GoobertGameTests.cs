@@ -94,7 +94,7 @@ public class GoobertGameTests : World
 		Player.Wait(1.5f);
 		Assert.Equal(Board.x, picked.transform.position.x, 1);
 		Assert.True(BlenderGame.fruitOnBoard);
-		Assert.Equal(fruit + "_Prepared(Clone)", Thought());
+		Assert.Null(Player.Find("ThoughtCloud/" + fruit).GetComponentInChildren<FruitObject>());
 	}
 
 	[Fact]
@@ -156,7 +156,7 @@ public class GoobertGameTests : World
 		Player.Wait(1f);
 		Assert.Equal(Board.x, Player.Find("/Skin").transform.position.x, 1);
 		Assert.Equal(1, InBlender());
-		Assert.NotEqual("Banana_Prepared(Clone)", Thought());
+		Assert.NotEqual("Banana", Thought());
 	}
 
 	[Fact]
