@@ -66,9 +66,10 @@ public class StartTests : World
 				string file = Path.Combine(content, c.Request.Url.AbsolutePath.TrimStart('/'));
 				if (file.EndsWith("Pet_1_0_0.unity3d"))
 					continue;
-				c.Response.StatusCode = File.Exists(file) ? 200 : 404;
 				if (File.Exists(file))
 					c.Response.OutputStream.Write(File.ReadAllBytes(file));
+				else
+					c.Response.StatusCode = 404;
 				c.Response.Close();
 			}
 		});
@@ -78,7 +79,7 @@ public class StartTests : World
 			Start("HomeScreen");
 			for (int i = 0; i < 5000 && !Player.Lines.Exists(l => l.Contains("Pet_1_0_0")); i++)
 			{
-				Thread.Sleep(1);
+				Thread.Sleep(20);
 				Engine.Step(Player.Frame);
 			}
 			Player.Wait(11f);
