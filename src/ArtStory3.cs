@@ -85,8 +85,7 @@ public class ArtStory3 : StoryPage {
 			if (this.artTimer < 0) {
 				this.currentArt.art.Play ();
 				string sound = this.randomizer.RandomString();
-				SoundManager sm =SoundManager.instance;
-				sm.PlaySound("char_art_" + sound, "SFX", "Art", true, true, 0f, 1f, 1f, true);
+				SoundManager.instance.PlaySound("char_art_" + sound, "SFX", "Art", true, true, 0f, 1f, 1f, true);
 				this.ResetTimer();
 			}
 		}
