@@ -43,8 +43,8 @@ public class ArtStory7_Light : MonoBehaviour
 	
 	void Toggle ()
 	{
-		tk2dSprite particle = GetComponent<tk2dSprite>();
-		particle.SetSprite(particle.CurrentSprite.name == "LightOn" ? "LightOff" : "LightOn");
+		tk2dSprite sprite = GetComponent<tk2dSprite>();
+		sprite.SetSprite(sprite.CurrentSprite.name == "LightOn" ? "LightOff" : "LightOn");
 		
 		ResetIdle();
 	}
