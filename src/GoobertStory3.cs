@@ -122,8 +122,7 @@ public class GoobertStory3 : StoryPage {
 	}
 	
 	private void AdjustPosition () {
-		var bl = ball.transform.position;
-		var cp = content.InverseTransformPoint(bl);
+		var cp = content.InverseTransformPoint(ball.transform.position);
 		var target = -cp.y;
 		var v3 = content.localPosition;
 		v3.y = target;
