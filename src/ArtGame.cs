@@ -369,30 +369,30 @@ public class ArtGame : BaseGame
     {
 
         int count = 0;
-        FileInfo latestPhoto = null;
+        FileInfo oldestPhoto = null;
         foreach (string file in Directory.GetFiles(Application.persistentDataPath))
         {
             if (file.IndexOf("Crumbsters_") != -1)
             {
                 // get our photo creation date
                 FileInfo fi = new FileInfo(file);
-                // check our latest photo date is null (first run)
-                if (latestPhoto == null)
-                    latestPhoto = fi;
+                // check our oldest photo date is null (first run)
+                if (oldestPhoto == null)
+                    oldestPhoto = fi;
                 else
                 {
                     // if not compare the dates
-                    if (DateTime.Compare(fi.CreationTime, latestPhoto.CreationTime) < 0)
-                        latestPhoto = fi;
+                    if (DateTime.Compare(fi.CreationTime, oldestPhoto.CreationTime) < 0)
+                        oldestPhoto = fi;
                 }
                 count++;
             }
         }
         // delete the oldest photo if reached limit
-        if (latestPhoto != null && count >= PhotoLimit)
+        if (oldestPhoto != null && count >= PhotoLimit)
         {
-            print("Deleted Old Photo: " + latestPhoto.FullName);
-            File.Delete(latestPhoto.FullName);
+            print("Deleted Old Photo: " + oldestPhoto.FullName);
+            File.Delete(oldestPhoto.FullName);
         }
     }
 
