@@ -18,28 +18,16 @@ public class ArtGame_AssetBundleManager : MonoBehaviour
 
     public GameObject LoadAssetGameObject(string assetName)
     {
-        AssetBundle tempBundle = AssetsManager.instance.addonBundles["ArtGame"];
-
-        GameObject tempAsset = tempBundle.Load(assetName, typeof(GameObject)) as GameObject;
-
-        return tempAsset;
+        return AssetsManager.instance.addonBundles["ArtGame"].Load(assetName, typeof(GameObject)) as GameObject;
     }
 
     public Texture2D LoadAssetTexture2D(string assetName)
     {
-        AssetBundle tempBundle = AssetsManager.instance.addonBundles["ArtGame"];
-
-        Texture2D tempAsset = tempBundle.Load(assetName, typeof(Texture2D)) as Texture2D;
-
-        return tempAsset;
+        return AssetsManager.instance.addonBundles["ArtGame"].Load(assetName, typeof(Texture2D)) as Texture2D;
     }
 
     public Sprite LoadAssetSprite(string assetName)
     {
-        AssetBundle tempBundle = AssetsManager.instance.addonBundles["ArtGame"];
-
-        Sprite tempAsset = tempBundle.Load(assetName, typeof(Sprite)) as Sprite;
-
-        return tempAsset;
+        return AssetsManager.instance.addonBundles["ArtGame"].Load(assetName, typeof(Sprite)) as Sprite;
     }
 }
