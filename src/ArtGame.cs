@@ -44,8 +44,7 @@ public class ArtGame : BaseGame
             stickerItem.transform.parent = stickers.transform;
             stickerItem.transform.localPosition = new Vector2(66.0f, -389 - 200 * i);
             stickerItem.name = "Sticker" + i;
-            tk2dSprite sprite = stickerItem.GetComponent<tk2dSprite>();
-            sprite.SetSprite(stickerItem.name);
+            stickerItem.GetComponent<tk2dSprite>().SetSprite(stickerItem.name);
             stickerItem.GetComponent<GameButton>().enabled = false;
         }
 
@@ -81,8 +80,7 @@ public class ArtGame : BaseGame
 
     void AddListeners()
     {
-        tk2dUIItem[] list = FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[];
-        foreach (tk2dUIItem item in list)
+        foreach (tk2dUIItem item in FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[])
         {
             item.OnClickUIItem += HandleButtonClick;
         }
@@ -90,8 +88,7 @@ public class ArtGame : BaseGame
 
     void RemoveListeners()
     {
-        tk2dUIItem[] list = FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[];
-        foreach (tk2dUIItem item in list)
+        foreach (tk2dUIItem item in FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[])
         {
             item.OnClickUIItem -= HandleButtonClick;
         }
@@ -121,9 +118,7 @@ public class ArtGame : BaseGame
     public void GetSketchImagesList()
     {
 
-        DirectoryInfo info = new DirectoryInfo(Application.dataPath + "/Resources/ArtGame");
-
-        FileInfo[] fileInfo = info.GetFiles("*.png");
+        FileInfo[] fileInfo = new DirectoryInfo(Application.dataPath + "/Resources/ArtGame").GetFiles("*.png");
         
         int i = 0;
         sketchImageList = new string[fileInfo.Length];
@@ -293,8 +288,7 @@ public class ArtGame : BaseGame
             case "Paint2":
             case "Paint3":
                 {
-                        ArtUIItem toolItem = uiItem.GetComponent<ArtUIItem>();
-                        PaintCanvas.SetColor(toolItem.toolColor);
+                        PaintCanvas.SetColor(uiItem.GetComponent<ArtUIItem>().toolColor);
                         currentTool.CollapseChoices(uiItem.name);
                         SoundManager.instance.PlaySound("sfx_pick_paint", "SFX", "Art", true,true);
                         break;
@@ -417,8 +411,7 @@ public class ArtGame : BaseGame
 
     static string OurTempSquareImageLocation()
     {
-        string path = Application.persistentDataPath + "/RenderTexture.png";
-        return path;
+        return Application.persistentDataPath + "/RenderTexture.png";
     }
 
 }
