@@ -71,8 +71,7 @@ public class ArtUIItem : MonoBehaviour
 		int i = 0;
 		foreach (Transform choice in transform)
 		{
-			Vector3 endPos = new Vector3(0, 0, 1) + centerOffset;
-			Tweener tween = choice.DOLocalMove(endPos, toolTweenSpeed).SetEase(Ease.InBack);
+			Tweener tween = choice.DOLocalMove(new Vector3(0, 0, 1) + centerOffset, toolTweenSpeed).SetEase(Ease.InBack);
 			if (i == 0)
 				tween.OnComplete(HideChoices);
 			choice.GetComponent<tk2dUIItem>().enabled = false;
