@@ -296,7 +296,7 @@ public class Pet : MonoBehaviour {
                 if(animator.currentSequence.name == "FlyLoop" && PetGame.itemInHand.didDrag) {
                     float dragDist = (toyHitter.transform.position.x - 300 - PetGame.itemInHand.transform.position.x) / 50;
                     animator.timeScale = 0.6f + dragDist / 40;
-                    var followTween = DG.Tweening.DOTween.To(() => followSpeed, x => followSpeed = x, dragDist, 1).SetId("followSpeed");
+                    DG.Tweening.DOTween.To(() => followSpeed, x => followSpeed = x, dragDist, 1).SetId("followSpeed");
 
                     float newY = PetGame.itemInHand.transform.position.y - 1000;
                     if(newY < floorLimit) {
