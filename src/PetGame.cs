@@ -56,8 +56,7 @@ public class PetGame : BaseGame {
 		// ORDER IS SIGNIFICANT
 		// points to "HandleButtonClick"
 
-		tk2dUIItem[] buttonArr = (FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[]);
-		foreach (var button in buttonArr) {
+		foreach (var button in FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[]) {
 			button.OnClickUIItem += HandleButtonClick;
 		}
 	}
@@ -66,8 +65,7 @@ public class PetGame : BaseGame {
 		// Random UI event listeners attached to parent click event.
 		// ORDER IS SIGNIFICANT
 
-		tk2dUIItem[] buttonArr = (FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[]);
-		foreach (var button in buttonArr) {
+		foreach (var button in FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[]) {
 			button.OnClickUIItem -= HandleButtonClick; 
 		}
 		
