@@ -62,10 +62,8 @@ public class CatToy : MonoBehaviour
 		if(!isLooping && currAudio != null && currAudio.isPlaying)
 			Utilities_ZB.FadeAudio(currAudio, 0.25f, 0, true);
 
-		float y = Mathf.Abs(prevPos.y - transform.position.y) * Time.deltaTime;
-
 		if(PetGame.itemInHand != null && shakeAmount < 1.5)
-			shakeAmount += y * 5;
+			shakeAmount += Mathf.Abs(prevPos.y - transform.position.y) * Time.deltaTime * 5;
 
 		if(shakeAmount > 1)
 			PlayJingleLoop();
