@@ -44,8 +44,7 @@ public class ArtGame : BaseGame
             stickerItem.transform.parent = stickers.transform;
             stickerItem.transform.localPosition = new Vector2(66.0f, -389 - 200 * i);
             stickerItem.name = "Sticker" + i;
-            tk2dSprite sprite = stickerItem.GetComponent<tk2dSprite>();
-            sprite.SetSprite(stickerItem.name);
+            stickerItem.GetComponent<tk2dSprite>().SetSprite(stickerItem.name);
             stickerItem.GetComponent<GameButton>().enabled = false;
         }
 
@@ -81,8 +80,7 @@ public class ArtGame : BaseGame
 
     void AddListeners()
     {
-        tk2dUIItem[] list = FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[];
-        foreach (tk2dUIItem item in list)
+        foreach (tk2dUIItem item in FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[])
         {
             item.OnClickUIItem += HandleButtonClick;
         }
@@ -90,8 +88,7 @@ public class ArtGame : BaseGame
 
     void RemoveListeners()
     {
-        tk2dUIItem[] list = FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[];
-        foreach (tk2dUIItem item in list)
+        foreach (tk2dUIItem item in FindObjectsOfType(typeof(tk2dUIItem)) as tk2dUIItem[])
         {
             item.OnClickUIItem -= HandleButtonClick;
         }
@@ -121,9 +118,7 @@ public class ArtGame : BaseGame
     public void GetSketchImagesList()
     {
 
-        DirectoryInfo info = new DirectoryInfo(Application.dataPath + "/Resources/ArtGame");
-
-        FileInfo[] fileInfo = info.GetFiles("*.png");
+        FileInfo[] fileInfo = new DirectoryInfo(Application.dataPath + "/Resources/ArtGame").GetFiles("*.png");
         
         int i = 0;
         sketchImageList = new string[fileInfo.Length];
@@ -293,8 +288,7 @@ public class ArtGame : BaseGame
             case "Paint2":
             case "Paint3":
                 {
-                        ArtUIItem toolItem = uiItem.GetComponent<ArtUIItem>();
-                        PaintCanvas.SetColor(toolItem.toolColor);
+                        PaintCanvas.SetColor(uiItem.GetComponent<ArtUIItem>().toolColor);
                         currentTool.CollapseChoices(uiItem.name);
                         SoundManager.instance.PlaySound("sfx_pick_paint", "SFX", "Art", true,true);
                         break;
@@ -369,30 +363,30 @@ public class ArtGame : BaseGame
     {
 
         int count = 0;
-        FileInfo latestPhoto = null;
+        FileInfo oldestPhoto = null;
         foreach (string file in Directory.GetFiles(Application.persistentDataPath))
         {
             if (file.IndexOf("Crumbsters_") != -1)
             {
                 // get our photo creation date
                 FileInfo fi = new FileInfo(file);
-                // check our latest photo date is null (first run)
-                if (latestPhoto == null)
-                    latestPhoto = fi;
+                // check our oldest photo date is null (first run)
+                if (oldestPhoto == null)
+                    oldestPhoto = fi;
                 else
                 {
                     // if not compare the dates
-                    if (DateTime.Compare(fi.CreationTime, latestPhoto.CreationTime) < 0)
-                        latestPhoto = fi;
+                    if (DateTime.Compare(fi.CreationTime, oldestPhoto.CreationTime) < 0)
+                        oldestPhoto = fi;
                 }
                 count++;
             }
         }
         // delete the oldest photo if reached limit
-        if (latestPhoto != null && count >= PhotoLimit)
+        if (oldestPhoto != null && count >= PhotoLimit)
         {
-            print("Deleted Old Photo: " + latestPhoto.FullName);
-            File.Delete(latestPhoto.FullName);
+            print("Deleted Old Photo: " + oldestPhoto.FullName);
+            File.Delete(oldestPhoto.FullName);
         }
     }
 
@@ -417,8 +411,7 @@ public class ArtGame : BaseGame
 
     static string OurTempSquareImageLocation()
     {
-        string path = Application.persistentDataPath + "/RenderTexture.png";
-        return path;
+        return Application.persistentDataPath + "/RenderTexture.png";
     }
 
 }
