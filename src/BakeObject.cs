@@ -1103,18 +1103,18 @@ public class BakeObject : MonoBehaviour {
                         animator.Play("Return");
                         break;
                     case "Return":
-                        BakeObject bow = GameObject.Find("Flour").GetComponent<BakeObject>();
-                        if (bow.prepAmount == 0)
+                        BakeObject flour = GameObject.Find("Flour").GetComponent<BakeObject>();
+                        if (flour.prepAmount == 0)
                         {
                             animator.Play("Complete1");
-                            bow.animator.Play("Complete1");
+                            flour.animator.Play("Complete1");
                             SoundManager.instance.PlaySound("baking chocolate slide", "SFX", "Noodle");
                         }
                         else
                         {
                             animator.SetSequence("Scoop", 0, true, FateLoopType.Once);
-                            bow.polygonCollider.enabled = true;
-                            bow.canPress = true;
+                            flour.polygonCollider.enabled = true;
+                            flour.canPress = true;
                         }
                         break;
                 }
