@@ -898,33 +898,33 @@ public class BakeObject : MonoBehaviour {
         //Butter1 and Butter2 will tumble and get smaller. Before knocking them out of the scene...
         foreach (Transform butterPiece in transform)
         {
-            BakeObject bakeBci = butterPiece.gameObject.GetComponent<BakeObject>();
+            BakeObject pieceBaker = butterPiece.gameObject.GetComponent<BakeObject>();
 
-            print(bakeBci.name);
-            if (bakeBci != null)
+            print(pieceBaker.name);
+            if (pieceBaker != null)
             {
-                bakeBci.EnablePhysics(true);
-                bakeBci.freezeDelay = 3;
-                bakeBci.rigidbody2D.gravityScale = 3;
+                pieceBaker.EnablePhysics(true);
+                pieceBaker.freezeDelay = 3;
+                pieceBaker.rigidbody2D.gravityScale = 3;
             }
 
             //The rigidBody lets us add a torque, which is basically continuous constant force that builds up when applied... and won't let us take it off.
-            if(bakeBci.name == "Butter_Third1")
+            if(pieceBaker.name == "Butter_Third1")
             {
-                bakeBci.rigidbody2D.AddTorque(force);
+                pieceBaker.rigidbody2D.AddTorque(force);
                 fillAmount += 1;
                 break;
             }
 
-            if(bakeBci.name == "Butter_Half1" || bakeBci.name == "Butter_Third2")
+            if(pieceBaker.name == "Butter_Half1" || pieceBaker.name == "Butter_Third2")
             {
-                bakeBci.rigidbody2D.AddTorque(-force);
+                pieceBaker.rigidbody2D.AddTorque(-force);
                 fillAmount += 1;
             }
 
-            if (bakeBci.name == "Butter_Half2" || bakeBci.name == "Butter_Third3")
+            if (pieceBaker.name == "Butter_Half2" || pieceBaker.name == "Butter_Third3")
             {
-                bakeBci.rigidbody2D.AddTorque(force);
+                pieceBaker.rigidbody2D.AddTorque(force);
                 fillAmount += 1;
             }
 
@@ -933,10 +933,10 @@ public class BakeObject : MonoBehaviour {
         //We unparent all active pieces here, because we unparent from the end (can't unparent index 0 on loop)
         for (int i = transform.childCount - 1; i >= 0; i--)
         {
-            BakeObject bakeBci = transform.GetChild(i).gameObject.GetComponent<BakeObject>();
-            if (bakeBci.physicsOn)
+            BakeObject pieceBaker = transform.GetChild(i).gameObject.GetComponent<BakeObject>();
+            if (pieceBaker.physicsOn)
             {
-                bakeBci.transform.parent = null;
+                pieceBaker.transform.parent = null;
             }
         }
 
