@@ -90,21 +90,21 @@ public class BakeryGame : BaseGame
 		currRecipeList = new List<string>();
 		standardIngreds = new List<string>(standardIngredsMASTER);
 		for(int i = 0; i < 3; ++i) {
-			string temp = standardIngreds.RandomListItem();
-			switch(temp) {
+			string ingredient = standardIngreds.RandomListItem();
+			switch(ingredient) {
 				case "Butter":
-					if(Random.Range(0,2) == 0) temp += "Halves";
-					else temp += "Thirds";
+					if(Random.Range(0,2) == 0) ingredient += "Halves";
+					else ingredient += "Thirds";
 					break;
-				case "Oil":		if(Random.Range(0,2) == 0) temp += "Half";		break;
-				case "Sugar":	if(Random.Range(0,2) == 0) temp += "Half";		break;
-				case "Flour":	if(Random.Range(0,2) == 0) temp += "Two";		break;
+				case "Oil":		if(Random.Range(0,2) == 0) ingredient += "Half";		break;
+				case "Sugar":	if(Random.Range(0,2) == 0) ingredient += "Half";		break;
+				case "Flour":	if(Random.Range(0,2) == 0) ingredient += "Two";		break;
 				case "Eggs":
-					if(Random.Range(0,2) == 0) temp += "Two";
-					else temp += "Three";
+					if(Random.Range(0,2) == 0) ingredient += "Two";
+					else ingredient += "Three";
 					break;
 			}
-			currRecipeList.Add(temp);
+			currRecipeList.Add(ingredient);
 		}
 		
 		currRecipeList.Add(recipe.specIngredient);
@@ -500,9 +500,9 @@ public class BakeryGame : BaseGame
 		objNames.Add("OilCup");
 		objNames.Add("FlourScoop");
 		foreach(string objName in objNames) {
-			GameObject temp = GameObject.Find(objName);
-			if(temp != null) {
-				temp.SetActive(false);
+			GameObject foundObj = GameObject.Find(objName);
+			if(foundObj != null) {
+				foundObj.SetActive(false);
 			}
 		}
 		instance.statusBar.LocalMoveTo(new Vector3(0, instance.statusBar.transform.localPosition.y, instance.statusBar.transform.localPosition.z), 1f);
