@@ -228,7 +228,6 @@ public class BakeryGame : BaseGame
 		GameObject cookieObj, cookieChild, plateSpot;
 		BakeObject baker;
 		tk2dSprite tileSprite;
-		string spriteStr;
 		foreach(Transform plateSpots in cookiePlate.transform) {
 			if (plateSpots.name.Contains("Placeholder")) 
 				plateSpots.renderer.enabled = false;
@@ -257,8 +256,7 @@ public class BakeryGame : BaseGame
 			cookieChild = cookieObj.transform.Find("Cookie").gameObject;
 			tileSprite = cookieChild.GetComponent<tk2dSprite>();
 			cookieObj.name = tileSprite.CurrentSprite.name;
-			spriteStr = cookieObj.name.Replace("_", "3D_");
-			tileSprite.SetSprite(spriteStr);
+			tileSprite.SetSprite(cookieObj.name.Replace("_", "3D_"));
 			
 			GameObject biteCookie = Instantiate(instance.prefabs.Find(cookieObj.name.Replace("_", "Bites_"))) as GameObject;
 			if(biteCookie != null) {

@@ -168,9 +168,7 @@ public class DoughWipe : MonoBehaviour
 
     public static void ClearDoughTriggers()
     {
-        GameObject l_triggersFolder = instance.transform.Find("Triggers").gameObject;
-
-        Destroy(l_triggersFolder);
+        Destroy(instance.transform.Find("Triggers").gameObject);
     }
 
 	void Update()

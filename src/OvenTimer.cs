@@ -50,8 +50,7 @@ public class OvenTimer : MonoBehaviour {
 		}
 
 		//////////Particles//////////
-		int pfxCount = smokePfx.particleCount + smoke2Pfx.particleCount;
-		particleCount = pfxCount;
+		particleCount = smokePfx.particleCount + smoke2Pfx.particleCount;
 		//////////Particles//////////
 
 	}
