@@ -182,8 +182,7 @@ public class FruitObject : MonoBehaviour {
 	
 	void PlayEndAnimation(string sequencceName)
 	{
-		FateAnimator fruit_Parent_Animator = transform.parent.gameObject.GetComponent<FateAnimator>();
-		fruit_Parent_Animator.Play(sequencceName);
+		transform.parent.gameObject.GetComponent<FateAnimator>().Play(sequencceName);
 	}
 	
 	private void PrepPositionTweenComplete() {
