@@ -90,21 +90,21 @@ public class BakeryGame : BaseGame
 		currRecipeList = new List<string>();
 		standardIngreds = new List<string>(standardIngredsMASTER);
 		for(int i = 0; i < 3; ++i) {
-			string temp = standardIngreds.RandomListItem();
-			switch(temp) {
+			string ingredient = standardIngreds.RandomListItem();
+			switch(ingredient) {
 				case "Butter":
-					if(Random.Range(0,2) == 0) temp += "Halves";
-					else temp += "Thirds";
+					if(Random.Range(0,2) == 0) ingredient += "Halves";
+					else ingredient += "Thirds";
 					break;
-				case "Oil":		if(Random.Range(0,2) == 0) temp += "Half";		break;
-				case "Sugar":	if(Random.Range(0,2) == 0) temp += "Half";		break;
-				case "Flour":	if(Random.Range(0,2) == 0) temp += "Two";		break;
+				case "Oil":		if(Random.Range(0,2) == 0) ingredient += "Half";		break;
+				case "Sugar":	if(Random.Range(0,2) == 0) ingredient += "Half";		break;
+				case "Flour":	if(Random.Range(0,2) == 0) ingredient += "Two";		break;
 				case "Eggs":
-					if(Random.Range(0,2) == 0) temp += "Two";
-					else temp += "Three";
+					if(Random.Range(0,2) == 0) ingredient += "Two";
+					else ingredient += "Three";
 					break;
 			}
-			currRecipeList.Add(temp);
+			currRecipeList.Add(ingredient);
 		}
 		
 		currRecipeList.Add(recipe.specIngredient);
@@ -228,7 +228,6 @@ public class BakeryGame : BaseGame
 		GameObject cookieObj, cookieChild, plateSpot;
 		BakeObject baker;
 		tk2dSprite tileSprite;
-		string spriteStr;
 		foreach(Transform plateSpots in cookiePlate.transform) {
 			if (plateSpots.name.Contains("Placeholder")) 
 				plateSpots.renderer.enabled = false;
@@ -257,8 +256,7 @@ public class BakeryGame : BaseGame
 			cookieChild = cookieObj.transform.Find("Cookie").gameObject;
 			tileSprite = cookieChild.GetComponent<tk2dSprite>();
 			cookieObj.name = tileSprite.CurrentSprite.name;
-			spriteStr = cookieObj.name.Replace("_", "3D_");
-			tileSprite.SetSprite(spriteStr);
+			tileSprite.SetSprite(cookieObj.name.Replace("_", "3D_"));
 			
 			GameObject biteCookie = Instantiate(instance.prefabs.Find(cookieObj.name.Replace("_", "Bites_"))) as GameObject;
 			if(biteCookie != null) {
@@ -500,9 +498,9 @@ public class BakeryGame : BaseGame
 		objNames.Add("OilCup");
 		objNames.Add("FlourScoop");
 		foreach(string objName in objNames) {
-			GameObject temp = GameObject.Find(objName);
-			if(temp != null) {
-				temp.SetActive(false);
+			GameObject foundObj = GameObject.Find(objName);
+			if(foundObj != null) {
+				foundObj.SetActive(false);
 			}
 		}
 		instance.statusBar.LocalMoveTo(new Vector3(0, instance.statusBar.transform.localPosition.y, instance.statusBar.transform.localPosition.z), 1f);
