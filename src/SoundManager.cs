@@ -411,18 +411,18 @@ public class SoundManager : MonoBehaviour
     public void MuteSFX(bool mute)
     {
         sfxMuted = mute;
-        foreach (AudioSource sOUND in sfxholder.GetComponentsInChildren<AudioSource>())
+        foreach (AudioSource source in sfxholder.GetComponentsInChildren<AudioSource>())
         {
-            sOUND.mute = sfxMuted;
+            source.mute = sfxMuted;
         }
     }
 
     public void MuteMusic(bool mute)
     {
         musicMuted = mute;
-        foreach (AudioSource sOUND in musicholder.GetComponentsInChildren<AudioSource>())
+        foreach (AudioSource source in musicholder.GetComponentsInChildren<AudioSource>())
         {
-            sOUND.mute = musicMuted;
+            source.mute = musicMuted;
         }
     }
 
