@@ -225,8 +225,7 @@ public class SoundManager : MonoBehaviour
 
     public void StopLoopingSounds()
     {
-        AudioSource[] aSouRSC = soundObject.GetComponentsInChildren<AudioSource>();
-        foreach (AudioSource sou in aSouRSC)
+        foreach (AudioSource sou in soundObject.GetComponentsInChildren<AudioSource>())
         {
             if (sou.loop == true)
             {
