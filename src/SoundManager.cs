@@ -80,7 +80,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_MUSIC + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.loop = true;
                 audio.clip = o as AudioClip;
@@ -112,7 +112,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_MUSIC + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.loop = true;
                 audio.clip = o as AudioClip;
@@ -157,7 +157,7 @@ public class SoundManager : MonoBehaviour
 				string SEARCH_KEY = ID_MUSIC + "/" + gameID + "/" + o.name;
 				GameObject a = new GameObject(o.name);
 				a.transform.parent = e.transform;
-				AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+				AudioSource audio = a.AddComponent<AudioSource>();
 				audio.playOnAwake = false;
 				audio.loop = true;
 				audio.clip = o as AudioClip;
@@ -523,7 +523,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_SFX + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -552,7 +552,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_SFX + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -595,7 +595,7 @@ public class SoundManager : MonoBehaviour
 				string SEARCH_KEY = ID_SFX + "/" + gameID + "/" + o.name;
 				GameObject a = new GameObject(o.name);
 				a.transform.parent = e.transform;
-				AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+				AudioSource audio = a.AddComponent<AudioSource>();
 				audio.playOnAwake = false;
 				audio.clip = o as AudioClip;
 				timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -643,7 +643,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_VO + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -672,7 +672,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_VO + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -715,7 +715,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_VO + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
