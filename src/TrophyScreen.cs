@@ -40,8 +40,7 @@ public class TrophyScreen : MonoBehaviour
 		{
 			unlocked.Add("Pet");
 		}
-		tk2dUIItem[] array = items;
-		foreach (tk2dUIItem tk2dUIItem in array)
+		foreach (tk2dUIItem tk2dUIItem in items)
 		{
 			if (tk2dUIItem.name == "Next Button" || tk2dUIItem.name == "Back Button")
 			{
@@ -60,8 +59,7 @@ public class TrophyScreen : MonoBehaviour
 
 	private void OnEnable()
 	{
-		tk2dUIItem[] array = items;
-		foreach (tk2dUIItem tk2dUIItem in array)
+		foreach (tk2dUIItem tk2dUIItem in items)
 		{
 			tk2dUIItem.OnClickUIItem += HandleOnClickUIItem;
 		}
@@ -69,8 +67,7 @@ public class TrophyScreen : MonoBehaviour
 
 	private void OnDisable()
 	{
-		tk2dUIItem[] array = items;
-		foreach (tk2dUIItem tk2dUIItem in array)
+		foreach (tk2dUIItem tk2dUIItem in items)
 		{
 			tk2dUIItem.OnClickUIItem -= HandleOnClickUIItem;
 		}
@@ -151,8 +148,7 @@ public class TrophyScreen : MonoBehaviour
 		GameObject gameObject4 = Object.Instantiate(Resources.Load<GameObject>("Trophies/CountBox")) as GameObject;
 		gameObject4.transform.SetParent(gameObject.transform);
 		gameObject4.transform.localPosition = new Vector3(360f, 65f, -1f);
-		int value = PlayerPrefs.GetInt(unlocked[num] + "TrophyCount");
-		gameObject4.GetComponent<CountBox>().SetValue(value);
+		gameObject4.GetComponent<CountBox>().SetValue(PlayerPrefs.GetInt(unlocked[num] + "TrophyCount"));
 		gameObject.GetComponent<tk2dUIItem>().OnClickUIItem += HandleOnClickUIItem;
 	}
 
