@@ -40,13 +40,13 @@ public class TrophyScreen : MonoBehaviour
 		{
 			unlocked.Add("Pet");
 		}
-		foreach (tk2dUIItem tk2dUIItem in items)
+		foreach (tk2dUIItem item in items)
 		{
-			if (tk2dUIItem.name == "Next Button" || tk2dUIItem.name == "Back Button")
+			if (item.name == "Next Button" || item.name == "Back Button")
 			{
 				if (unlocked.Count <= 1)
 				{
-					tk2dUIItem.gameObject.SetActive(false);
+					item.gameObject.SetActive(false);
 				}
 			}
 		}
@@ -59,17 +59,17 @@ public class TrophyScreen : MonoBehaviour
 
 	private void OnEnable()
 	{
-		foreach (tk2dUIItem tk2dUIItem in items)
+		foreach (tk2dUIItem item in items)
 		{
-			tk2dUIItem.OnClickUIItem += HandleOnClickUIItem;
+			item.OnClickUIItem += HandleOnClickUIItem;
 		}
 	}
 
 	private void OnDisable()
 	{
-		foreach (tk2dUIItem tk2dUIItem in items)
+		foreach (tk2dUIItem item in items)
 		{
-			tk2dUIItem.OnClickUIItem -= HandleOnClickUIItem;
+			item.OnClickUIItem -= HandleOnClickUIItem;
 		}
 	}
 
