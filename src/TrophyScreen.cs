@@ -98,10 +98,10 @@ public class TrophyScreen : MonoBehaviour
 			break;
 		case "Trophy":
 		{
-			FateAnimator component = obj.transform.Find("FateTrophy").GetComponent<FateAnimator>();
-			if (!component.IsPlayingSequence("Tap"))
+			FateAnimator trophyAnim = obj.transform.Find("FateTrophy").GetComponent<FateAnimator>();
+			if (!trophyAnim.IsPlayingSequence("Tap"))
 			{
-				component.Play("Tap");
+				trophyAnim.Play("Tap");
 			}
 			break;
 		}
@@ -135,21 +135,21 @@ public class TrophyScreen : MonoBehaviour
 			print("Can't load trophy: " + num);
 			return;
 		}
-		GameObject gameObject = Object.Instantiate(Resources.Load<GameObject>("Trophies/" + unlocked[num] + "Trophy")) as GameObject;
-		gameObject.name = "Trophy";
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = Vector3.zero + Vector3.right * offset;
-		CurrentTrophy = gameObject;
-		GameObject gameObject2 = gameObject.transform.Find("FateTrophy").gameObject;
-		gameObject2.transform.localPosition += Vector3.zero + Vector3.right * -150f;
-		GameObject gameObject3 = Object.Instantiate(Resources.Load<GameObject>("Trophies/TrophyShadow")) as GameObject;
-		gameObject3.transform.SetParent(gameObject.transform);
-		gameObject3.transform.localPosition = new Vector3(-150f, -30f, 1f);
-		GameObject gameObject4 = Object.Instantiate(Resources.Load<GameObject>("Trophies/CountBox")) as GameObject;
-		gameObject4.transform.SetParent(gameObject.transform);
-		gameObject4.transform.localPosition = new Vector3(360f, 65f, -1f);
-		gameObject4.GetComponent<CountBox>().SetValue(PlayerPrefs.GetInt(unlocked[num] + "TrophyCount"));
-		gameObject.GetComponent<tk2dUIItem>().OnClickUIItem += HandleOnClickUIItem;
+		GameObject trophy = Object.Instantiate(Resources.Load<GameObject>("Trophies/" + unlocked[num] + "Trophy")) as GameObject;
+		trophy.name = "Trophy";
+		trophy.transform.parent = base.transform;
+		trophy.transform.localPosition = Vector3.zero + Vector3.right * offset;
+		CurrentTrophy = trophy;
+		GameObject fateTrophy = trophy.transform.Find("FateTrophy").gameObject;
+		fateTrophy.transform.localPosition += Vector3.zero + Vector3.right * -150f;
+		GameObject shadow = Object.Instantiate(Resources.Load<GameObject>("Trophies/TrophyShadow")) as GameObject;
+		shadow.transform.SetParent(trophy.transform);
+		shadow.transform.localPosition = new Vector3(-150f, -30f, 1f);
+		GameObject countBox = Object.Instantiate(Resources.Load<GameObject>("Trophies/CountBox")) as GameObject;
+		countBox.transform.SetParent(trophy.transform);
+		countBox.transform.localPosition = new Vector3(360f, 65f, -1f);
+		countBox.GetComponent<CountBox>().SetValue(PlayerPrefs.GetInt(unlocked[num] + "TrophyCount"));
+		trophy.GetComponent<tk2dUIItem>().OnClickUIItem += HandleOnClickUIItem;
 	}
 
 	private void GoNext()
