@@ -20,8 +20,7 @@ public class CountBox : MonoBehaviour
 
 	public int GetValue()
 	{
-		int val = int.Parse(countText.text);
-		return val;
+		return int.Parse(countText.text);
 	}
 
 	void Update()
