@@ -57,7 +57,7 @@ public class GameScrollArea : MonoBehaviour {
 	}
 
 	float Percent() {
-		return Mathf.Clamp01(-scrollArea.contentContainer.transform.localPosition.x / (scrollArea.contentLength - scrollArea.visibleAreaLength));
+		return Mathf.Clamp01(-scrollArea.contentContainer.transform.localPosition.x / (scrollArea.ContentLength - scrollArea.VisibleAreaLength));
 	}
 
 	int CurrentIndex() {

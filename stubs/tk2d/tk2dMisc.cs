@@ -70,6 +70,8 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public GameObject contentContainer;
 	public tk2dUIItem backgroundUIItem;
 	public float contentLength, visibleAreaLength = 1f;
+	public float ContentLength { get { return contentLength; } set { contentLength = value; } }
+	public float VisibleAreaLength { get { return visibleAreaLength; } set { visibleAreaLength = value; } }
 	float percent, dragStartPercent;
 	Vector3 dragStart;
 	bool dragging;
