@@ -80,7 +80,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_MUSIC + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.loop = true;
                 audio.clip = o as AudioClip;
@@ -112,7 +112,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_MUSIC + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.loop = true;
                 audio.clip = o as AudioClip;
@@ -157,7 +157,7 @@ public class SoundManager : MonoBehaviour
 				string SEARCH_KEY = ID_MUSIC + "/" + gameID + "/" + o.name;
 				GameObject a = new GameObject(o.name);
 				a.transform.parent = e.transform;
-				AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+				AudioSource audio = a.AddComponent<AudioSource>();
 				audio.playOnAwake = false;
 				audio.loop = true;
 				audio.clip = o as AudioClip;
@@ -225,8 +225,7 @@ public class SoundManager : MonoBehaviour
 
     public void StopLoopingSounds()
     {
-        AudioSource[] aSouRSC = soundObject.GetComponentsInChildren<AudioSource>();
-        foreach (AudioSource sou in aSouRSC)
+        foreach (AudioSource sou in soundObject.GetComponentsInChildren<AudioSource>())
         {
             if (sou.loop == true)
             {
@@ -411,18 +410,18 @@ public class SoundManager : MonoBehaviour
     public void MuteSFX(bool mute)
     {
         sfxMuted = mute;
-        foreach (AudioSource sOUND in sfxholder.GetComponentsInChildren<AudioSource>())
+        foreach (AudioSource source in sfxholder.GetComponentsInChildren<AudioSource>())
         {
-            sOUND.mute = sfxMuted;
+            source.mute = sfxMuted;
         }
     }
 
     public void MuteMusic(bool mute)
     {
         musicMuted = mute;
-        foreach (AudioSource sOUND in musicholder.GetComponentsInChildren<AudioSource>())
+        foreach (AudioSource source in musicholder.GetComponentsInChildren<AudioSource>())
         {
-            sOUND.mute = musicMuted;
+            source.mute = musicMuted;
         }
     }
 
@@ -524,7 +523,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_SFX + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -553,7 +552,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_SFX + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -596,7 +595,7 @@ public class SoundManager : MonoBehaviour
 				string SEARCH_KEY = ID_SFX + "/" + gameID + "/" + o.name;
 				GameObject a = new GameObject(o.name);
 				a.transform.parent = e.transform;
-				AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+				AudioSource audio = a.AddComponent<AudioSource>();
 				audio.playOnAwake = false;
 				audio.clip = o as AudioClip;
 				timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -644,7 +643,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_VO + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -673,7 +672,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_VO + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
@@ -716,7 +715,7 @@ public class SoundManager : MonoBehaviour
                 string SEARCH_KEY = ID_VO + "/" + gameID + "/" + o.name;
                 GameObject a = new GameObject(o.name);
                 a.transform.parent = e.transform;
-                AudioSource audio = a.AddComponent<AudioSource>() as AudioSource;
+                AudioSource audio = a.AddComponent<AudioSource>();
                 audio.playOnAwake = false;
                 audio.clip = o as AudioClip;
                 timePlaying.Add(SEARCH_KEY, -audio.clip.length);
