@@ -16,8 +16,7 @@ public class OopsGame_AssetBundleManager : MonoBehaviour {
 	
 	public GameObject LoadOopsGameAsset(string assetName){
 		var bundle = AssetsManager.instance.addonBundles["OopsGame"];
-		var string_ = bundle.Load(assetName, typeof(GameObject)) as GameObject;
-		return string_;
+		return bundle.Load(assetName, typeof(GameObject)) as GameObject;
 	}
 	
 }
