@@ -206,17 +206,17 @@ public class OopsGame_Event_Clipper : MonoBehaviour
 		string[] layerNames = {"Fingernail_R1", "Fingernail_R2", "Fingernail_R3", "Fingernail_R4",
 			"Fingernail_L1", "Fingernail_L2", "Fingernail_L3", "Fingernail_L4"};
 		
-		bool isVisible = true;
+		bool allClipped = true;
 		foreach (string layerName in layerNames) 
 		{
 			if (FateOops.GetLayerVisibility(layerName)) 
 			{
-				isVisible = false;
+				allClipped = false;
 				break;
 			}
 		}
 		
-		if (isVisible) 
+		if (allClipped) 
 		{
 			Payoff();
 		}
