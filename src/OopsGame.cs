@@ -130,15 +130,15 @@ public class OopsGame : BaseGame
 		SpongeEvents = new Randomizer();
 		
 		// White
-		Color one = new Color(1f, 1f, 1f, 1f);
+		Color white = new Color(1f, 1f, 1f, 1f);
 		// Cream
-		Color two = new Color(1, 220/255f, 155/255f, 1f);
+		Color cream = new Color(1, 220/255f, 155/255f, 1f);
 		// Brown
-		Color three = new Color(120 / 255f, 83 / 255f, 57 / 255f, 1f);
+		Color brown = new Color(120 / 255f, 83 / 255f, 57 / 255f, 1f);
 
-		SpongeEvents.AddColor(one);
-		SpongeEvents.AddColor(two);
-		SpongeEvents.AddColor(three);
+		SpongeEvents.AddColor(white);
+		SpongeEvents.AddColor(cream);
+		SpongeEvents.AddColor(brown);
 		
 		randomEvent = new Randomizer();
 		randomEvent.AddString("Roller");
