@@ -68,7 +68,7 @@ public class OopsGame_Event_Roller : MonoBehaviour
 		FateObj.name = "FateMonstercat";
 		FateObj.transform.parent = this.transform;
 		FateObj.transform.localPosition = new Vector3(2200*(Direction),0,-5);
-		FateObj.transform.localScale = new Vector3((float)Direction,1,1);
+		FateObj.transform.localScale = new Vector3(Direction,1,1);
 		FateMonstercat = FateObj.GetComponent<FateAnimator>();
 		FateMonstercat.AnimationCompleted += CatAnimComplete;
 		FateMonstercat.Play("CrawlStart");
