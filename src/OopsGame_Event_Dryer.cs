@@ -72,13 +72,11 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
             case "SquirtFish":
                 GameManager.DisableDefaultOops();
 
-                a = FateEvent.gameObject;
-                a.transform.localPosition = new Vector3(0, 500, -5);
+                FateEvent.transform.localPosition = new Vector3(0, 500, -5);
 
                 FateEvent.Play("Enter");
 
-                a = FateOops.transform.parent.gameObject;
-                a.SetActive(true);
+                FateOops.transform.parent.gameObject.SetActive(true);
                 FateOops.Play("Deluge");
 
                 SoundManager.instance.PlaySound("deluge_start", "SFX", "Oops", true, true);
@@ -99,13 +97,11 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
             case "Sneeze":
                 GameManager.DisableDefaultOops();
 
-                a = FateEvent.gameObject;
-                a.transform.localPosition = new Vector3(0, 500, -5);
+                FateEvent.transform.localPosition = new Vector3(0, 500, -5);
 
                 FateEvent.Play("Sneeze");
 
-                a = FateOops.transform.parent.gameObject;
-                a.SetActive(true);
+                FateOops.transform.parent.gameObject.SetActive(true);
                 FateOops.Play("Deluge");
 
                 SoundManager.instance.PlaySound("deluge", "SFX", "Oops", true, false, 0.5f, 1, 1, true);
@@ -122,8 +118,7 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
     void DelugeAttack() {
         GameManager.DisableDefaultOops();
 
-        GameObject go = FateOops.transform.parent.gameObject;
-        go.SetActive(true);
+        FateOops.transform.parent.gameObject.SetActive(true);
         FateOops.Play("Deluge");
 
         FateEvent.Play("Rain");
@@ -171,11 +166,9 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
 			return;
 		}
 
-        GameObject go;
         foreach(Transform child in FateOops.transform.parent) {
             if(child.name == "BlowParticle") {
-                go = child.gameObject;
-                go.GetComponent<ParticleSystem>().Play();
+                child.gameObject.GetComponent<ParticleSystem>().Play();
             }
         }
 
@@ -187,11 +180,9 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
 			return;
 		}
 
-        GameObject go;
         foreach(Transform child in FateOops.transform.parent) {
             if(child.name == "BlowParticle") {
-                go = child.gameObject;
-                go.GetComponent<ParticleSystem>().Stop();
+                child.gameObject.GetComponent<ParticleSystem>().Stop();
             }
         }
         hairIsBlowing = false;
@@ -200,11 +191,9 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
     }
 
     void StartWet () {
-        GameObject go;
         foreach(Transform child in FateOops.transform.parent) {
             if(child.name == "DripParticle") {
-                go = child.gameObject;
-                go.GetComponent<ParticleSystem>().Play();
+                child.gameObject.GetComponent<ParticleSystem>().Play();
             }
         }
 
@@ -213,11 +202,9 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
     }
 
     void StopWet () {
-        GameObject go;
         foreach(Transform child in FateOops.transform.parent) {
             if(child.name == "DripParticle") {
-                go = child.gameObject;
-                go.GetComponent<ParticleSystem>().Stop();
+                child.gameObject.GetComponent<ParticleSystem>().Stop();
             }
         }
 
@@ -271,8 +258,7 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
         StopWet();
         StartBlowWet();
 
-        GameObject go = FateOops.transform.parent.Find("HairContainer").gameObject;
-        go.SetActive(true);
+        FateOops.transform.parent.Find("HairContainer").gameObject.SetActive(true);
         EnableHair();
 
         FateOops.Play("BlowLoop", FateLoopType.Loop);
@@ -413,8 +399,7 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
 
     void EnableHair () {
         int i = 0;
-        GameObject go = FateOops.transform.parent.Find("HairContainer").gameObject;
-        foreach(tk2dSpriteAnimator anim in go.GetComponentsInChildren<tk2dSpriteAnimator>()) {
+        foreach(tk2dSpriteAnimator anim in FateOops.transform.parent.Find("HairContainer").gameObject.GetComponentsInChildren<tk2dSpriteAnimator>()) {
             anim.StopAndResetFrame();
             anim.PlayFromFrame(i);
 
