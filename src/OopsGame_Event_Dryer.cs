@@ -40,7 +40,7 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
     void LoadEvent() {
         dryerTimer = dryerTime;
 
-        GameObject go = null, a;
+        GameObject go = null, eventObject;
 
         go = Instantiate(OopsGame_AssetBundleManager.instance.LoadOopsGameAsset("Dryer_Oops")) as GameObject;
         go.name = "Oops";
@@ -85,11 +85,11 @@ public class OopsGame_Event_Dryer : MonoBehaviour {
 
                 break;
             case "RainCloud":
-                a = FateEvent.gameObject;
-                a.transform.localPosition = new Vector3(2200 * Direction, 500, -5);
+                eventObject = FateEvent.gameObject;
+                eventObject.transform.localPosition = new Vector3(2200 * Direction, 500, -5);
 
                 FateEvent.Play("Travelling", FateLoopType.Loop);
-                a.transform.DOLocalMoveX(0f, 1f).SetEase(Ease.OutCubic).OnComplete(DelugeAttack);
+                eventObject.transform.DOLocalMoveX(0f, 1f).SetEase(Ease.OutCubic).OnComplete(DelugeAttack);
 
                 SoundManager.instance.PlaySound("deluge_start", "SFX", "Oops", true, true);
 
