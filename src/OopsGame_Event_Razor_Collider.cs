@@ -62,8 +62,7 @@ public class OopsGame_Event_Razor_Collider : MonoBehaviour
 	
 	private void Start()
 	{
-		Vector3 newPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		prevPos = newPos;
+		prevPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 	}
 	
 	private void CheckRaycast()
