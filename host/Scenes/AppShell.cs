@@ -89,8 +89,8 @@ public static partial class Scenes
 		tk2dUIScrollableArea scroll = Add<tk2dUIScrollableArea>(area);
 		scroll.contentContainer = Obj("Characters", area.transform, 0f, 0f, -10f);
 		scroll.backgroundUIItem = area.GetComponent<tk2dUIItem>();
-		scroll.contentLength = shellCharacters.Length * 2048f;
-		scroll.visibleAreaLength = 2048f;
+		scroll.ContentLength = shellCharacters.Length * 2048f;
+		scroll.VisibleAreaLength = 2048f;
 		GameScrollArea menu = Add<GameScrollArea>(area);
 		menu.scrollArea = scroll;
 		menu.characters = new Character[shellCharacters.Length];

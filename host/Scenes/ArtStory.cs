@@ -145,8 +145,8 @@ public static partial class Scenes
 		Add<ArtGame_AssetBundleManager>(Obj("ArtGame_AssetBundleManager", p.transform));
 		GameObject gallery = Obj("Gallery", p.transform, -1024f);
 		tk2dUIScrollableArea scroll = p.scrollArea = Add<tk2dUIScrollableArea>(gallery);
-		scroll.contentLength = 6144f;
-		scroll.visibleAreaLength = 2048f;
+		scroll.ContentLength = 6144f;
+		scroll.VisibleAreaLength = 2048f;
 		scroll.backgroundUIItem = Box("GalleryWall", gallery.transform, 1024f, 0f, 2048f, 1536f, true, 50f).GetComponent<tk2dUIItem>();
 		Transform content = (scroll.contentContainer = Obj("Content", gallery.transform)).transform;
 		GameObject art = Box("Art7", Obj("ArtWalker", content, 1024f, -550f).transform, 0f, 0f, 300f, 400f, true, -5f);

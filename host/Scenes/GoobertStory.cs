@@ -183,8 +183,8 @@ public static partial class Scenes
 		tk2dUIScrollableArea scroll = page.scrollArea = Add<tk2dUIScrollableArea>(Obj("ScrollArea", page.transform));
 		Transform shelf = (scroll.contentContainer = Obj("Shelf", scroll.transform)).transform;
 		scroll.backgroundUIItem = Box("ShelfBackground", scroll.transform, 0f, -500f, 2048f, 400f, true).GetComponent<tk2dUIItem>();
-		scroll.contentLength = 3848f;
-		scroll.visibleAreaLength = 2048f;
+		scroll.ContentLength = 3848f;
+		scroll.VisibleAreaLength = 2048f;
 		page.bottleButtons = Enumerable.Range(0, 4).Select(i => Add<tk2dUIItem>(Obj("Bottle" + (i + 1), shelf, i * 600f, 150f))).ToArray();
 		page.bottles = page.bottleButtons.Select(b => Fate(Obj("BottleFate", b.transform), "Morph:30", "#face", "#blink")).ToArray();
 		page.goobert = Fate(Obj("GoobertFate", shelf, 0f, -200f), "Idle:60@30=Blink1@36=Face", "IdleBlink:20@5=Blink1@12=Face", "TransitionToWalk:10", "Walk:20", "TransitionToIdle:10");

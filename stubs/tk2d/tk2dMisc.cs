@@ -69,9 +69,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 {
 	public GameObject contentContainer;
 	public tk2dUIItem backgroundUIItem;
-	public float contentLength, visibleAreaLength = 1f;
-	public float ContentLength { get { return contentLength; } set { contentLength = value; } }
-	public float VisibleAreaLength { get { return visibleAreaLength; } set { visibleAreaLength = value; } }
+	public float ContentLength, VisibleAreaLength = 1f;
 	float percent, dragStartPercent;
 	Vector3 dragStart;
 	bool dragging;
@@ -86,7 +84,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	{
 		if (contentContainer == null)
 			return;
-		float offset = percent * Mathf.Max(0f, contentLength - visibleAreaLength);
+		float offset = percent * Mathf.Max(0f, ContentLength - VisibleAreaLength);
 		Transform t = contentContainer.transform;
 		Vector3 p = t.localPosition;
 		p.x = -offset;
@@ -127,7 +125,7 @@ public class tk2dUIScrollableArea : MonoBehaviour
 
 	void Update()
 	{
-		float range = contentLength - visibleAreaLength;
+		float range = ContentLength - VisibleAreaLength;
 		if (!dragging || range <= 0f)
 			return;
 		Vector3 d = Pointer() - dragStart;
