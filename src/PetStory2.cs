@@ -114,10 +114,10 @@ public class PetStory2 : StoryPage
 		tk2dSprite sprite = CurrentFood.GetComponent<tk2dSprite>();
 		sprite.SetSprite("Food" + Random.Range(1, 3));
 
-		PetStory2_Food foodString = CurrentFood.GetComponent<PetStory2_Food>();
-		foodString.LeftBound = LeftBound;
-		foodString.RightBound = RightBound;
-		foodString.FoodParticlePrefab = FoodParticlePrefab;
+		PetStory2_Food food = CurrentFood.GetComponent<PetStory2_Food>();
+		food.LeftBound = LeftBound;
+		food.RightBound = RightBound;
+		food.FoodParticlePrefab = FoodParticlePrefab;
 
 		CurrentFood.collider2D.enabled = false;
 		CurrentFood.rigidbody2D.isKinematic = true;
