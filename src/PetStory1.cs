@@ -80,17 +80,17 @@ public class PetStory1 : StoryPage
 
 	void SpawnSleepyZ()
 	{
-		GameObject sleepyZone = Instantiate(SleepyZPrefab) as GameObject;
-		sleepyZone.name = "SleepyZ";
-		sleepyZone.transform.parent = SleepyZAnchor;
-		sleepyZone.transform.localPosition = Vector3.zero;
+		GameObject sleepy = Instantiate(SleepyZPrefab) as GameObject;
+		sleepy.name = "SleepyZ";
+		sleepy.transform.parent = SleepyZAnchor;
+		sleepy.transform.localPosition = Vector3.zero;
 
-		tk2dSprite sprite = sleepyZone.GetComponent<tk2dSprite>();
+		tk2dSprite sprite = sleepy.GetComponent<tk2dSprite>();
 		sprite.color = new Color(1, 1, 1, 0);
 		DOTween.ToAlpha(() => sprite.color, x=> sprite.color = x, 1f, 0.5f);
 		DOTween.ToAlpha(() => sprite.color, x=> sprite.color = x, 0f, 2f).SetDelay(2f);
 
-		SleepyZ SleepyZObject = new SleepyZ(sleepyZone.transform, 5f, currentOffset*Mathf.PI*.5f);
+		SleepyZ SleepyZObject = new SleepyZ(sleepy.transform, 5f, currentOffset*Mathf.PI*.5f);
 		Sleepies.Add(SleepyZObject);
 
 		currentOffset += 0.25f;
