@@ -90,8 +90,7 @@ public class PetStory1 : StoryPage
 		DOTween.ToAlpha(() => sprite.color, x=> sprite.color = x, 1f, 0.5f);
 		DOTween.ToAlpha(() => sprite.color, x=> sprite.color = x, 0f, 2f).SetDelay(2f);
 
-		SleepyZ SleepyZObject = new SleepyZ(sleepy.transform, 5f, currentOffset*Mathf.PI*.5f);
-		Sleepies.Add(SleepyZObject);
+		Sleepies.Add(new SleepyZ(sleepy.transform, 5f, currentOffset*Mathf.PI*.5f));
 
 		currentOffset += 0.25f;
 		if (currentOffset > 1f)
@@ -107,8 +106,7 @@ public class PetStory1 : StoryPage
 		{
 			if (hit.collider.name == "PetStory1_Dangleball")
 			{
-				tk2dUIItem item = hit.collider.GetComponent<tk2dUIItem>();
-				item.SimulateClick();
+				hit.collider.GetComponent<tk2dUIItem>().SimulateClick();
 				break;
 			}
 		}

@@ -8,7 +8,7 @@ public class PetStory1_Toy : MonoBehaviour
 
 		if (name.Contains("Dangleball") && collider.gameObject.name == "MouseCollider")
 		{
-			AudioSource sound = SoundManager.instance.PlaySound("sfx_petstory_puff ball_thud", "SFX", "Pet", true, true, 0f, 1f, 1f, true);
+			SoundManager.instance.PlaySound("sfx_petstory_puff ball_thud", "SFX", "Pet", true, true, 0f, 1f, 1f, true);
 		}
 	}
 }

@@ -111,8 +111,7 @@ public class PetStory2 : StoryPage
 		pos.z = CurrentFood.transform.position.z;
 		prevPos = pos;
 
-		tk2dSprite sprite = CurrentFood.GetComponent<tk2dSprite>();
-		sprite.SetSprite("Food" + Random.Range(1, 3));
+		CurrentFood.GetComponent<tk2dSprite>().SetSprite("Food" + Random.Range(1, 3));
 
 		PetStory2_Food food = CurrentFood.GetComponent<PetStory2_Food>();
 		food.LeftBound = LeftBound;

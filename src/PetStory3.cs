@@ -83,8 +83,7 @@ public class PetStory3 : StoryPage
 		tempToy.name = "Toy";
 		tempToy.transform.position = StartPoint.position;
 		int randSprite = randomizer.RandomInt();
-		tk2dSprite tempSprite = tempToy.GetComponent<tk2dSprite>();
-		tempSprite.SetSprite("Toy"+randSprite);
+		tempToy.GetComponent<tk2dSprite>().SetSprite("Toy"+randSprite);
 		
 		tempToy.rigidbody2D.AddForce(Vector2.up * Random.Range(2000, 3000), ForceMode2D.Impulse);
 		tempToy.rigidbody2D.AddForce(Vector2.right * Random.Range(-1000, 1000), ForceMode2D.Impulse);

@@ -62,8 +62,7 @@ public class PetStory4 : StoryPage
 		
 		foreach(RaycastHit2D hit in hits){
 	        if(hit.collider.name == "PetStory4_ToyPink" || hit.collider.name == "PetStory4_ToyOrange" || hit.collider.name == "PetStory4_ToyTeal"){
-				tk2dUIItem tempUiItem = hit.collider.GetComponent<tk2dUIItem>();
-				tempUiItem.SimulateClick();
+				hit.collider.GetComponent<tk2dUIItem>().SimulateClick();
 				break;
 			}
 		}

@@ -45,8 +45,7 @@ public class PetStory4_FateTap : StoryItem
 		
 		foreach(RaycastHit2D hit in hits){
 			if(hit.collider.gameObject == gameObject){
-				tk2dUIItem tempUiItem = hit.collider.GetComponent<tk2dUIItem>();
-				tempUiItem.SimulateClick();
+				hit.collider.GetComponent<tk2dUIItem>().SimulateClick();
 				break;
 			}
 		}

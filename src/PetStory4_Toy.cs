@@ -11,8 +11,7 @@ public class PetStory4_Toy : StoryItem
 			float volume = Mathf.Clamp01(collision.relativeVelocity.magnitude / 1000);
 			if (volume > 0.1f)
 			{
-				AudioSource tempSource = SoundManager.instance.PlaySound("sfx_story_hanging_toy_thump_0" + Random.Range(1,5), "SFX", "Pet");
-				tempSource.volume = volume;	
+				SoundManager.instance.PlaySound("sfx_story_hanging_toy_thump_0" + Random.Range(1,5), "SFX", "Pet").volume = volume;	
 				print ("VOL: " + volume);
 			}
 		}

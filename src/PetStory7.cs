@@ -102,11 +102,9 @@ public class PetStory7 : StoryPage {
 		newCloud.transform.position = Anchors[currentAnchor].position;
 		Utilities_ZB.SetLayerRecursive(newCloud, gameObject.layer);
 
-		PetStory7_Cloud cloud = newCloud.GetComponent<PetStory7_Cloud>();
-		cloud.Pet = PetItem.transform;
+		newCloud.GetComponent<PetStory7_Cloud>().Pet = PetItem.transform;
 
-		CloudData data = new CloudData(newCloud.transform, currentAnchor);
-		Clouds.Add(data);
+		Clouds.Add(new CloudData(newCloud.transform, currentAnchor));
 		currentAnchor ++;
 
 		if (currentAnchor >= Anchors.Length) {
