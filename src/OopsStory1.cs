@@ -228,8 +228,7 @@ public class OopsStory1 : StoryPage
 		}
 		if (oldLinks.Count > 0 && oldLinks[0] != null)
 		{
-			OopsStory1_PasteLink oldLink = oldLinks[0];
-			oldLink.Shrink();
+			oldLinks[0].Shrink();
 		}
 	}
 }

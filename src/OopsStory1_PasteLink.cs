@@ -118,8 +118,7 @@ public class OopsStory1_PasteLink : StoryItem
 			float vol = Mathf.Clamp01( collision.relativeVelocity.magnitude / 2000.0f );
 			if ( vol > 0.1f )
 			{
-				AudioSource audio = SoundManager.instance.PlaySound( "sfx_oops_4_foodfall_0" + UnityEngine.Random.Range( 1, 5 ), "SFX", "Oops", true, true, 0.0f, 1.0f, 1.0f, true );
-				audio.volume = vol;
+				SoundManager.instance.PlaySound( "sfx_oops_4_foodfall_0" + UnityEngine.Random.Range( 1, 5 ), "SFX", "Oops", true, true, 0.0f, 1.0f, 1.0f, true ).volume = vol;
 				OopsStory1.soundDelay = 0.5f;
 				print( "VOL: " + vol );
 			}

@@ -209,8 +209,7 @@ public class OopsStory3 : StoryPage
 		zSprite.color = new Color(1, 1, 1, 0);
 		DOTween.ToAlpha(()=> zSprite.color, x => zSprite.color = x, 1.0f, 0.5f);
 		DOTween.ToAlpha(()=> zSprite.color, x => zSprite.color = x, 0.0f, 2.0f).SetDelay(2.0f);
-		SleepyZ randomSleepy = new SleepyZ(sleepy.transform, 5.0f, currentOffset * Mathf.PI / 2);
-		Sleepies.Add(randomSleepy);
+		Sleepies.Add(new SleepyZ(sleepy.transform, 5.0f, currentOffset * Mathf.PI / 2));
 		currentOffset += 0.25f;
 	}
 

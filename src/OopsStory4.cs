@@ -163,8 +163,7 @@ public class OopsStory4 : StoryPage
 	
 	void HandleItemRelease(tk2dUIItem item)
 	{
-		var f = item.GetComponent<OopsStory4_Food>();
-		if (f != null) {
+		if (item.GetComponent<OopsStory4_Food>() != null) {
 			StopDragging();
 		}
 	}

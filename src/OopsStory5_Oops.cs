@@ -30,8 +30,7 @@ public class OopsStory5_Oops : StoryItem
 			float vol = Mathf.Clamp01(collision.relativeVelocity.magnitude / 2000);
 
 			if (vol > 0.1f && !OopsStory5.dragging && OopsStory5.falling) {
-				var aud = SoundManager.instance.PlaySound("sfx_oops_bottle bounce", "SFX", "Oops", true, true);
-				aud.volume = vol;
+				SoundManager.instance.PlaySound("sfx_oops_bottle bounce", "SFX", "Oops", true, true).volume = vol;
 				print("VOL: " + vol);
 
 			}
