@@ -170,8 +170,7 @@ public class NoodleStory3 : StoryPage {
 		if(!salad.IsPlayingSequence("Splash") || salad.currentSequenceTime > 0.8f) {
 			salad.Play("Splash");
 		}
-		AudioSource source = SoundManager.instance.PlaySound("sfx_noodle_3_splash_01","SFX","Noodle");
-		source.volume = 0.5f;
+		SoundManager.instance.PlaySound("sfx_noodle_3_splash_01","SFX","Noodle").volume = 0.5f;
 
 		SoundManager.instance.PlaySound("salad_" + Random.Range(1, 6), "SFX", "Noodle");
 

@@ -286,8 +286,7 @@ public class NoodleStory7 : StoryPage {
 			cookie.transform.DOScale(Vector3.one * 0.5f, 0.08f).SetEase(Ease.Linear);
 			cookie.transform.DOMove(biteArea.transform.position, 0.08f).SetEase(Ease.Linear).OnComplete(() => KillCookie(cookie));
 			
-			string sequenceName = "Bite";
-			noodle.Play(sequenceName);
+			noodle.Play("Bite");
 			
 			if (charSound != null) {
 				charSound.Stop();
